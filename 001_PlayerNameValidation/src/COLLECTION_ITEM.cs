@@ -1,0 +1,4 @@
+/// <summary>
+/// Undefined is both the only member and the default value.
+/// </summary>
+public enum COLLECTION_ITEM { Undefined }

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class DashItem : ConsumableItem
+{
+	/// <summary>
+	/// The distance value this dash pickup carries.
+	/// </summary>
+	public int distance;
+}

@@ -1,0 +1,12 @@
+namespace Solmevio.AdSystem
+{
+	/// <summary>
+	/// Banner is zero, so it is the default ad type.
+	/// </summary>
+	public enum RenrenorAdType
+	{
+		Banner,
+		Non_Rewarded,
+		Rewarded
+	}
+}

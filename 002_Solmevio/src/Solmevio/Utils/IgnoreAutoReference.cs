@@ -1,0 +1,10 @@
+namespace Solmevio.Utils
+{
+	public sealed class IgnoreAutoReference : System.Attribute
+    {
+        public IgnoreAutoReference()
+        {
+        }
+    }//class
+
+}//namespace
