@@ -1,0 +1,15 @@
+// Stand-in for the Unity service: UnityEngine.Analytics.AnalyticsResult.
+namespace UnityEngine.Analytics
+{
+	public enum AnalyticsResult
+	{
+		Ok,
+		NotInitialized,
+		AnalyticsDisabled,
+		TooManyItems,
+		SizeLimitReached,
+		TooManyRequests,
+		InvalidData,
+		UnsupportedPlatform
+	}
+}

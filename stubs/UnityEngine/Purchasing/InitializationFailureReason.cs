@@ -1,0 +1,10 @@
+// Stand-in for the Unity service: UnityEngine.Purchasing.InitializationFailureReason.
+namespace UnityEngine.Purchasing
+{
+	public enum InitializationFailureReason
+	{
+		PurchasingUnavailable,
+		NoProductsAvailable,
+		AppNotKnown
+	}
+}
