@@ -4,7 +4,6 @@ using Solmevio.Localization;
 using Solmevio.Trigger;
 using Solmevio.Utils;
 using Solmevio.Utils.Extensions;
-using Solmevio.Utils.Extensions.EnumerationExtensions;
 using UnityEngine;
 
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using MiniJSON;
+using static Solmevio.JSON.MiniJSON;
 using Solmevio.Trigger;
 using Solmevio.Utils;
 using UnityEngine;

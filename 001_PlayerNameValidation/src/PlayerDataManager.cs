@@ -10,7 +10,7 @@ using Solmevio.RewardCenter;
 using Solmevio.Social.Facebook;
 using Solmevio.Utils;
 using Solmevio.Web;
-using Solmevio.Utils.UnityPrefs;
+using static Solmevio.Utils.UnityPrefs;
 using Solmevio.JSON;
 
 public class PlayerDataManager : SingletonClass<PlayerDataManager>

@@ -108,6 +108,7 @@ namespace UnityEngine
 			Time.ResetClock();
 			IsQuitting = false;
 			EngineServiceRunner.ResetServices();
+			Physics.Reset();
 		}
 	}
 }

@@ -3,16 +3,9 @@ namespace UnityEngine
 {
 	public static class QualitySettings
 	{
-		private static int s_iLevel = 5;
-
 		public static int GetQualityLevel()
 		{
-			return s_iLevel;
-		}
-
-		public static void SetQualityLevel(int index)
-		{
-			s_iLevel = index;
+			return 5;
 		}
 
 		public static AnisotropicFiltering anisotropicFiltering { get; set; } = AnisotropicFiltering.ForceEnable;

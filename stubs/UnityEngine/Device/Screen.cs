@@ -8,14 +8,12 @@ namespace UnityEngine
 
 		public static int width { get { return s_iWidth; } }
 		public static int height { get { return s_iHeight; } }
-		public static bool fullScreen { get; set; }
 		public static int sleepTimeout { get; set; } = -2;
 
 		public static void SetResolution(int width, int height, bool fullscreen)
 		{
 			s_iWidth = width;
 			s_iHeight = height;
-			fullScreen = fullscreen;
 		}
 	}
 }

@@ -34,9 +34,6 @@ namespace UnityEngine
 		public static Color green { get { return new Color(0f, 1f, 0f, 1f); } }
 		public static Color blue { get { return new Color(0f, 0f, 1f, 1f); } }
 		public static Color yellow { get { return new Color(1f, 0.92156863f, 0.015686275f, 1f); } }
-		public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
-		public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
-
 		public static Color Lerp(Color a, Color b, float t)
 		{
 			t = Mathf.Clamp01(t);
@@ -46,11 +43,6 @@ namespace UnityEngine
 		public static Color operator +(Color a, Color b)
 		{
 			return new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a);
-		}
-
-		public static Color operator -(Color a, Color b)
-		{
-			return new Color(a.r - b.r, a.g - b.g, a.b - b.b, a.a - b.a);
 		}
 
 		public static Color operator *(Color a, Color b)
@@ -66,11 +58,6 @@ namespace UnityEngine
 		public static Color operator *(float f, Color a)
 		{
 			return a * f;
-		}
-
-		public static Color operator /(Color a, float f)
-		{
-			return new Color(a.r / f, a.g / f, a.b / f, a.a / f);
 		}
 
 		public static bool operator ==(Color lhs, Color rhs)

@@ -152,12 +152,6 @@ namespace UnityEngine
 			return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
 		}
 
-		public static float Angle(Quaternion a, Quaternion b)
-		{
-			float fDot = Math.Min(Math.Abs(Dot(a, b)), 1f);
-			return fDot > 1f - kEpsilon ? 0f : (float)Math.Acos(fDot) * 2f * Mathf.Rad2Deg;
-		}
-
 		public static Quaternion Inverse(Quaternion rotation)
 		{
 			float fNorm = Dot(rotation, rotation);

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: UnityEngine.Rect (x, y, width, height with min/max views).
+// Stand-in for the Unity engine: UnityEngine.Rect (x, y, width, height).
 using System;
 using System.Globalization;
 
@@ -24,18 +24,6 @@ namespace UnityEngine
 		public float y { get { return m_YMin; } set { m_YMin = value; } }
 		public float width { get { return m_Width; } set { m_Width = value; } }
 		public float height { get { return m_Height; } set { m_Height = value; } }
-		public float xMin { get { return m_XMin; } }
-		public float yMin { get { return m_YMin; } }
-		public float xMax { get { return m_XMin + m_Width; } }
-		public float yMax { get { return m_YMin + m_Height; } }
-		public Vector2 position { get { return new Vector2(m_XMin, m_YMin); } }
-		public Vector2 size { get { return new Vector2(m_Width, m_Height); } }
-		public Vector2 center { get { return new Vector2(m_XMin + m_Width * 0.5f, m_YMin + m_Height * 0.5f); } }
-
-		public bool Contains(Vector2 point)
-		{
-			return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-		}
 
 		public override string ToString()
 		{

@@ -54,12 +54,8 @@ namespace UnityEngine
 		public static Vector3 zero { get { return new Vector3(0f, 0f, 0f); } }
 		public static Vector3 one { get { return new Vector3(1f, 1f, 1f); } }
 		public static Vector3 up { get { return new Vector3(0f, 1f, 0f); } }
-		public static Vector3 down { get { return new Vector3(0f, -1f, 0f); } }
-		public static Vector3 left { get { return new Vector3(-1f, 0f, 0f); } }
 		public static Vector3 right { get { return new Vector3(1f, 0f, 0f); } }
 		public static Vector3 forward { get { return new Vector3(0f, 0f, 1f); } }
-		public static Vector3 back { get { return new Vector3(0f, 0f, -1f); } }
-
 		public float sqrMagnitude { get { return x * x + y * y + z * z; } }
 		public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
 		public Vector3 normalized { get { return Normalize(this); } }
@@ -122,28 +118,6 @@ namespace UnityEngine
 		public static Vector3 LerpUnclamped(Vector3 a, Vector3 b, float t)
 		{
 			return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
-		}
-
-		public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
-		{
-			Vector3 vDelta = target - current;
-			float fDist = vDelta.magnitude;
-			if (fDist <= maxDistanceDelta || fDist == 0f)
-			{
-				return target;
-			}
-			return current + vDelta / fDist * maxDistanceDelta;
-		}
-
-		public static float Angle(Vector3 from, Vector3 to)
-		{
-			float fDenominator = (float)Math.Sqrt(from.sqrMagnitude * to.sqrMagnitude);
-			if (fDenominator < 1e-15f)
-			{
-				return 0f;
-			}
-			float fDot = Mathf.Clamp(Dot(from, to) / fDenominator, -1f, 1f);
-			return (float)Math.Acos(fDot) * Mathf.Rad2Deg;
 		}
 
 		public static Vector3 operator +(Vector3 a, Vector3 b)

@@ -117,8 +117,9 @@ namespace UnityEngine
 			}
 			bool bFound = false;
 			float fBest = maxDistance;
-			foreach (Collider pCollider in s_lColliders.ToArray())
+			for (int i = 0; i < s_lColliders.Count; i++)
 			{
+				Collider pCollider = s_lColliders[i];
 				if (!pCollider.IsSimulated() || (pCollider.isTrigger && !queriesHitTriggers) || (layerMask & (1 << pCollider.gameObject.layer)) == 0)
 				{
 					continue;
@@ -180,6 +181,18 @@ namespace UnityEngine
 		#endregion
 
 		#region Simulation
+
+		// Back to a fresh player: no shapes, no pairs, default gravity and layer matrix.
+		internal static void Reset()
+		{
+			s_lColliders.Clear();
+			s_lBodies.Clear();
+			s_lTriggerPairs.Clear();
+			s_lContactPairs.Clear();
+			Array.Clear(s_aIgnoreLayers, 0, s_aIgnoreLayers.Length);
+			s_vGravity = new Vector3(0f, -9.81f, 0f);
+			queriesHitTriggers = false;
+		}
 
 		internal static void Register(Collider pCollider)
 		{
@@ -319,6 +332,11 @@ namespace UnityEngine
 				MoveAxis(2, vVelocity.z * fDt / iSteps, ref vVelocity, ref vOffset, lOwn, aOwn, lOthers);
 			}
 			Depenetrate(ref vVelocity, ref vOffset, lOwn, aOwn, lOthers);
+			// Bodies moved later in this step meet this one where it now is.
+			for (int i = 0; i < lOwn.Count; i++)
+			{
+				lOwn[i].m_pBounds = aOwn[i];
+			}
 
 			pBody.velocity = vVelocity;
 			if (vOffset.sqrMagnitude > 0f)

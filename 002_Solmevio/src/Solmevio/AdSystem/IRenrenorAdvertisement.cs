@@ -1,5 +1,5 @@
 using Solmevio.AdSystem.Config;
-using RenrenorAdSystem;
+using static Solmevio.AdSystem.RenrenorAdSystem;
 using System;
 namespace Solmevio.AdSystem
 {

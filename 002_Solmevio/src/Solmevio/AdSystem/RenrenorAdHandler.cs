@@ -183,6 +183,14 @@ namespace Solmevio.AdSystem {
                 this.EventName = sEventName;
                 this.EventType = eType;
             }
+
+            /// <summary>
+            /// Takes the event name from an enum member, e.g. a game's list of ad events.
+            /// </summary>
+            public AdEventHandlerAttribute (object pEventName, RenrenorAdType eType) {
+                this.EventName = pEventName.ToString ();
+                this.EventType = eType;
+            }
         }
 
         [AttributeUsage (AttributeTargets.Method, AllowMultiple = true, Inherited = true)]

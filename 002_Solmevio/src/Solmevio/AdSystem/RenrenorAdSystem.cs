@@ -13,7 +13,26 @@ namespace Solmevio.AdSystem {
     /// blacklisted, not in cooldown and has an ad ready.
     /// </summary>
     public class RenrenorAdSystem: MonoBehaviour {
-        public enum AdResult { FINISHED, ABORTED, UNAVAILABLE };
+        /// <summary>
+        /// ERROR is a failed show, apart from ABORTED (skipped by the player) and UNAVAILABLE (no ad
+        /// to show). The other names are the spellings the networks and the game use.
+        /// </summary>
+        public enum AdResult
+        {
+            FINISHED,
+            ABORTED,
+            UNAVAILABLE,
+            ERROR,
+
+            COMPLETE = FINISHED,
+            Finished = FINISHED,
+            SUCCESS = FINISHED,
+            Success = FINISHED,
+            ABORT = ABORTED,
+            NOT_AVAILABLE = UNAVAILABLE,
+            NotAvailable = UNAVAILABLE,
+            Failed = ERROR
+        };
 
         protected List<IRenrenorAdvertisement> m_lAdSystems;
         protected List<IRenrenorBanner> m_lBannerSystems;

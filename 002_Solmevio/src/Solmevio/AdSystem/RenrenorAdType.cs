@@ -7,6 +7,11 @@ namespace Solmevio.AdSystem
 	{
 		Banner,
 		Non_Rewarded,
-		Rewarded
+		Rewarded,
+
+		// Spellings used by the game.
+		BANNER = Banner,
+		INTERSTITIAL = Non_Rewarded,
+		REWARD = Rewarded
 	}
 }

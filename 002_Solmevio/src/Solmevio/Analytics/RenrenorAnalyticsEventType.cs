@@ -11,6 +11,15 @@ namespace Solmevio.Analytics
 		Progression,
 		Resource,
 		Error,
-		Other
+		Other,
+
+		// Spellings used by the game.
+		DESIGN = Design,
+		BUSINESS = Business,
+		PROGRESSION = Progression,
+		RESOURCE = Resource,
+		ERROR = Error,
+		// Player interactions carry a design event id ("Flow:Action:Name"), so they are design events.
+		UserInteraction = Design
 	}
 }

@@ -181,6 +181,14 @@ namespace Solmevio.FileSystem
         }
 
         /// <summary>
+        /// Saves text as it is: no compression and no secret key.
+        /// </summary>
+        public bool SaveFile(string sFileName, string sFileExtension, string sContent)
+        {
+            return SaveFile(sFileName, sFileExtension, sContent, false, false);
+        }
+
+        /// <summary>
         /// Save a file in the file system.
         /// </summary>
         /// <param name="sFileName">File name.</param>

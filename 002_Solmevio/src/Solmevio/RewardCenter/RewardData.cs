@@ -204,6 +204,7 @@ namespace Solmevio.RewardCenter
 
 			// Trigger event.
 			RenrenorTriggerManager.TriggerEvent(REWARD_EVENT.OnItemCollectFinish, this);
+			RenrenorTriggerManager.TriggerEvent(REWARD_EVENT.REWARD_OBTAINED, this);
 		}
 
 		/// <summary>

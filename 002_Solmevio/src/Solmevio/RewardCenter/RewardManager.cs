@@ -30,7 +30,7 @@ namespace Solmevio.RewardCenter
 			RenrenorTriggerManager.TriggerEvent(REWARD_EVENT.OnSetItems, oParams);
 		}
 
-		public void SetRewards<T>(string sJson) where T : RewardData {	
+		public void SetRewards<T>(string sJson) where T : RewardData, new() {	
 			JsonObjectHelper _helper = new JsonObjectHelper(sJson);
 			
 			// This accepts either an object whose "result" key holds the array or a bare JSON
@@ -44,7 +44,7 @@ namespace Solmevio.RewardCenter
 			}
 		}
 
-		public void SetRewards<T>(ArrayList lObjects) where T : RewardData {
+		public void SetRewards<T>(ArrayList lObjects) where T : RewardData, new() {
 			T[] _objects = JsonObjectHelper.ParseJsonArray<T>(lObjects);
 			SetRewards(_objects);
 		}

@@ -78,6 +78,9 @@ namespace Solmevio.Store
         Consumable = 0,
         NonConsumable = 1,
         Subscription = 2,
+
+        CONSUMABLE = Consumable,
+        NON_CONSUMABLE = NonConsumable,
     }
 
     public delegate void OnRequestProductCallback(bool bError, string sMessage);
@@ -93,6 +96,20 @@ namespace Solmevio.Store
         ResponseInvalid = 2,
         RequestTimeout = 3,
         RequestConnectionError = 4,
+
+        // Names the game uses. A refused receipt is a tampered request (the entry is dropped);
+        // no failure maps to success.
+        SUCCESS = RequestSuccessful,
+        Success = RequestSuccessful,
+        STATUS_OK = RequestSuccessful,
+        RECEIPT_INVALID = RequestTampered,
+        ERROR = ResponseInvalid,
+        TIMEOUT = RequestTimeout,
+        SERVER_TIMEOUT = RequestTimeout,
+        ValidateFailed = RequestTimeout,
+        CONNECTION_ERROR = RequestConnectionError,
+        SERVER_TOKEN_ERROR = RequestConnectionError,
+        ValidateCanceled = RequestConnectionError,
     }
 
     public delegate void StoreSynchronizationDelegate(RenrenorWebRequestCallback callback, params object[] args);

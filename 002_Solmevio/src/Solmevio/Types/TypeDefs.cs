@@ -34,6 +34,8 @@ namespace Solmevio.Types
         Sent = 2,
         AskFor = 3,
         Invite = 4,
+
+        None = Any,
     }
 
     public enum Platform

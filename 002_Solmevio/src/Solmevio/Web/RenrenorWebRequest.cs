@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using JsonFx.Json;
 using Solmevio.JSON;
 using Solmevio.Utils;
 using Solmevio.Utils.Extensions;

@@ -47,6 +47,11 @@ namespace Solmevio.Web
         /// A table of key->value of callbacks.
         /// </summary>
         protected Dictionary<string, RenrenorWebRequestCallback> m_lCallbacks = new Dictionary<string, RenrenorWebRequestCallback>();
+
+        /// <summary>
+        /// Requests sent to the network and not yet seen completed, so they can be stopped.
+        /// </summary>
+        protected List<RenrenorWebRequest> m_lActiveRequests = new List<RenrenorWebRequest>();
       
         public RenrenorWebServiceBase()
         {
@@ -491,6 +496,12 @@ namespace Solmevio.Web
 
                 yield return new WaitForSecondsRealTime(1f);
 
+                // A stopped request no longer times out.
+                if (!m_lActiveRequests.Contains(pRequest))
+                {
+                    yield break;
+                }
+
                 if(fElapsedTime > pRequest.RequestData.fTimeOut)
                 {
                     // Stops the wait routine so it cannot process the same request a second time
@@ -631,8 +642,39 @@ namespace Solmevio.Web
             pRequest.SetRequestRoutine(routine);
             
             StartCoroutine(routine);
+
+            m_lActiveRequests.RemoveAll(p => p.RequestResponse.Completed());
+            m_lActiveRequests.Add(pRequest);
             
 			return pRequest;
+        }
+
+        /// <summary>
+        /// Stops waiting for every pending request (and everything else this service runs); their
+        /// callbacks never fire.
+        /// </summary>
+        public void StopAllRequests()
+        {
+            StopAllCoroutines();
+            m_lActiveRequests.Clear();
+        }
+
+        /// <summary>
+        /// Stops waiting for the pending requests of this action; their callbacks never fire.
+        /// </summary>
+        public void StopRequest(string sAct)
+        {
+            foreach (RenrenorWebRequest pRequest in m_lActiveRequests.FindAll(p => p.RequestData.sAct == sAct))
+            {
+                StopCoroutine(pRequest.GetRequestRoutine());
+                m_lActiveRequests.Remove(pRequest);
+            }
+        }
+
+        public void ClearServers()
+        {
+            Servers.Clear();
+            m_pSelectedServer.Reset();
         }
 
         public void AddServer(RenrenorServerConfig pServer)

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 
-using Solmevio.Gameplay;
 using Solmevio.Utils;
 using System.Text;
 using System.Security.Cryptography;
@@ -22,7 +21,17 @@ namespace Solmevio.Web
             Error,            
             DoneSuccess,
             DoneError,
-            Canceled     
+            Canceled,
+
+            // Names the game uses: an image taken from the cache counts as loaded (FROM_CACHE,
+            // UNLOADED); a failed download may be retried (CONNECTION_FAIL) unless it is final (PERM_ERROR).
+            NOT_INITIALIZED = NotStarted,
+            LOADING = Loading,
+            LOADED = DoneSuccess,
+            FROM_CACHE = DoneSuccessCache,
+            UNLOADED = DoneSuccessCache,
+            CONNECTION_FAIL = Error,
+            PERM_ERROR = DoneError,
         };
         
         public delegate void Callback(IObjectToLoad loadedImage);
@@ -224,7 +233,10 @@ namespace Solmevio.Web
             NotLoadable,
             AddedToList,
             LoadedFromCache,
-            CreatedNew
+            CreatedNew,
+
+            ALREADY_IN_CACHE = LoadedFromCache,
+            ISLOADED = LoadedFromCache,
         };
         
         /// <summary>

@@ -111,5 +111,10 @@ namespace Solmevio.Web
         Error = 32,
         Created = 64,
         FatalError = 128,
+
+        /// <summary>
+        /// A finished call that passed.
+        /// </summary>
+        Success = Passed | Completed,
     }
 }

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Xml;
 using UnityEngine;
 using System;
+using Solmevio.Utils.Extensions;
 
 namespace Solmevio.XML
 {

@@ -1,5 +1,5 @@
 using System;
-using Solmevio.Utils.UnityPrefs;
+using static Solmevio.Utils.UnityPrefs;
 using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;

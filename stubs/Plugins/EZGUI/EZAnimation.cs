@@ -1,0 +1,474 @@
+// Stand-in for the EZ GUI plug-in: the base of every EZ animation. An animation waits its delay,
+// then advances its own clock (timeElapsed) by the time EZAnimator hands it each frame, asks the
+// subclass to apply the eased value (DoAnim), loops when its duration is negative (ping-pong or
+// repeat), and on the end calls its completion delegate and goes back to EZAnimator's pool.
+using UnityEngine;
+
+public abstract class EZAnimation
+{
+	public enum ANIM_MODE
+	{
+		By,
+		To,
+		FromTo
+	}
+
+	public enum ANIM_TYPE
+	{
+		Scale,
+		RotateEuler,
+		FloatValue,
+		PunchPosition,
+		Alpha,
+		ClbFade,
+		TranslateLine
+	}
+
+	public enum EASING_TYPE
+	{
+		Default,
+		Linear,
+		QuadraticIn,
+		QuadraticOut,
+		QuadraticInOut,
+		CubicIn,
+		CubicOut,
+		CubicInOut,
+		SinusoidalIn,
+		SinusoidalOut,
+		SinusoidalInOut,
+		ExponentialIn,
+		ExponentialOut,
+		ExponentialInOut,
+		BackIn,
+		BackOut,
+		BackInOut,
+		ElasticIn,
+		ElasticOut,
+		ElasticInOut,
+		BounceIn,
+		BounceOut,
+		BounceInOut
+	}
+
+	public delegate float Interpolator(float time, float start, float delta, float duration);
+	public delegate void CompletionDelegate(EZAnimation anim);
+
+	public ANIM_TYPE type;
+	// A looping animation (negative duration) runs back and forth when pingPong is set, else it
+	// starts over (LoopReset) at the end of each pass.
+	public bool pingPong = true;
+	public bool restartOnRepeat = false;
+	// Whether the start delay is waited again before each repeat.
+	public bool repeatDelay = false;
+
+	protected ANIM_MODE m_mode;
+	protected float timeElapsed;
+	protected float interval;
+	protected float duration;
+	protected float wait;
+	protected float m_wait;
+	protected float direction = 1f;
+	protected Interpolator interpolator;
+	protected CompletionDelegate completedDelegate;
+	protected CompletionDelegate startDelegate;
+
+	protected bool m_bRunning;
+	protected bool m_bLoop;
+	protected bool m_bWaitDone;
+
+	public ANIM_MODE Mode
+	{
+		get { return m_mode; }
+	}
+
+	public bool running
+	{
+		get { return m_bRunning; }
+	}
+
+	public abstract object GetSubject();
+	public abstract bool Start(GameObject sub, AnimParams parms);
+	protected abstract void DoAnim();
+	protected abstract void LoopReset();
+
+	public virtual bool IsSameSubject(object other)
+	{
+		object subject = GetSubject();
+		if (subject == null || other == null)
+		{
+			return false;
+		}
+		if (System.Object.ReferenceEquals(subject, other))
+		{
+			return true;
+		}
+		// A component names the same subject as its GameObject.
+		Component pComponent = other as Component;
+		return pComponent != null && System.Object.ReferenceEquals(subject, pComponent.gameObject);
+	}
+
+	// Called once the delay has run out, right before the first eased frame.
+	protected virtual void WaitDone()
+	{
+		m_bWaitDone = true;
+	}
+
+	// Resets the running state; subclasses drop their subject after calling this.
+	public virtual void Clear()
+	{
+		m_bRunning = false;
+		m_bLoop = false;
+		m_bWaitDone = false;
+		pingPong = true;
+		restartOnRepeat = false;
+		repeatDelay = false;
+		timeElapsed = 0f;
+		wait = 0f;
+		m_wait = 0f;
+		direction = 1f;
+		interpolator = null;
+		completedDelegate = null;
+		startDelegate = null;
+	}
+
+	// Called by the subclasses' Start after they set duration, m_wait and the delegates.
+	protected void StartCommon()
+	{
+		m_bLoop = duration < 0f;
+		interval = Mathf.Abs(duration);
+		timeElapsed = 0f;
+		wait = m_wait;
+		direction = 1f;
+		m_bWaitDone = false;
+		if (interpolator == null)
+		{
+			interpolator = linear;
+		}
+	}
+
+	// Jumps to the end value and finishes, calling the completion delegate.
+	public void End()
+	{
+		if (!m_bRunning)
+		{
+			return;
+		}
+		timeElapsed = interval;
+		_end();
+	}
+
+	// Stops where it is, without the completion delegate.
+	public void Stop()
+	{
+		_stop();
+	}
+
+	public virtual void _end()
+	{
+		CompletionDelegate del = completedDelegate;
+		_stop();
+		if (del != null)
+		{
+			del(this);
+		}
+	}
+
+	protected void _stop()
+	{
+		m_bRunning = false;
+	}
+
+	// EZAnimator.AddAnimation marks it running; a restart waits its delay again.
+	internal void MarkStarted()
+	{
+		m_bRunning = true;
+		m_bWaitDone = false;
+	}
+
+	// Advances the animation by timeDelta seconds; false once it has ended or been stopped.
+	public bool Step(float timeDelta)
+	{
+		if (!m_bRunning)
+		{
+			return false;
+		}
+
+		if (!m_bWaitDone)
+		{
+			if (wait > 0f)
+			{
+				wait -= timeDelta;
+				if (wait > 0f)
+				{
+					return true;
+				}
+				timeDelta = -wait;
+				wait = 0f;
+			}
+			WaitDone();
+			if (startDelegate != null)
+			{
+				startDelegate(this);
+			}
+			if (!m_bRunning)
+			{
+				return false;
+			}
+		}
+
+		timeElapsed += timeDelta * direction;
+
+		bool bPastEnd = direction > 0f ? timeElapsed >= interval : timeElapsed <= 0f;
+		if (!bPastEnd)
+		{
+			DoAnim();
+			return m_bRunning;
+		}
+
+		if (!m_bLoop)
+		{
+			timeElapsed = interval;
+			DoAnim();
+			if (m_bRunning)
+			{
+				_end();
+			}
+			return m_bRunning;
+		}
+
+		if (pingPong)
+		{
+			// Turns around at either end; the overshoot is carried into the way back.
+			if (direction > 0f)
+			{
+				timeElapsed = Mathf.Max(0f, interval - (timeElapsed - interval));
+			}
+			else
+			{
+				timeElapsed = Mathf.Min(interval, -timeElapsed);
+				LoopReset();
+			}
+			direction = -direction;
+		}
+		else
+		{
+			timeElapsed = interval > 0f ? timeElapsed - interval * Mathf.Floor(timeElapsed / interval) : 0f;
+			LoopReset();
+		}
+
+		if (repeatDelay && m_wait > 0f)
+		{
+			wait = m_wait;
+			m_bWaitDone = false;
+		}
+		DoAnim();
+		return m_bRunning;
+	}
+
+	#region Easing
+	public static Interpolator GetInterpolator(EASING_TYPE type)
+	{
+		switch (type)
+		{
+			case EASING_TYPE.QuadraticIn: return quadraticIn;
+			case EASING_TYPE.QuadraticOut: return quadraticOut;
+			case EASING_TYPE.QuadraticInOut: return quadraticInOut;
+			case EASING_TYPE.CubicIn: return cubicIn;
+			case EASING_TYPE.CubicOut: return cubicOut;
+			case EASING_TYPE.CubicInOut: return cubicInOut;
+			case EASING_TYPE.SinusoidalIn: return sinusIn;
+			case EASING_TYPE.SinusoidalOut: return sinusOut;
+			case EASING_TYPE.SinusoidalInOut: return sinusInOut;
+			case EASING_TYPE.ExponentialIn: return expoIn;
+			case EASING_TYPE.ExponentialOut: return expoOut;
+			case EASING_TYPE.ExponentialInOut: return expoInOut;
+			case EASING_TYPE.BackIn: return backIn;
+			case EASING_TYPE.BackOut: return backOut;
+			case EASING_TYPE.BackInOut: return backInOut;
+			case EASING_TYPE.ElasticIn: return elasticIn;
+			case EASING_TYPE.ElasticOut: return elasticOut;
+			case EASING_TYPE.ElasticInOut: return elasticInOut;
+			case EASING_TYPE.BounceIn: return bounceIn;
+			case EASING_TYPE.BounceOut: return bounceOut;
+			case EASING_TYPE.BounceInOut: return bounceInOut;
+			default: return linear;
+		}
+	}
+
+	// Each easing maps time t in [0, d] to a value from b (at 0) to b + c (at d).
+	public static float linear(float t, float b, float c, float d)
+	{
+		if (d <= 0f) return b + c;
+		return c * t / d + b;
+	}
+
+	public static float quadraticIn(float t, float b, float c, float d)
+	{
+		if (d <= 0f) return b + c;
+		t /= d;
+		return c * t * t + b;
+	}
+
+	public static float quadraticOut(float t, float b, float c, float d)
+	{
+		if (d <= 0f) return b + c;
+		t /= d;
+		return -c * t * (t - 2f) + b;
+	}
+
+	public static float quadraticInOut(float t, float b, float c, float d)
+	{
+		if (d <= 0f) return b + c;
+		t /= d * 0.5f;
+		if (t < 1f) return c * 0.5f * t * t + b;
+		--t;
+		return -c * 0.5f * (t * (t - 2f) - 1f) + b;
+	}
+
+	public static float cubicIn(float t, float b, float c, float d)
+	{
+		if (d <= 0f) return b + c;
+		t /= d;
+		return c * t * t * t + b;
+	}
+
+	public static float cubicOut(float t, float b, float c, float d)
+	{
+		if (d <= 0f) return b + c;
+		t = t / d - 1f;
+		return c * (t * t * t + 1f) + b;
+	}
+
+	public static float cubicInOut(float t, float b, float c, float d)
+	{
+		if (d <= 0f) return b + c;
+		t /= d * 0.5f;
+		if (t < 1f) return c * 0.5f * t * t * t + b;
+		t -= 2f;
+		return c * 0.5f * (t * t * t + 2f) + b;
+	}
+
+	public static float sinusIn(float t, float b, float c, float d)
+	{
+		if (d <= 0f) return b + c;
+		return -c * Mathf.Cos(t / d * (Mathf.PI * 0.5f)) + c + b;
+	}
+
+	public static float sinusOut(float t, float b, float c, float d)
+	{
+		if (d <= 0f) return b + c;
+		return c * Mathf.Sin(t / d * (Mathf.PI * 0.5f)) + b;
+	}
+
+	public static float sinusInOut(float t, float b, float c, float d)
+	{
+		if (d <= 0f) return b + c;
+		return -c * 0.5f * (Mathf.Cos(Mathf.PI * t / d) - 1f) + b;
+	}
+
+	public static float expoIn(float t, float b, float c, float d)
+	{
+		if (d <= 0f || t >= d) return b + c;
+		return t <= 0f ? b : c * Mathf.Pow(2f, 10f * (t / d - 1f)) + b;
+	}
+
+	public static float expoOut(float t, float b, float c, float d)
+	{
+		if (d <= 0f || t >= d) return b + c;
+		return c * (1f - Mathf.Pow(2f, -10f * t / d)) + b;
+	}
+
+	public static float expoInOut(float t, float b, float c, float d)
+	{
+		if (d <= 0f || t >= d) return b + c;
+		if (t <= 0f) return b;
+		t /= d * 0.5f;
+		if (t < 1f) return c * 0.5f * Mathf.Pow(2f, 10f * (t - 1f)) + b;
+		return c * 0.5f * (2f - Mathf.Pow(2f, -10f * (t - 1f))) + b;
+	}
+
+	// Back easings overshoot by the classic 10% (s = 1.70158).
+	public static float backIn(float t, float b, float c, float d)
+	{
+		if (d <= 0f) return b + c;
+		const float s = 1.70158f;
+		t /= d;
+		return c * t * t * ((s + 1f) * t - s) + b;
+	}
+
+	public static float backOut(float t, float b, float c, float d)
+	{
+		if (d <= 0f) return b + c;
+		const float s = 1.70158f;
+		t = t / d - 1f;
+		return c * (t * t * ((s + 1f) * t + s) + 1f) + b;
+	}
+
+	public static float backInOut(float t, float b, float c, float d)
+	{
+		if (d <= 0f) return b + c;
+		const float s = 1.70158f * 1.525f;
+		t /= d * 0.5f;
+		if (t < 1f) return c * 0.5f * (t * t * ((s + 1f) * t - s)) + b;
+		t -= 2f;
+		return c * 0.5f * (t * t * ((s + 1f) * t + s) + 2f) + b;
+	}
+
+	public static float elasticIn(float t, float b, float c, float d)
+	{
+		if (d <= 0f || t >= d) return b + c;
+		if (t <= 0f) return b;
+		float p = d * 0.3f;
+		float s = p / 4f;
+		t = t / d - 1f;
+		return -(c * Mathf.Pow(2f, 10f * t) * Mathf.Sin((t * d - s) * (2f * Mathf.PI) / p)) + b;
+	}
+
+	public static float elasticOut(float t, float b, float c, float d)
+	{
+		if (d <= 0f || t >= d) return b + c;
+		if (t <= 0f) return b;
+		float p = d * 0.3f;
+		float s = p / 4f;
+		t /= d;
+		return c * Mathf.Pow(2f, -10f * t) * Mathf.Sin((t * d - s) * (2f * Mathf.PI) / p) + c + b;
+	}
+
+	public static float elasticInOut(float t, float b, float c, float d)
+	{
+		if (t < d * 0.5f) return elasticIn(t * 2f, b, c * 0.5f, d);
+		return elasticOut(t * 2f - d, b + c * 0.5f, c * 0.5f, d);
+	}
+
+	public static float bounceOut(float t, float b, float c, float d)
+	{
+		if (d <= 0f) return b + c;
+		t /= d;
+		if (t < 1f / 2.75f) return c * (7.5625f * t * t) + b;
+		if (t < 2f / 2.75f)
+		{
+			t -= 1.5f / 2.75f;
+			return c * (7.5625f * t * t + 0.75f) + b;
+		}
+		if (t < 2.5f / 2.75f)
+		{
+			t -= 2.25f / 2.75f;
+			return c * (7.5625f * t * t + 0.9375f) + b;
+		}
+		t -= 2.625f / 2.75f;
+		return c * (7.5625f * t * t + 0.984375f) + b;
+	}
+
+	public static float bounceIn(float t, float b, float c, float d)
+	{
+		return c - bounceOut(d - t, 0f, c, d) + b;
+	}
+
+	public static float bounceInOut(float t, float b, float c, float d)
+	{
+		if (t < d * 0.5f) return bounceIn(t * 2f, 0f, c, d) * 0.5f + b;
+		return bounceOut(t * 2f - d, 0f, c, d) * 0.5f + c * 0.5f + b;
+	}
+	#endregion
+}

@@ -1,0 +1,307 @@
+// Stand-in for the NGUI plug-in: a callback a control calls (button click, value change, tween
+// end...). It is either a delegate, or a MonoBehaviour and the name of its parameterless method
+// (as wired in a scene), called by reflection. Lists of them are run by Execute; one-shot entries
+// are removed once run; an exception in one entry is logged and the others still run.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+
+[Serializable]
+public class EventDelegate
+{
+	public delegate void Callback();
+
+	[SerializeField] MonoBehaviour mTarget;
+	[SerializeField] string mMethodName;
+
+	public bool oneShot = false;
+
+	[NonSerialized] Callback mCachedCallback;
+
+	public EventDelegate()
+	{
+	}
+
+	public EventDelegate(Callback call)
+	{
+		Set(call);
+	}
+
+	public EventDelegate(MonoBehaviour target, string methodName)
+	{
+		Set(target, methodName);
+	}
+
+	public MonoBehaviour target
+	{
+		get { return mTarget; }
+	}
+
+	public string methodName
+	{
+		get { return mMethodName; }
+	}
+
+	public bool isValid
+	{
+		get { return mCachedCallback != null || (mTarget != null && !string.IsNullOrEmpty(mMethodName)); }
+	}
+
+	// False while the target behaviour is disabled.
+	public bool isEnabled
+	{
+		get
+		{
+			if (mCachedCallback != null)
+			{
+				MonoBehaviour mb = mCachedCallback.Target as MonoBehaviour;
+				return mb == null || mb.enabled;
+			}
+			return mTarget == null || mTarget.enabled;
+		}
+	}
+
+	void Set(Callback call)
+	{
+		mCachedCallback = call;
+		if (call != null)
+		{
+			mTarget = call.Target as MonoBehaviour;
+			mMethodName = call.Method.Name;
+		}
+		else
+		{
+			mTarget = null;
+			mMethodName = null;
+		}
+	}
+
+	void Set(MonoBehaviour target, string methodName)
+	{
+		mCachedCallback = null;
+		mTarget = target;
+		mMethodName = methodName;
+	}
+
+	public bool Execute()
+	{
+		if (mCachedCallback == null && mTarget != null && !string.IsNullOrEmpty(mMethodName))
+		{
+			MethodInfo method = FindMethod(mTarget.GetType(), mMethodName);
+			if (method == null)
+			{
+				Debug.LogError("Could not find method '" + mMethodName + "' on " + mTarget.GetType(), mTarget);
+				return false;
+			}
+			mCachedCallback = (Callback)Delegate.CreateDelegate(typeof(Callback), mTarget, method);
+		}
+		if (mCachedCallback == null)
+		{
+			return false;
+		}
+		// A target destroyed since it was wired is skipped.
+		if (mTarget == null && !ReferenceEquals(mTarget, null))
+		{
+			return false;
+		}
+		mCachedCallback();
+		return true;
+	}
+
+	static MethodInfo FindMethod(Type type, string name)
+	{
+		for (Type t = type; t != null; t = t.BaseType)
+		{
+			MethodInfo method = t.GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
+			if (method != null && method.ReturnType == typeof(void))
+			{
+				return method;
+			}
+		}
+		return null;
+	}
+
+	public override bool Equals(object obj)
+	{
+		if (obj == null)
+		{
+			return !isValid;
+		}
+		Callback call = obj as Callback;
+		if (call != null)
+		{
+			return mCachedCallback != null ? mCachedCallback.Equals(call) : (ReferenceEquals(mTarget, call.Target) && mMethodName == call.Method.Name);
+		}
+		EventDelegate del = obj as EventDelegate;
+		if (del != null)
+		{
+			if (mCachedCallback != null && del.mCachedCallback != null)
+			{
+				return mCachedCallback.Equals(del.mCachedCallback);
+			}
+			return ReferenceEquals(mTarget, del.mTarget) && mMethodName == del.mMethodName;
+		}
+		return false;
+	}
+
+	public override int GetHashCode()
+	{
+		return (mMethodName ?? "").GetHashCode();
+	}
+
+	public override string ToString()
+	{
+		return mTarget != null ? mTarget.GetType() + "." + mMethodName : mMethodName ?? "[delegate]";
+	}
+
+	public static void Execute(List<EventDelegate> list)
+	{
+		if (list == null)
+		{
+			return;
+		}
+		for (int i = 0; i < list.Count; )
+		{
+			EventDelegate del = list[i];
+			if (del != null)
+			{
+				try
+				{
+					del.Execute();
+				}
+				catch (Exception ex)
+				{
+					Debug.LogException(ex.InnerException ?? ex);
+				}
+				// The callback may have changed the list.
+				if (i >= list.Count)
+				{
+					break;
+				}
+				if (list[i] != del)
+				{
+					continue;
+				}
+				if (del.oneShot)
+				{
+					list.RemoveAt(i);
+					continue;
+				}
+			}
+			++i;
+		}
+	}
+
+	public static bool IsValid(List<EventDelegate> list)
+	{
+		if (list != null)
+		{
+			for (int i = 0; i < list.Count; ++i)
+			{
+				if (list[i] != null && list[i].isValid)
+				{
+					return true;
+				}
+			}
+		}
+		return false;
+	}
+
+	// Replaces the list's content with the one callback.
+	public static EventDelegate Set(List<EventDelegate> list, Callback callback)
+	{
+		if (list == null)
+		{
+			return null;
+		}
+		EventDelegate del = new EventDelegate(callback);
+		list.Clear();
+		list.Add(del);
+		return del;
+	}
+
+	public static EventDelegate Add(List<EventDelegate> list, Callback callback)
+	{
+		return Add(list, callback, false);
+	}
+
+	// Adds the callback unless the list already holds it.
+	public static EventDelegate Add(List<EventDelegate> list, Callback callback, bool oneShot)
+	{
+		if (list == null)
+		{
+			return null;
+		}
+		for (int i = 0; i < list.Count; ++i)
+		{
+			EventDelegate existing = list[i];
+			if (existing != null && existing.Equals(callback))
+			{
+				return existing;
+			}
+		}
+		EventDelegate del = new EventDelegate(callback);
+		del.oneShot = oneShot;
+		list.Add(del);
+		return del;
+	}
+
+	public static void Add(List<EventDelegate> list, EventDelegate ev)
+	{
+		Add(list, ev, ev.oneShot);
+	}
+
+	public static void Add(List<EventDelegate> list, EventDelegate ev, bool oneShot)
+	{
+		if (list == null || ev == null)
+		{
+			return;
+		}
+		for (int i = 0; i < list.Count; ++i)
+		{
+			EventDelegate existing = list[i];
+			if (existing != null && existing.Equals(ev))
+			{
+				return;
+			}
+		}
+		EventDelegate copy = ev.mCachedCallback != null ? new EventDelegate(ev.mCachedCallback) : new EventDelegate(ev.mTarget, ev.mMethodName);
+		copy.oneShot = oneShot;
+		list.Add(copy);
+	}
+
+	public static bool Remove(List<EventDelegate> list, Callback callback)
+	{
+		if (list != null)
+		{
+			for (int i = 0; i < list.Count; ++i)
+			{
+				EventDelegate del = list[i];
+				if (del != null && del.Equals(callback))
+				{
+					list.RemoveAt(i);
+					return true;
+				}
+			}
+		}
+		return false;
+	}
+
+	public static bool Remove(List<EventDelegate> list, EventDelegate ev)
+	{
+		if (list != null)
+		{
+			for (int i = 0; i < list.Count; ++i)
+			{
+				EventDelegate del = list[i];
+				if (del != null && del.Equals(ev))
+				{
+					list.RemoveAt(i);
+					return true;
+				}
+			}
+		}
+		return false;
+	}
+}

@@ -1,0 +1,18 @@
+// Stand-in for the NGUI plug-in: the root of a UI hierarchy; every enabled root is in UIRoot.list.
+using System.Collections.Generic;
+using UnityEngine;
+
+public class UIRoot : MonoBehaviour
+{
+	public static List<UIRoot> list = new List<UIRoot>();
+
+	protected virtual void OnEnable()
+	{
+		list.Add(this);
+	}
+
+	protected virtual void OnDisable()
+	{
+		list.Remove(this);
+	}
+}
