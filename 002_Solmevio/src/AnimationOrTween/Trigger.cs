@@ -18,6 +18,7 @@ namespace AnimationOrTween
 		OnDoubleClick,
 		OnSelect,
 		OnSelectTrue,
-		OnSelectFalse
+		OnSelectFalse,
+		OnEnable
 	}
 }
