@@ -42,6 +42,7 @@ public abstract class UITweener : MonoBehaviour
 	float mDuration = 0f;
 	float mAmountPerDelta = 1000f;
 	float mFactor = 0f;
+	int mLastFrame = -1;
 
 	public float amountPerDelta
 	{
@@ -81,6 +82,12 @@ public abstract class UITweener : MonoBehaviour
 	{
 		float fDelta = ignoreTimeScale ? RealTime.deltaTime : Time.deltaTime;
 		float fTime = ignoreTimeScale ? RealTime.time : Time.time;
+		// Start and Play also update; the clock moves it only once a frame.
+		if (mLastFrame == Time.frameCount)
+		{
+			fDelta = 0f;
+		}
+		mLastFrame = Time.frameCount;
 
 		if (!mStarted)
 		{

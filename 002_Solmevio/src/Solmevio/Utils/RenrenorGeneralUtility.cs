@@ -74,7 +74,7 @@ namespace Solmevio.Utils
 		/// <summary>
 		/// As ThousandFormat, with up to two decimals, e.g. 1234.5 gives "1,234.5".
 		/// </summary>
-		public static string ThousandFormatFloat(float fValue, bool bInvariant = true)
+		public static string ThousandFormatFloat(float fValue, bool bInvariant)
 		{
 			return fValue.ToString("#,0.##", bInvariant ? CultureInfo.InvariantCulture : CultureInfo.CurrentCulture);
 		}

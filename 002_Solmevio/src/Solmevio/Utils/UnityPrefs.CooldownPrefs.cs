@@ -17,7 +17,7 @@ namespace Solmevio.Utils
 			/// </summary>
 			public static bool IsInCooldown(string sKey, int iSeconds)
 			{
-				long iLastTick = PlayerPrefsX.GetLong(KEY_PREFIX + sKey, 0);
+				long iLastTick = PlayerPrefsX.GetLong(KEY_PREFIX + sKey);
 				if (iLastTick <= 0)
 				{
 					return false;

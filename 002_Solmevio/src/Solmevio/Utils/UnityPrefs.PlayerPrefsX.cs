@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
 using UnityEngine;
@@ -12,7 +13,10 @@ namespace Solmevio.Utils
 		/// </summary>
 		public static class PlayerPrefsX
 		{
-			public static long GetLong(string sKey, long iDefault = 0)
+			/// <summary>
+			/// 0 when nothing (or no number) is stored.
+			/// </summary>
+			public static long GetLong(string sKey)
 			{
 				long iValue;
 				string sValue = PlayerPrefs.GetString(sKey, null);
@@ -20,7 +24,7 @@ namespace Solmevio.Utils
 				{
 					return iValue;
 				}
-				return iDefault;
+				return 0;
 			}
 
 			public static void SetLong(string sKey, long iValue)
@@ -28,7 +32,7 @@ namespace Solmevio.Utils
 				PlayerPrefs.SetString(sKey, iValue.ToString(CultureInfo.InvariantCulture));
 			}
 
-			public static bool GetBool(string sKey, bool bDefault = false)
+			public static bool GetBool(string sKey, bool bDefault)
 			{
 				return PlayerPrefs.GetInt(sKey, bDefault ? 1 : 0) != 0;
 			}
@@ -44,7 +48,7 @@ namespace Solmevio.Utils
 					return new string[0];
 				}
 
-				System.Collections.Generic.List<string> lValues = new System.Collections.Generic.List<string>();
+				List<string> lValues = new List<string>();
 				int iIndex = 0;
 				while (iIndex < sValue.Length)
 				{
