@@ -113,7 +113,7 @@ public class RenrenorUnityIAP : RenrenorBaseStore, IStoreListener {
             if (pStoreProd != null) {
 
                 string sProdId = pStoreProd.ProductIdentifier;
-                ProductType pProdType = pStoreProd.ProductType;
+                ProductType pProdType = (ProductType)pStoreProd.ProductType;
 
                 IDs pIds = new IDs();
                 pIds.Add(sProdId, sPlatform);

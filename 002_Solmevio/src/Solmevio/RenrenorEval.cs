@@ -166,10 +166,10 @@ namespace Solmevio
 			
 			try
 			{
-				pEvalResult.m_pValue = _Eval(sCommand);
 				// Set before any LogError can overwrite it, because a logged error does not throw.
-				// A thrown exception skips this line and reports -1.
+				// A thrown exception reports -1.
 				pEvalResult.m_iResult = 0;
+				pEvalResult.m_pValue = _Eval(sCommand);
 			}
 			catch (Exception pException)
 			{

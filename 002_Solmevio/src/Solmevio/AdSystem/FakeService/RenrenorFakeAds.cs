@@ -185,7 +185,8 @@ namespace Solmevio.AdSystem.FakeService
         /// </summary>
         public bool AreAdsAvailable(AdEvent pAdEvent)
         {
-            return false;
+            return !IsPlayingAd() && IsAdInitialized()
+                && (m_bIsAdAvailable || m_fPreloadAdTime == 0);
         }
 
         /// <summary>
@@ -193,7 +194,7 @@ namespace Solmevio.AdSystem.FakeService
         /// </summary>
         public void InitializeAd(AdSystemConfig pConfiguration)
         {
-            m_bIsAdInitialized = false;
+            m_bIsAdInitialized = true;
         }
 
         /// <summary>
@@ -270,7 +271,7 @@ namespace Solmevio.AdSystem.FakeService
         /// </summary>
         public void InitializeBanner(AdSystemConfig pConfiguration)
         {
-            m_bIsBannerInitialized = false;      
+            m_bIsBannerInitialized = true;
         }
 
         /// <summary>
@@ -366,9 +367,39 @@ namespace Solmevio.AdSystem.FakeService
             m_bIsPlayingBanner = false;
         }
 
-        protected void OnEnable()
+        protected void Awake()
         {
-            gameObject.SetActive(false);
+            m_pAdDisplay = gameObject.AddComponent<RenrenorFakeAdsUI>();
+            m_pAdDisplay.FakeAdsProvider = this;
+            m_pBannerDisplay = gameObject.AddComponent<RenrenorFakeBannersUI>();
+        }
+
+        /// <summary>
+        /// Counts the playing ad down in real time, since the game is paused while it shows.
+        /// </summary>
+        protected void Update()
+        {
+            if (!m_bIsPlayingAd)
+            {
+                return;
+            }
+
+            m_fCurrentAdTime -= Time.unscaledDeltaTime;
+            m_pAdDisplay.AdRemainingTime = m_fCurrentAdTime;
+            if (m_fCurrentAdTime > 0 && !m_bShouldForceFinishAd)
+            {
+                return;
+            }
+
+            bool bAborted = m_bShouldForceFinishAd;
+            m_bShouldForceFinishAd = false;
+            m_bIsPlayingAd = false;
+            m_pAdDisplay.Stop();
+            Time.timeScale = m_fTimeScaleCache;
+            if (m_dOnAdFinished != null)
+            {
+                m_dOnAdFinished(bAborted ? RenrenorAdSystem.AdResult.ABORTED : RenrenorAdSystem.AdResult.FINISHED);
+            }
         }
     }
 }

@@ -1,0 +1,52 @@
+using System;
+using System.IO;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Base for tests that touch the engine stand-in's static state: a fresh engine and a fresh
+// persistent data folder per test.
+public abstract class EngineTest : IDisposable
+{
+	protected readonly string m_sDataPath;
+
+	protected EngineTest()
+	{
+		EngineHost.Reset();
+		m_sDataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(m_sDataPath);
+		EngineHost.PersistentDataPath = m_sDataPath;
+	}
+
+	public virtual void Dispose()
+	{
+		EngineHost.Reset();
+		try
+		{
+			Directory.Delete(m_sDataPath, true);
+		}
+		catch (IOException)
+		{
+		}
+	}
+
+	// Runs frames until the condition holds; iSleepMs lets real time pass for work on other threads.
+	protected static bool RunUntil(Func<bool> dCondition, int iMaxFrames = 3000, int iSleepMs = 0)
+	{
+		for (int i = 0; i < iMaxFrames; ++i)
+		{
+			if (dCondition())
+			{
+				return true;
+			}
+			EngineHost.RunFrame();
+			if (iSleepMs > 0)
+			{
+				Thread.Sleep(iSleepMs);
+			}
+		}
+		return dCondition();
+	}
+}
