@@ -141,6 +141,8 @@ namespace Solmevio.Web
 
         void LoadForm()
         {
+            // A retry builds the request again, so the form starts empty each time.
+            m_pForm = new WWWForm();
             foreach (KeyValuePair<string, string> pair in m_pFormData)
             {
                 Form.AddField(pair.Key, pair.Value);
