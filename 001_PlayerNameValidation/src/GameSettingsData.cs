@@ -4,7 +4,7 @@ using System;
 using UnityEngine;
 
 
-public class GameSettingsData : BaseSettingsData
+public class GameSettingsData : Solmevio.GameSettings.BaseSettingsData
 {
     
     public GameSettingsData(): base()

@@ -47,7 +47,7 @@ public class GenericPopup : GameBasePopup
                 return null;
             }
 
-            m_GenericPopupPool = SpawnPool.Create<ManagedSpawnPool>( goPrefab, goPrefab.name + "Pool", false, 0, 0 );
+            m_GenericPopupPool = SpawnPool.Create<ManagedSpawnPool>( goPrefab, goPrefab.name + "Pool", false, 0 );
             // Persistent so the pool stays alive across scene loads.
             m_GenericPopupPool.m_Persistent = true;
         }

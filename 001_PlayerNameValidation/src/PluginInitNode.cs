@@ -11,6 +11,7 @@ using Solmevio.Store;
 using Solmevio.Trigger;
 using Solmevio.IAP.Security;
 using Solmevio.Web;
+using Solmevio.Utils.Extensions;
 using Solmevio.Localization;
 using Solmevio.AdSystem.Config;
 using Solmevio.Utils;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 using Solmevio.Patterns;
 using Solmevio.Trigger;
-using PowerupData;
+using static PowerupData;
 
 public class PowerupDataManager : SingletonClass<PowerupDataManager>, IPlayerDataSave {
 	// Nested classes/////////////////////////////////////////////////////////////////

@@ -5,6 +5,7 @@ using Solmevio.Localization;
 using Solmevio.Patterns;
 using Solmevio.Social.Facebook;
 using UnityEngine;
+using Debug = UnityEngine.Debug;
 
 [Serializable]
 [DebuggerDisplay("{DebuggerDisplay}")]

@@ -12,6 +12,7 @@ using Solmevio.Trigger;
 using Solmevio.IAP.Security;
 using Solmevio.UI;
 using Solmevio.Web;
+using Solmevio.Utils.Extensions;
 using Solmevio.Localization;
 
 /// <summary>

@@ -13,7 +13,6 @@ public abstract class UIPopup : UIRenrenorPanel
 {
 	private const float SHOW_ANIM_DURATION = 0.3f;
 	private const float HIDE_ANIM_DURATION = 0.2f;
-	private static int m_iBackInputFrame = -1;
 
 	[Header("UIPopup")]
 	public bool m_bModal = true;
@@ -48,11 +47,10 @@ public abstract class UIPopup : UIRenrenorPanel
 
 	protected virtual void Update()
 	{
-		// One back press closes one popup: the one on top.
-		if (Input.GetKeyDown(KeyCode.Escape) && m_iBackInputFrame != Time.frameCount
-			&& UIPopupManager.GetInstance().GetCurrentPopup() == this && IsBackInputEnabled())
+		// Only the popup on top takes back; closing it locks input, so the one below it does not
+		// take the same press.
+		if (Input.GetKeyDown(KeyCode.Escape) && UIPopupManager.GetInstance().GetCurrentPopup() == this && IsBackInputEnabled())
 		{
-			m_iBackInputFrame = Time.frameCount;
 			RenrenorTriggerManager.TriggerEvent(RenrenorNGUI_TRIGGER.OnInputBack, this);
 			OnInputBack();
 		}
@@ -60,14 +58,13 @@ public abstract class UIPopup : UIRenrenorPanel
 
 	protected virtual void OnDestroy()
 	{
-		// A destroyed popup leaves the queue and the stack at once, without animation.
+		// A destroyed popup leaves the queue or the stack at once, without animation; a close
+		// under way ends now.
 		m_bDestroying = true;
-		if (IsQueued())
+		if (!Close())
 		{
-			UIPopupManager.GetInstance().UnqueuePopup(m_pQueueItem);
+			OnHide();
 		}
-		Close();
-		ReleaseInputLock();
 	}
 
 	/// <summary>
@@ -169,13 +166,19 @@ public abstract class UIPopup : UIRenrenorPanel
 	}
 
 	/// <summary>
-	/// Ends the show animation: releases input and runs AfterWake. Ignored when the popup is no
-	/// longer showing (a later Close took over).
+	/// Ends the show animation: releases input and runs AfterWake. A show animation that ends
+	/// after a Close (it started late, e.g. a frame after OnWake, and may have stopped the hide
+	/// animation) ends the close instead.
 	/// </summary>
 	protected void OnShow(EZAnimation pAnimation = null)
 	{
-		if (!m_bIsAnimating || !IsOpen())
+		if (!m_bIsAnimating)
 		{
+			return;
+		}
+		if (!IsOpen())
+		{
+			OnHide();
 			return;
 		}
 		m_bIsAnimating = false;
@@ -386,12 +389,13 @@ public abstract class UIPopup : UIRenrenorPanel
 
 	#region Input
 	/// <summary>
-	/// Back is taken while the popup is open, not animating and input is not locked.
+	/// Back is taken while the popup is open and not animating, and the UI camera's input is not
+	/// locked (as for windows, there is no back without a UIRenrenorCamera).
 	/// </summary>
 	protected virtual bool IsBackInputEnabled()
 	{
 		return IsOpen() && !IsAnimating()
-			&& (!UIRenrenorCamera.HasInstance() || !UIRenrenorCamera.GetInstance().IsInputLocked());
+			&& UIRenrenorCamera.HasInstance() && !UIRenrenorCamera.GetInstance().IsInputLocked();
 	}
 
 	protected virtual void OnInputBack()

@@ -51,4 +51,9 @@ public abstract class UIRect : MonoBehaviour
 			return pParent != null ? pParent.finalAlpha * alpha : alpha;
 		}
 	}
+
+	// Anchors are laid out by NGUI's renderer; with nothing drawn there is nothing to update.
+	public void UpdateAnchors()
+	{
+	}
 }

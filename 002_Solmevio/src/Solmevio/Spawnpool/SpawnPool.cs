@@ -797,7 +797,7 @@ namespace Solmevio.Spawnpool
 		/// <param name="sName">The Pool Name</param>
 		/// <param name="bPreload">Whether or not to preload instances</param>
 		/// <param name="iPreloadAmount">The number of instances to preload</param>
-		public static T Create<T>(GameObject prefab, string sName, bool bPreload, int iPreloadAmount, int iLimitInstances) where T : SpawnPool
+		public static T Create<T>(GameObject prefab, string sName, bool bPreload, int iPreloadAmount, int iLimitInstances = 0) where T : SpawnPool
 		{
 			GameObject pGo = new GameObject(sName);
 			T spawnPool = pGo.AddComponent<T>();
@@ -812,7 +812,7 @@ namespace Solmevio.Spawnpool
 			return spawnPool;
 		}
 
-		public static SpawnPool Create(GameObject prefab, string sName, bool bPreload, int iPreloadAmount, int iLimitInstances)
+		public static SpawnPool Create(GameObject prefab, string sName, bool bPreload, int iPreloadAmount, int iLimitInstances = 0)
 		{
 			return Create<SpawnPool>(prefab, sName, bPreload, iPreloadAmount, iLimitInstances);
 		}
