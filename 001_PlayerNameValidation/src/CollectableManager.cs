@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Solmevio.Spawnpool;
-using Solmevio.Coroutine;
 using Solmevio.Persistence;
 using Solmevio.Patterns;
 using Solmevio.Trigger;

@@ -1367,6 +1367,12 @@ public abstract class GameUtility
     return false;
   }
 
+  // Is this a build for the Cyvoria store? (its players buy no IAP items)
+  public static bool IsCyvoriaBuild()
+  {
+    return false;
+  }
+
   // Are we on web platform?
   public static bool IsWebPlatform()
   {

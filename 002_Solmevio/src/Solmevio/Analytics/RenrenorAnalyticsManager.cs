@@ -8,6 +8,9 @@ using Solmevio.XML;
 using Solmevio.Analytics;
 using Solmevio.Patterns;
 using Solmevio.Web;
+using Solmevio.SPOT;
+using Solmevio.SPOT.Server;
+using Solmevio.Authentication;
 using Solmevio.Localization;
 using Solmevio.Utils.Extensions;
 

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using Solmevio.Web;
+using Solmevio.SPOT.Server;
 using System.Security.Cryptography;
 using System.Text;
 using System.Collections.Generic;

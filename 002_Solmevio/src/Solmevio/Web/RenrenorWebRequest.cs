@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using JsonFx.Json;
 using Solmevio.JSON;
 using Solmevio.Utils;
 using Solmevio.Utils.Extensions;

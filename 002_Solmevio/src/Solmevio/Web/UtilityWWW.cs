@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 
+using Solmevio.Gameplay;
 using Solmevio.Utils;
 using System.Text;
 using System.Security.Cryptography;

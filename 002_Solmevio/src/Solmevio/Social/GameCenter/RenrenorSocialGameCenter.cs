@@ -3,6 +3,7 @@ using UnityEngine;
 using System;
 using Solmevio.Trigger;
 using Solmevio.Utils.Attributes;
+using Solmevio.Comm.Network;
 using Solmevio.Patterns;
 using UnityEngine.SocialPlatforms;
 
