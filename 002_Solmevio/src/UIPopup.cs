@@ -117,7 +117,14 @@ public abstract class UIPopup : UIRenrenorPanel
 		{
 			return false;
 		}
-		return UIPopupManager.GetInstance().ClosePopup(this);
+		bool bClosed = UIPopupManager.GetInstance().ClosePopup(this);
+		// A hide that ends at once slept while the popup was still on the stack, so the queue
+		// is looked at again now that it is off.
+		if (bClosed && !IsAnimating() && !IsOpen())
+		{
+			UIPopupManager.GetInstance().OnPopupSleep();
+		}
+		return bClosed;
 	}
 	#endregion
 
