@@ -85,7 +85,7 @@ public class GameFrindDistancController
 				// kinda ugly but must be in front of the coins/powerups which are also its children
 				vPos.z -= 0.1f;		
 				
-				PlatformInteractionObject pObstacleGO = PlatformObjectManager.Spawn("AirFriendObstacle", vPos);
+				PlatformInteractionObject pObstacleGO = PlatformObjectManager.Spawn("AirFriendObstacle", vPos, null);
 				
 				
 				// If the spawned object is not a FriendObstacleBehaviour, no texture is set and

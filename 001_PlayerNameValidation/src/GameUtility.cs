@@ -16,6 +16,7 @@ using Solmevio.Social.GameCenter;
 using Solmevio.Trigger;
 using Solmevio.UI;
 using Solmevio.Utils;
+using Solmevio.Utils.Extensions;
 using Solmevio.Web;
 
 using Skill;

@@ -177,7 +177,7 @@ public class GameWebService : RenrenorGameWebServiceBase
         return CallWebServer(sRequestData, pCallback);;
 	}
 	
-	public string GetCollectableImageUrl(string collectable_id, bool portrait)
+	public string GetCollectableImageUrl(string collectable_id, bool portrait = false)
 	{
 		// The signature covers collectable_id followed by the player id with no separator, e.g.
 		// "abc" and 42 give "abc42". portrait is not part of the signed text.

@@ -17,3 +17,14 @@ namespace Solmevio.Patterns.Json { }
 namespace Solmevio.Persistence { }
 namespace Solmevio.UI.Button { }
 namespace Solmevio.Util { }
+namespace Solmevio.Wallet { }
+namespace Solmevio.Xml.Schema { }
+namespace QuataNoCommon { }
+namespace Solmevio.AudioSys { }
+namespace Solmevio.Componentes { }
+namespace Solmevio.Evaluation { }
+namespace Solmevio.Net { }
+namespace Solmevio.Notification { }
+namespace Solmevio.PlayerData { }
+namespace Solmevio.UI.List { }
+namespace Solmevio.CodeUtilities { }

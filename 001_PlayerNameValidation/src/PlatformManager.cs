@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
 using Solmevio.Spawnpool;
-using Platform;
+using static Platform;
 
 public class PlatformManager : Solmevio.Patterns.SingletonComponent<PlatformManager>
 {

@@ -225,7 +225,7 @@ public class PowerupData
                     // previous or default value instead of throwing.
                     PowerupNameEnum = (PowerUpName)Enum.Parse(typeof(PowerUpName),PowerupName,true);
                 } catch (Exception e) {
-                    Debug.LogError("Error on deserializing the Powerup. Value[" + PowerupName + "]. error: " + e);
+                    UnityEngine.Debug.LogError("Error on deserializing the Powerup. Value[" + PowerupName + "]. error: " + e);
                 }
 
             }
@@ -272,5 +272,6 @@ public class PowerupData
         Upgradable      = 0,
         Consumable      = 1,
         Permanent       = 2,
+        NONE            = -1,
     }
 }

@@ -6,6 +6,7 @@ using Solmevio.NotificationCenter;
 using Solmevio.RewardCenter;
 using Solmevio.Localization;
 using Solmevio.Social.Facebook;
+using Solmevio.Patterns;
 using Solmevio.Trigger;
 using Solmevio.Utils;
 

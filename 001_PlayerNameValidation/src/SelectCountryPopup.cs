@@ -6,6 +6,7 @@ using Stores;
 
 using Solmevio.Localization;
 using Solmevio.Trigger;
+using Solmevio.Utils;
 using Solmevio.Patterns;
 using CustomLoading;
 

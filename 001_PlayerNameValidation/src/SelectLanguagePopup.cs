@@ -3,6 +3,7 @@ using System.Collections.Generic;
 
 using Solmevio.Localization;
 using Solmevio.Trigger;
+using Solmevio.Utils;
 
 /// <summary>
 /// Language picker; a change is applied only after a yes/cancel prompt and is then saved.

@@ -163,20 +163,20 @@ public class ShopItemData : BaseXMLData, IComparable<ShopItemData>
 			// A reward object is always created, even when no reward JSON is present, so later
 			// null checks on it only guard an unread node.
 			m_pRewardData = new GameRewardData();
-            string sRewards = GetString((int)RewardType.Reward, null);
+            string sRewards = GetString(RewardType.Reward.ToString(), null);
 			m_pRewardData.FromJson(sRewards);
 
-			m_sSegmentTarget = GetString((int)RewardType.SegmentTarget, null);
+			m_sSegmentTarget = GetString(RewardType.SegmentTarget.ToString(), null);
 			
-			m_iLokakiIdName = GetInt((int)RewardType.LokakiName);
-			m_vLokakiIdDescription = GetIntArray((int)RewardType.LokakiDescription);
+			m_iLokakiIdName = GetInt(RewardType.LokakiName.ToString());
+			m_vLokakiIdDescription = GetIntArray(RewardType.LokakiDescription.ToString());
 			
-			m_sAdName = GetString((int)RewardType.AdName, null);
-			m_vViewData = GetStringArray((int)RewardType.ViewData, null);
+			m_sAdName = GetString(RewardType.AdName.ToString(), null);
+			m_vViewData = GetStringArray(RewardType.ViewData.ToString(), null);
 			
 			// These flags depend only on whether the node exists, not on its content.
-			m_bBestValue = HasNode((int)RewardType.BestValue);
-			m_bMostPopular = HasNode((int)RewardType.MostPopular);
+			m_bBestValue = HasNode(RewardType.BestValue.ToString());
+			m_bMostPopular = HasNode(RewardType.MostPopular.ToString());
 		}
 	}
 	#endregion

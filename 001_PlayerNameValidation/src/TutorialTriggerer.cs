@@ -179,6 +179,11 @@ public class TutorialTriggerer : SingletonComponent<TutorialTriggerer>
     protected TutorialTriggerData[] m_vTriggerData = null;
     protected List<WrappedTrigger> m_lActiveTriggers = null;
 
+    protected void Start()
+    {
+        InitTriggers(TutorialLoader.Load());
+    }
+
     protected void OnDestroy()
     {
         CancelTrigger();

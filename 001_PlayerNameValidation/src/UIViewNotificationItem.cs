@@ -4,7 +4,7 @@ using System;
 using Solmevio.Utils;
 using Solmevio.NotificationCenter;
 using Solmevio.Localization;
-using Solmevio.RenrenorEval;
+using Solmevio;
 using Solmevio.UI;
 using Solmevio.Trigger;
 

@@ -324,10 +324,10 @@ public class Wallet : SingletonComponent<Wallet>, IPlayerDataSave
     //-- OnAccountCreated --
     public void OnAccountCreated( RenrenorTriggerEvent eEvt )
     {
-        // Both balances are overwritten, not added to, with the same start value. No update events
+        // Both balances are overwritten, not added to, with their start values. No update events
         // are raised for this change.
         this.WalletData.SoftCurrency.Available = GameServerDefs.GetData().GetStartCoins();
-        this.WalletData.HardCurrency.Available = GameServerDefs.GetData().GetStartCoins();
+        this.WalletData.HardCurrency.Available = GameServerDefs.GetData().GetStartGems();
         this.WalletData.Save();
     }
 

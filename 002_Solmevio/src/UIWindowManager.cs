@@ -15,7 +15,8 @@ public class UIWindowManager : MonoBehaviour
 	{
 		None,
 		Forward,
-		Backward
+		Backward,
+		LEFT = Backward	// back through the history: the previous window slides in from the left
 	}
 
 	public const string LOCK_INPUT_KEY = "UIWindowManager.WindowAnimation";

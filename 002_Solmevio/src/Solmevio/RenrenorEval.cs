@@ -15,13 +15,21 @@ namespace Solmevio
 	{
 		/// <summary>
 		/// Flags are tested with bitwise AND, so values combine. SurpressErrors drops every
-		/// LogError report; TryCatch is not read in this class.
+		/// LogError report; TryCatch turns a thrown exception into a logged error and a null value.
+		/// ENUM evaluates a value that is a literal or an enum member ("Type.Member") and gives null,
+		/// silently, for text it cannot evaluate. NOT_FROM_XML: the command is the text as given.
+		/// LOG_ON_CALL logs the command before it runs; RUNTIME is a command from runtime data.
 		/// </summary>
 		public enum EVAL_OPTIONS
 		{
 			None             = 0,
 			SurpressErrors   = 2,
-			TryCatch         = 4
+			TryCatch         = 4,
+			ENUM             = 8 | SurpressErrors | TryCatch,
+			NOT_FROM_XML     = 16,
+			LOG_ON_CALL      = 32,
+			RUNTIME          = TryCatch,
+			IgnoreErrors     = SurpressErrors
 		}
 		
 		/// <summary>
@@ -143,7 +151,19 @@ namespace Solmevio
 			m_bDebug = false;
 			m_pEvalResult = null;
 			m_eOptions = eOptions;
-			return _Eval (sCommand);
+			if ((eOptions & EVAL_OPTIONS.LOG_ON_CALL) != 0)
+				UnityEngine.Debug.Log ("[RenrenorEval] " + sCommand);
+			if ((eOptions & EVAL_OPTIONS.TryCatch) == 0)
+				return _Eval (sCommand);
+			try
+			{
+				return _Eval (sCommand);
+			}
+			catch (Exception pException)
+			{
+				LogError (pException.Message, -1);
+				return null;
+			}
 		}
 		
 		public static object Eval(string sCommand)
