@@ -212,10 +212,9 @@ public class PlatformInteraction : MonoBehaviour
         {
             sPowerupName = "Powerup" + PowerUpName.BikerShield;
         }
-        else if (!GameManager.Player.PowerUpsController.ShouldSpawnPowerup(pCurrectPos))
+        else if (GameManager.Player.PowerUpsController.ShouldSpawnPowerup(pCurrectPos))
         {
             sPowerupName = GameManager.Player.PowerUpsController.GetSpawnPowerupName(pCurrectPos);
-            return;
         }
 
 		if (sPowerupName != null)

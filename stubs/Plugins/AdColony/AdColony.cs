@@ -49,6 +49,14 @@ public class AdColony : MonoBehaviour
 		return Play(zoneId, true);
 	}
 
+	internal static void Reset()
+	{
+		OnVideoFinished = null;
+		OnV4VCResult = null;
+		s_lZones.Clear();
+		s_bPlaying = false;
+	}
+
 	private static string Zone(string sZoneId)
 	{
 		if (string.IsNullOrEmpty(sZoneId))

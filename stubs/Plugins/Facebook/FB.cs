@@ -138,6 +138,14 @@ namespace Facebook.Unity
 			}
 		}
 
+		internal static void Reset()
+		{
+			IsInitialized = false;
+			s_pAccount = null;
+			s_pToken = null;
+			FacebookLocalGraph.Reset();
+		}
+
 		private static void RequireInit()
 		{
 			if (!IsInitialized)

@@ -174,6 +174,14 @@ namespace Facebook.Unity
 			return lTo.Count;
 		}
 
+		internal static void Reset()
+		{
+			s_lNextId = 1;
+			Requests.Clear();
+			Shares.Clear();
+			Invites.Clear();
+		}
+
 		internal static FacebookResult Error(string sMessage, string sType, int iCode)
 		{
 			Dictionary<string, object> dError = new Dictionary<string, object> { { "message", sMessage }, { "type", sType }, { "code", iCode } };

@@ -21,6 +21,13 @@ namespace FyberPlugin
 			get { return s_pSettings; }
 		}
 
+		internal static void Reset()
+		{
+			s_pSettings = null;
+			FyberLogger.EnableLogging(false);
+			FyberCallback.Reset();
+		}
+
 		public static Fyber With(string appId)
 		{
 			return new Fyber(appId);

@@ -11,6 +11,15 @@ namespace FyberPlugin
 		public static event Action<RequestError> RequestFail;
 		public static event Action<string> NativeError;
 
+		internal static void Reset()
+		{
+			AdAvailable = null;
+			AdNotAvailable = null;
+			AdFinished = null;
+			RequestFail = null;
+			NativeError = null;
+		}
+
 		internal static void OnAdAvailable(Ad pAd)
 		{
 			if (AdAvailable != null)

@@ -32,6 +32,13 @@ namespace GameAnalyticsSDK
 			}
 		}
 
+		internal static void Reset()
+		{
+			s_pInstance = null;
+			s_pSettings = null;
+			SentEvents.Clear();
+		}
+
 		private void Awake()
 		{
 			if (s_pInstance == null)

@@ -137,6 +137,12 @@ namespace GooglePlayGames
 			Debug.Log("Google Play Games: ShowLeaderboardUI " + leaderboardId + " (" + vScores.Length + " scores, best " + lBest + ")");
 		}
 
+		internal static void Reset()
+		{
+			s_pInstance = null;
+			DebugLogEnabled = false;
+		}
+
 		internal static void Log(string sMessage)
 		{
 			if (DebugLogEnabled)

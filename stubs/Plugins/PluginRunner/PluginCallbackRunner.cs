@@ -26,6 +26,12 @@ namespace PluginStandIns
 			s_pInstance.m_lCalls.Add(new KeyValuePair<float, Action>(Time.unscaledTime + fSeconds, pAction));
 		}
 
+		internal static void Reset()
+		{
+			if (s_pInstance != null)
+				s_pInstance.m_lCalls.Clear();
+		}
+
 		private void Update()
 		{
 			// The due answers are taken out first, so an answer queued by another runs on a later frame.
