@@ -28,3 +28,5 @@ namespace Solmevio.Notification { }
 namespace Solmevio.PlayerData { }
 namespace Solmevio.UI.List { }
 namespace Solmevio.CodeUtilities { }
+namespace Solmevio.Audio { }
+namespace Solmevio.Core.P1 { }
