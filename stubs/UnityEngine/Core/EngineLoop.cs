@@ -39,6 +39,22 @@ namespace UnityEngine
 
 		internal static void Clear()
 		{
+			// Live roots are destroyed with their OnDisable/OnDestroy, so the statics they keep
+			// (managers, root lists, pools) let go of them.
+			foreach (GameObject pObject in s_lGameObjects.ToArray())
+			{
+				if (Object.IsAlive(pObject) && pObject.m_pTransform.m_pParent == null)
+				{
+					try
+					{
+						DestroyNow(pObject, true);
+					}
+					catch (Exception pException)
+					{
+						Debug.LogException(pException);
+					}
+				}
+			}
 			foreach (GameObject pObject in s_lGameObjects)
 			{
 				foreach (Component pComponent in pObject.m_lComponents)
