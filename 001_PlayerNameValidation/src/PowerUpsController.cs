@@ -236,14 +236,14 @@ public class PowerUpsController : MonoBehaviour
     /// <summary>
     /// Activates with the given value and time, bypassing the consume check and the stock count.
     /// </summary>
-    public void UseCheatedPowerup(PowerUpName ePowerName, float fValue, float fTime)
+    public void UseCheatedPowerup(PowerUpName ePowerName, float multiplier = 0f, float duration = 0f)
         {
             PowerupData.PowerupXmlReader.ItemLevel pItemLevel = SingletonClass<PowerupDataManager>.GetInstance().GetCurrentItemLevel(ePowerName);
             PowerUpBehaviour pPowerup = GetPowerup(ePowerName);
 
             if (pPowerup)
             {
-                pPowerup.Activate(fValue, fTime);
+                pPowerup.Activate(multiplier, duration);
 
                 if (OnStartPowerup != null)
                 {

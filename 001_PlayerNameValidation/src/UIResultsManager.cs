@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Collections;
 using System.Linq;
 using UnityEngine;
+using Social = SocialShare;
 
 public class UIResultsManager : MonoBehaviour
 {

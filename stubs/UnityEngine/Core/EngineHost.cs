@@ -8,6 +8,7 @@
 //   RegisterResource, CreatePrefab     objects Resources.Load finds by path, and prefabs kept out of scenes;
 //   ResourceFolders                    folders searched for Resources data files;
 //   PersistentDataPath                 Application.persistentDataPath;
+//   PendingWebRequests                 WWW requests not answered yet (a host lets real time pass meanwhile);
 //   Quit, IsQuitting, SendApplicationPause/Focus   the application's messages;
 //   Reset                              back to a blank engine (for tests).
 using System;
@@ -30,6 +31,11 @@ namespace UnityEngine
 		public static readonly List<string> ResourceFolders = new List<string> { Path.Combine(Directory.GetCurrentDirectory(), "Resources") };
 
 		public static string PersistentDataPath { get; set; } = Path.Combine(Directory.GetCurrentDirectory(), "PersistentData");
+
+		public static int PendingWebRequests
+		{
+			get { return WWW.s_iPending; }
+		}
 
 		// Set by Application.Quit (the host ends its loop); OnApplicationQuit is sent at the end of that frame.
 		public static bool IsQuitting { get; private set; }

@@ -19,6 +19,8 @@ namespace UnityEngine
 	public class WWW : CustomYieldInstruction, IDisposable
 	{
 		private static readonly HttpClient s_pClient = new HttpClient(new SocketsHttpHandler { AutomaticDecompression = DecompressionMethods.All });
+		// Requests not answered yet (EngineHost.PendingWebRequests).
+		internal static int s_iPending;
 
 		private readonly CancellationTokenSource m_pCancel = new CancellationTokenSource();
 		private volatile bool m_bDone;
@@ -44,6 +46,7 @@ namespace UnityEngine
 		{
 			this.url = url;
 			Dictionary<string, string> pHeaders = headers != null ? new Dictionary<string, string>(headers) : new Dictionary<string, string>();
+			Interlocked.Increment(ref s_iPending);
 			Task.Run(() => Run(url, postData, pHeaders));
 		}
 
@@ -163,6 +166,7 @@ namespace UnityEngine
 			finally
 			{
 				m_bDone = true;
+				Interlocked.Decrement(ref s_iPending);
 			}
 		}
 
