@@ -1,7 +1,7 @@
 // Stand-in for the Unity service: the local player of the stand-in social platform. It starts signed out;
 // Authenticate signs in the local account kept in its own plain settings file, LocalSocialAccount.txt
 // under Application.persistentDataPath ("id=..." and "userName=..." lines), creating one with a new id
-// when there is none.
+// when there is none. A new account has no user name until one is written into that file.
 using System;
 using System.IO;
 
@@ -37,7 +37,7 @@ namespace UnityEngine.SocialPlatforms.Impl
 				if (string.IsNullOrEmpty(sId))
 				{
 					sId = Guid.NewGuid().ToString("N").Substring(0, 16);
-					sName = string.IsNullOrEmpty(sName) ? "Player" + sId.Substring(0, 4) : sName;
+					sName = sName ?? string.Empty;
 					Directory.CreateDirectory(Path.GetDirectoryName(sPath));
 					File.WriteAllText(sPath, ID_KEY + sId + "\n" + NAME_KEY + sName + "\n");
 				}

@@ -1,0 +1,210 @@
+// The Host's screen as text: the open window, popups and frames, each with the text of its active
+// labels that show something (named by the panel's serialized field that points at the label, else
+// by the object's name), its progress bars, text inputs and buttons, and the public OnClick methods
+// that can be tapped.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+
+public static class ScreenPrinter
+{
+	private const BindingFlags FIELD_FLAGS = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+
+	/// <summary>
+	/// The open panels, top first: popups (last opened on top), frames, then the window.
+	/// </summary>
+	public static List<UIRenrenorPanel> GetOpenPanels()
+	{
+		List<UIRenrenorPanel> lPanels = new List<UIRenrenorPanel>();
+		if (UIPopupManager.HasInstance())
+		{
+			IList<UIPopup> lPopups = UIPopupManager.GetInstance().GetOpenPopups();
+			for (int i = lPopups.Count - 1; i >= 0; i--)
+			{
+				if (lPopups[i] != null)
+				{
+					lPanels.Add(lPopups[i]);
+				}
+			}
+		}
+		foreach (UIFrame pFrame in UIFrameManager.GetAllFrames())
+		{
+			if (pFrame.IsOpen())
+			{
+				lPanels.Add(pFrame);
+			}
+		}
+		UIWindow pWindow = UIWindowManager.GetCurrentWindow();
+		if (pWindow != null && pWindow.IsOpen())
+		{
+			lPanels.Add(pWindow);
+		}
+		return lPanels;
+	}
+
+	public static string Print()
+	{
+		StringBuilder pText = new StringBuilder();
+		pText.AppendFormat("-- frame {0}, {1:0.00}s --", Time.frameCount, Time.time).AppendLine();
+		List<UIRenrenorPanel> lPanels = GetOpenPanels();
+		if (lPanels.Count == 0)
+		{
+			pText.AppendLine("(no window, popup or frame open)");
+		}
+		foreach (UIRenrenorPanel pPanel in lPanels)
+		{
+			PrintPanel(pPanel, pText);
+		}
+		if (UIRenrenorCamera.HasInstance() && UIRenrenorCamera.GetInstance().IsInputLocked())
+		{
+			pText.AppendLine("(input locked)");
+		}
+		return pText.ToString();
+	}
+
+	private static void PrintPanel(UIRenrenorPanel pPanel, StringBuilder pText)
+	{
+		string sKind = pPanel is UIPopup ? "popup" : (pPanel is UIFrame ? "frame" : "window");
+		pText.AppendFormat("{0} {1}{2}", sKind, pPanel.GetType().Name, pPanel.IsAnimating() ? " (animating)" : "").AppendLine();
+
+		Dictionary<Component, string> dNames = SerializedReferences(pPanel);
+		Dictionary<Component, MonoBehaviour> dItems = ItemLabels(pPanel, dNames);
+		List<MonoBehaviour> lItems = new List<MonoBehaviour>();
+		Dictionary<MonoBehaviour, List<string>> dItemTexts = new Dictionary<MonoBehaviour, List<string>>();
+		foreach (UILabel pLabel in pPanel.GetComponentsInChildren<UILabel>(false))
+		{
+			if (!pLabel.enabled || string.IsNullOrEmpty(pLabel.text) || IsInsideInput(pLabel, pPanel))
+			{
+				continue;
+			}
+			MonoBehaviour pItem;
+			if (dItems.TryGetValue(pLabel, out pItem))
+			{
+				if (!dItemTexts.ContainsKey(pItem))
+				{
+					lItems.Add(pItem);
+					dItemTexts.Add(pItem, new List<string>());
+				}
+				dItemTexts[pItem].Add(OneLine(pLabel.text));
+				continue;
+			}
+			pText.AppendFormat("  {0}: {1}", NameOf(pLabel, dNames), OneLine(pLabel.text)).AppendLine();
+		}
+		// A list item (a view of its own that holds the labels) on one line.
+		foreach (MonoBehaviour pItem in lItems)
+		{
+			pText.AppendFormat("  item {0}: {1}", pItem.GetType().Name, string.Join(" | ", dItemTexts[pItem])).AppendLine();
+		}
+
+		foreach (UIProgressBar pBar in pPanel.GetComponentsInChildren<UIProgressBar>(false))
+		{
+			pText.AppendFormat(CultureInfo.InvariantCulture, "  {0}: {1:0}%", NameOf(pBar, dNames), pBar.value * 100f).AppendLine();
+		}
+
+		foreach (UIInput pInput in pPanel.GetComponentsInChildren<UIInput>(false))
+		{
+			pText.AppendFormat("  input {0}: \"{1}\"", NameOf(pInput, dNames), OneLine(pInput.value)).AppendLine();
+		}
+
+		List<string> lButtons = new List<string>();
+		foreach (UIButton pButton in pPanel.GetComponentsInChildren<UIButton>(false))
+		{
+			if (dNames.ContainsKey(pButton))
+			{
+				lButtons.Add(dNames[pButton] + (pButton.isEnabled ? "" : " (disabled)"));
+			}
+		}
+		if (lButtons.Count > 0)
+		{
+			pText.Append("  buttons: ").AppendLine(string.Join(", ", lButtons));
+		}
+
+		List<string> lTaps = GetTapMethods(pPanel.GetType())
+			.Select(m => m.GetParameters().Length == 1 && !m.GetParameters()[0].IsOptional ? m.Name + " <" + m.GetParameters()[0].ParameterType.Name + ">" : m.Name)
+			.ToList();
+		if (lTaps.Count > 0)
+		{
+			pText.Append("  tap: ").AppendLine(string.Join(", ", lTaps));
+		}
+	}
+
+	/// <summary>
+	/// The public OnClick methods a button of the panel could be wired to (at most one argument).
+	/// </summary>
+	public static IEnumerable<MethodInfo> GetTapMethods(Type pType)
+	{
+		return pType.GetMethods(BindingFlags.Instance | BindingFlags.Public)
+			.Where(m => m.Name.StartsWith("OnClick", StringComparison.Ordinal) && m.GetParameters().Count(p => !p.IsOptional) <= 1)
+			.GroupBy(m => m.Name).Select(g => g.First())
+			.OrderBy(m => m.Name, StringComparer.Ordinal);
+	}
+
+	/// <summary>
+	/// The components the panel's own serialized fields point at, by field name.
+	/// </summary>
+	public static Dictionary<Component, string> SerializedReferences(Component pOwner)
+	{
+		Dictionary<Component, string> dNames = new Dictionary<Component, string>();
+		for (Type pType = pOwner.GetType(); pType != null && pType != typeof(MonoBehaviour); pType = pType.BaseType)
+		{
+			foreach (FieldInfo pField in pType.GetFields(FIELD_FLAGS))
+			{
+				if (!pField.IsPublic && pField.GetCustomAttribute<SerializeField>() == null)
+				{
+					continue;
+				}
+				Component pValue = pField.GetValue(pOwner) as Component;
+				if (pValue != null && !dNames.ContainsKey(pValue))
+				{
+					dNames.Add(pValue, pField.Name);
+				}
+			}
+		}
+		return dNames;
+	}
+
+	/// <summary>
+	/// The labels that scripts under the panel, other than the panel, point at: the views of list
+	/// items. The panel's own references are left out.
+	/// </summary>
+	private static Dictionary<Component, MonoBehaviour> ItemLabels(UIRenrenorPanel pPanel, Dictionary<Component, string> dPanelNames)
+	{
+		Dictionary<Component, MonoBehaviour> dItems = new Dictionary<Component, MonoBehaviour>();
+		foreach (MonoBehaviour pOwner in pPanel.GetComponentsInChildren<MonoBehaviour>(false))
+		{
+			if (pOwner == pPanel || pOwner is UIWidget || dPanelNames.ContainsKey(pOwner))
+			{
+				continue;
+			}
+			foreach (Component pReference in SerializedReferences(pOwner).Keys)
+			{
+				if (pReference is UILabel && !dPanelNames.ContainsKey(pReference) && !dItems.ContainsKey(pReference))
+				{
+					dItems.Add(pReference, pOwner);
+				}
+			}
+		}
+		return dItems;
+	}
+
+	private static bool IsInsideInput(UILabel pLabel, Component pPanel)
+	{
+		UIInput pInput = pLabel.GetComponentInParent<UIInput>();
+		return pInput != null && pInput.label == pLabel;
+	}
+
+	private static string NameOf(Component pComponent, Dictionary<Component, string> dNames)
+	{
+		string sName;
+		return dNames.TryGetValue(pComponent, out sName) ? sName : pComponent.name;
+	}
+
+	private static string OneLine(string sText)
+	{
+		return (sText ?? "").Replace("\r", "").Replace("\n", " / ");
+	}
+}
