@@ -841,6 +841,9 @@ public abstract class GameUtility
       {
         int iPrice = pLevelBuy.ObsPrice;
 
+        // The shortfall is taken before the conversion and the purchase change the wallet.
+        int iNeed = iPrice - Wallet.CurrentSoftCurrency;
+        int iNeedHC = GameUtility.CalcSoftToHardCurrency(iNeed);
         GameUtility.ShowHardCurrencyConversion(iPrice, delegate (bool bNeedToConvert)
         {
           // Buy using softcurrency and convert if need
@@ -850,8 +853,6 @@ public abstract class GameUtility
             {
               // Send Analytics
               // For scenario in where hard is converted to soft in order to buy an item
-              int iNeed = iPrice - Wallet.CurrentSoftCurrency;
-              int iNeedHC = GameUtility.CalcSoftToHardCurrency(iNeed);
 
               RenrenorTriggerManager.TriggerEvent(AnalyticsEvents.ConvertedHardCurrencytoSoftCurrency, iNeedHC, iNeed, pPowerup);
             }

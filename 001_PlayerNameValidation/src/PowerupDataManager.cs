@@ -175,6 +175,7 @@ public class PowerupDataManager : SingletonClass<PowerupDataManager>, IPlayerDat
 
 		RenrenorTriggerManager.AddEvent( GAME_TRIGGER.OnDataDownloadFinish, OnFileDownloaded);
 		RenrenorTriggerManager.AddEvent( GAME_TRIGGER.OnPowerupDataAddLevel, OnPowerupDataAddLevel);
+		RenrenorTriggerManager.AddEvent( GAME_TRIGGER.OnPowerupDataAddAmount, OnPowerupDataAddLevel);
 	}
 
 	// Methods ////////////////////////////////////////////////////////////////////

@@ -126,11 +126,11 @@ public class RenrenorGooglePlayGames : MonoBehaviour, IRenrenorSocialGameCenter 
                 double dPercent = 100;
 
                 if (pGPGAchievement.CurrentSteps > 0 && pGPGAchievement.TotalSteps > 0) {
-                    dPercent = (pGPGAchievement.TotalSteps/pGPGAchievement.CurrentSteps);
+                    dPercent = pGPGAchievement.CurrentSteps * 100.0 / pGPGAchievement.TotalSteps;
                 }
 
                 RenrenorAchievementData pAchievementData = new RenrenorAchievementData(this, pGPGAchievement.IsUnlocked,
-                    pGPGAchievement.IsRevealed, pGPGAchievement.Id, DateTime.Now, dPercent);
+                    !pGPGAchievement.IsRevealed, pGPGAchievement.Id, DateTime.Now, dPercent);
                 
                 m_pAchievementList.Add(pAchievementData);
 

@@ -1,13 +1,9 @@
 // Stand-in for the EZ GUI plug-in: animates the Value of an IFloatValue (the project's interface),
-// e.g. Time.timeScale through a small adapter. By adds dest to the value it has when the delay
-// ends; To and FromTo run from begin to dest.
+// e.g. Time.timeScale through a small adapter (modes as in EZValueAnimation).
 using UnityEngine;
 
-public class AnimateFloatValue : EZAnimation
+public class AnimateFloatValue : EZValueAnimation<float>
 {
-	protected float start;
-	protected float delta;
-	protected float end;
 	protected IFloatValue subject;
 
 	public AnimateFloatValue()
@@ -26,43 +22,41 @@ public class AnimateFloatValue : EZAnimation
 		subject = null;
 	}
 
-	public override void _end()
+	protected override bool HasSubject
 	{
-		if (subject != null)
-		{
-			subject.Value = end;
-		}
-		base._end();
+		get { return subject != null; }
 	}
 
-	protected override void LoopReset()
+	protected override float SubjectValue
 	{
-		if (Mode == ANIM_MODE.By && !restartOnRepeat)
-		{
-			start = end;
-			end = start + delta;
-		}
+		get { return subject.Value; }
+		set { subject.Value = value; }
 	}
 
-	protected override void WaitDone()
+	protected override float Add(float a, float b)
 	{
-		base.WaitDone();
-		if (Mode == ANIM_MODE.By && subject != null)
-		{
-			start = subject.Value;
-			end = start + delta;
-		}
+		return a + b;
+	}
+
+	protected override float Subtract(float a, float b)
+	{
+		return a - b;
+	}
+
+	protected override float Ease(float begin, float change)
+	{
+		return interpolator(timeElapsed, begin, change, interval);
 	}
 
 	protected override void DoAnim()
 	{
 		// A destroyed Unity object behind the interface ends the animation too.
-		if (subject == null || subject.Equals(null))
+		if (subject != null && subject.Equals(null))
 		{
 			_stop();
 			return;
 		}
-		subject.Value = interpolator(timeElapsed, start, delta, interval);
+		base.DoAnim();
 	}
 
 	public static AnimateFloatValue Do(IFloatValue sub, ANIM_MODE mode, float begin, float dest, Interpolator interp, float dur, float delay, CompletionDelegate startDel, CompletionDelegate del)
@@ -72,30 +66,9 @@ public class AnimateFloatValue : EZAnimation
 		return anim;
 	}
 
-	// Transitions (AnimParams) drive only fades in this project.
-	public override bool Start(GameObject sub, AnimParams parms)
-	{
-		Debug.LogError("AnimateFloatValue is not started from AnimParams", sub);
-		return false;
-	}
-
 	public void Start(IFloatValue sub, ANIM_MODE mode, float begin, float dest, Interpolator interp, float dur, float delay, CompletionDelegate startDel, CompletionDelegate del)
 	{
 		subject = sub;
-		m_mode = mode;
-		start = begin;
-		delta = mode == ANIM_MODE.By ? dest : dest - start;
-		end = start + delta;
-		interpolator = interp;
-		duration = dur;
-		m_wait = delay;
-		startDelegate = startDel;
-		completedDelegate = del;
-		StartCommon();
-		if (mode == ANIM_MODE.FromTo && delay == 0f)
-		{
-			subject.Value = start;
-		}
-		EZAnimator.instance.AddAnimation(this);
+		StartValue(mode, begin, dest, interp, dur, delay, startDel, del);
 	}
 }

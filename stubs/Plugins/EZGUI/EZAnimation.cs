@@ -88,7 +88,6 @@ public abstract class EZAnimation
 	}
 
 	public abstract object GetSubject();
-	public abstract bool Start(GameObject sub, AnimParams parms);
 	protected abstract void DoAnim();
 	protected abstract void LoopReset();
 
@@ -106,6 +105,13 @@ public abstract class EZAnimation
 		// A component names the same subject as its GameObject.
 		Component pComponent = other as Component;
 		return pComponent != null && System.Object.ReferenceEquals(subject, pComponent.gameObject);
+	}
+
+	// Transitions (AnimParams) drive only fades in this project; the other animations refuse them.
+	public virtual bool Start(GameObject sub, AnimParams parms)
+	{
+		Debug.LogError(GetType().Name + " is not started from AnimParams", sub);
+		return false;
 	}
 
 	// Called once the delay has run out, right before the first eased frame.
@@ -145,6 +151,17 @@ public abstract class EZAnimation
 		{
 			interpolator = linear;
 		}
+	}
+
+	// Sets the easing, duration (negative: loops), delay and delegates, then StartCommon().
+	protected void StartCommon(Interpolator interp, float dur, float delay, CompletionDelegate startDel, CompletionDelegate del)
+	{
+		interpolator = interp;
+		duration = dur;
+		m_wait = delay;
+		startDelegate = startDel;
+		completedDelegate = del;
+		StartCommon();
 	}
 
 	// Jumps to the end value and finishes, calling the completion delegate.

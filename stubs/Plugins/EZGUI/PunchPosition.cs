@@ -77,13 +77,6 @@ public class PunchPosition : EZAnimation
 		return anim;
 	}
 
-	// Transitions (AnimParams) drive only fades in this project.
-	public override bool Start(GameObject sub, AnimParams parms)
-	{
-		Debug.LogError("PunchPosition is not started from AnimParams", sub);
-		return false;
-	}
-
 	public void Start(GameObject sub, Vector3 mag, float dur, float delay)
 	{
 		subject = sub;
@@ -91,10 +84,7 @@ public class PunchPosition : EZAnimation
 		m_mode = ANIM_MODE.By;
 		start = subTrans.localPosition;
 		magnitude = mag;
-		interpolator = linear;
-		duration = dur;
-		m_wait = delay;
-		StartCommon();
+		StartCommon(linear, dur, delay, null, null);
 		EZAnimator.instance.AddAnimation(this);
 	}
 }
