@@ -177,6 +177,17 @@ public class PlatformProbabilitySelector : PlatformSelector
         return GetCurrentPlatform(false, FloorManager.CurrentFloor, null);
     }
 
+    public override PlatformPosition NextPlatform(PlatformPosition platform, out Vector3 position, out Platform.Position pos, PlatformManager pManager)
+    {
+        // The next platform begins the level's platform distance after the end of the last one, at its height.
+        PlatformPosition pNext = GetCurrentPlatform(pManager.m_bModHasChanged, FloorManager.CurrentFloor, platform);
+        Vector3 vEnd = platform.WorldEnd();
+        Vector2 vGap = FarByXml(vEnd);
+        pos = Platform.Position.Far;
+        position = new Vector3(vEnd.x + vGap.x, vGap.y, vEnd.z) - (pNext != null ? pNext.begin.localPosition : Vector3.zero);
+        return pNext;
+    }
+
     Vector2 FarByXml(Vector2 initialPosition)
     {
         return new Vector2(LevelManager.Instance.GetPlatformDistance(), initialPosition.y);

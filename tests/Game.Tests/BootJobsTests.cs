@@ -1,94 +1,212 @@
 using System;
+using System.Diagnostics;
 using System.IO;
-using System.Reflection;
-using PluginStandIns;
-using UnityEngine;
+using System.Linq;
+using System.Text.Json;
+using System.Xml.Linq;
 using Xunit;
 
-public class BootJobsTests : EngineTest
+// The start's jobs as a player does them: the Host program itself (`Host --data DIR`, as the README
+// runs it), one process per start, the commands typed on its input; what it printed on the screen
+// and what the device and the server stand-in saved are read back. A process per start is what
+// makes a second start a new start: the game keeps much of its state in statics.
+public class BootJobsTests : IDisposable
 {
-	private GameServer.WebServer m_pServer;
-	private StringWriter m_pOut;
-	private CommandInterpreter m_pDevice;
+	private const string LOGIN_WINDOW_MISSING = "The Host's RenrenorDirect has no RenrenorFacebook child: Facebook is first made in CreateAccountNode and not ready yet, so the login window never opens.";
+	private const string DOWNLOAD_SWITCH_MISSING = "The Host has no switch that puts a \"GameDataDownloader\" object in the boot scene (here: --download).";
 
-	public override void Dispose()
-	{
-		Quit();
-		base.Dispose();
-		ResetGameStatics();
-		PluginServices.Reset();
-	}
+	// CountriesConfig's id of Brazil.
+	private const int BRAZIL = 4;
 
-	private static void ResetGameStatics()
-	{
-		GameDataDownloader.Clear();
-		typeof(GameDataDownloader).GetField("m_bIsDownloadFromServer", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-		GameDataReaderUtility.ClearCache();
-		PlayerDataManager.ClearInstance();
-		GenericPopup.Clear();
-	}
+	// The prompts of a new device's start: the name, then the country; and the settings popup,
+	// which shows the player's name.
+	private const string NAME = "type SelectNamePopup.m_inputName Runner\ntap SelectNamePopup.OnClickConfirm\nwait 1s\nscreen\n" +
+		"tap GenericPopup.m_buttonConfirm\nwait 1s\ntap GenericPopup.m_buttonConfirm\nwait 2s\nscreen\n";
+	private const string COUNTRY = "tap SelectCountryPopup.OnClickCountryOption Brazil\ntap SelectCountryPopup.OnClickConfirm\nwait 1s\nscreen\n" +
+		"tap GenericPopup.m_buttonConfirm\nwait 2s\n";
+	private const string SETTINGS = "tap MainMenuWindow.OnClickSettings\nwait 1s\nscreen\nquit\n";
+	private const string FIRST_START = "wait 1s\nscreen\nwait 2s\nscreen\nwait 7s\nscreen\n" + NAME + COUNTRY + SETTINGS;
+	private const string NEXT_START = "wait 10s\nscreen\n" + SETTINGS;
 
-	private void Start()
-	{
-		Quit();
-		EngineHost.Reset();
-		ResetGameStatics();
-		PluginServices.Reset();
-		m_pServer = GameScenes.Setup(m_sDataPath);
-		GameScenes.LoadBoot();
-		CommandInterpreter.RunFrame();
-		m_pOut = new StringWriter();
-		m_pDevice = new CommandInterpreter(m_pOut);
-	}
+	private readonly string m_sRoot = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "boot-jobs-" + Guid.NewGuid().ToString("N"))).FullName;
 
-	private void Quit()
+	public void Dispose()
 	{
-		if (m_pServer != null)
+		try
 		{
-			if (!EngineHost.IsQuitting)
-			{
-				m_pDevice.Execute("quit");
-			}
-			m_pServer.Stop();
-			m_pServer = null;
+			Directory.Delete(m_sRoot, true);
+		}
+		catch (IOException)
+		{
 		}
 	}
 
-	private string Run(string sScript)
+	#region Helpers
+
+	private string Device(string sName)
 	{
-		m_pOut.GetStringBuilder().Clear();
-		foreach (string sLine in sScript.Split('\n'))
+		return Path.Combine(m_sRoot, sName);
+	}
+
+	// One start of the Host on that device's data folder; the screens it printed, in order. Every
+	// command must have been carried out (a refused one prints "! ...").
+	private string[] Play(string sDevice, string sScript, params string[] vArgs)
+	{
+		ProcessStartInfo pStart = new ProcessStartInfo(Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet")
 		{
-			m_pOut.WriteLine("> " + sLine);
-			m_pDevice.Execute(sLine);
+			RedirectStandardInput = true,
+			RedirectStandardOutput = true,
+			UseShellExecute = false,
+			WorkingDirectory = AppContext.BaseDirectory,
+		};
+		foreach (string sArg in new[] { Path.Combine(AppContext.BaseDirectory, "Host.dll"), "--data", Device(sDevice), "--log", Device(sDevice) + ".log" }.Concat(vArgs))
+		{
+			pStart.ArgumentList.Add(sArg);
 		}
-		return m_pOut.ToString();
+		using Process pHost = Process.Start(pStart);
+		pHost.StandardInput.Write(sScript);
+		pHost.StandardInput.Close();
+		string sOutput = pHost.StandardOutput.ReadToEnd();
+		Assert.True(pHost.WaitForExit(60000));
+		Assert.Equal(0, pHost.ExitCode);
+		Assert.DoesNotContain("\n! ", sOutput);
+		return sOutput.Split("-- frame ").Skip(1).ToArray();
+	}
+
+	// The topmost open panel of a printed screen ("popup X", "window X").
+	private static string Top(string sScreen)
+	{
+		return string.Join(" ", sScreen.Split('\n')[1].Split(' ').Take(2));
+	}
+
+	// The country names of the list items on a printed screen.
+	private static string[] Countries(string sScreen)
+	{
+		const string ITEM = "  item UIViewCountryData: ";
+		return sScreen.Split('\n').Where(s => s.StartsWith(ITEM, StringComparison.Ordinal)).Select(s => s.Substring(ITEM.Length).Split(" | ")[0]).ToArray();
+	}
+
+	private XElement Profile(string sDevice)
+	{
+		return XDocument.Load(Path.Combine(Device(sDevice), "RenrenorProfileData.xml")).Root;
+	}
+
+	private JsonElement ServerPlayers(string sDevice)
+	{
+		using JsonDocument pState = JsonDocument.Parse(File.ReadAllText(Path.Combine(Device(sDevice), "server", "state.json")));
+		return pState.RootElement.GetProperty("Players").Clone();
+	}
+
+	#endregion
+	#region Jobs
+
+	[Fact]
+	public void FirstStartAsksNameAndCountryThenOpensTheMainMenuAndSavesOnDeviceAndServer()
+	{
+		string[] vScreens = Play("A", FIRST_START);
+
+		Assert.Equal("window SplashScreenWindow", Top(vScreens[0]));
+		Assert.Equal("window LoadingScreenWindow", Top(vScreens[1]));
+		Assert.Contains("m_labelLoading: Loading", vScreens[1]);
+		// The device account the server stand-in made has a guest name until the player picks one.
+		Assert.Equal("popup SelectNamePopup", Top(vScreens[2]));
+		Assert.Contains("input m_inputName: \"Guest ", vScreens[2]);
+		Assert.Contains("m_labelDescription: Do you want to be called Runner?", vScreens[3]);
+		Assert.Equal("popup SelectCountryPopup", Top(vScreens[4]));
+		Assert.Contains("m_labelDescription: Your region is now Brazil.", vScreens[5]);
+		Assert.Equal("popup SettingsPopup", Top(vScreens[6]));
+		Assert.Contains("window MainMenuWindow", vScreens[6]);
+		Assert.Contains("m_labelPlayerName: Runner", vScreens[6]);
+
+		XElement pProfile = Profile("A");
+		int iId = (int)pProfile.Element("PlayerId");
+		Assert.True(iId > 0);
+		Assert.Equal("Runner", (string)pProfile.Element("Name"));
+		Assert.Equal(BRAZIL, (int)pProfile.Element("CountryId"));
+		JsonElement pPlayer = Assert.Single(ServerPlayers("A").EnumerateObject()).Value;
+		Assert.Equal(iId, pPlayer.GetProperty("Id").GetInt32());
+		Assert.Equal("Runner", pPlayer.GetProperty("Name").GetString());
+		Assert.Equal(BRAZIL, pPlayer.GetProperty("CountryId").GetInt32());
+		Assert.Contains("\"Name\":\"Runner\"", pPlayer.GetProperty("Progress").GetString());
 	}
 
 	[Fact]
-	public void Explore()
+	public void SecondStartGoesStraightToTheMainMenuWithTheSavedNameAndCountry()
 	{
-		StreamWriter pErr = new StreamWriter("/tmp/h27/explore-err.txt") { AutoFlush = true };
-		Console.SetError(pErr);
-		Start();
-		string s = "";
-		for (int i = 0; i < 10; i++)
-		{
-			s += Run("wait 1s\nscreen");
-		}
-		s += Run("type SelectNamePopup.m_inputName Runner\ntap SelectNamePopup.OnClickConfirm\nwait 1s\ntap GenericPopup.m_buttonConfirm\nwait 1s\ntap GenericPopup.m_buttonConfirm\nwait 2s\ntap SelectCountryPopup.OnClickCountryOption Brazil\ntap SelectCountryPopup.OnClickConfirm\nwait 1s\ntap GenericPopup.m_buttonConfirm\nwait 2s\nscreen");
-		Console.Error.WriteLine("=== SECOND START");
-		Start();
-		CommandInterpreter.RunFrames(5);
-		foreach (UnityEngine.Object o in UnityEngine.Object.FindObjectsOfType(typeof(MonoBehaviour)))
-		{
-			Console.Error.WriteLine("obj " + o.name + " " + o.GetType().Name + " active=" + ((MonoBehaviour)o).gameObject.activeInHierarchy + " en=" + ((MonoBehaviour)o).enabled);
-		}
-		for (int i = 0; i < 10; i++)
-		{
-			s += Run("wait 1s\nscreen");
-		}
-		s += Run("tap MainMenuWindow.OnClickSettings\nwait 1s\nscreen");
-		File.WriteAllText("/tmp/h27/explore.txt", s);
+		Play("A", FIRST_START);
+		int iId = (int)Profile("A").Element("PlayerId");
+
+		string[] vScreens = Play("A", NEXT_START);
+
+		// No prompt: the country prompt comes only while no country is saved.
+		Assert.Equal("window MainMenuWindow", Top(vScreens[0]));
+		Assert.Contains("m_labelPlayerName: Runner", vScreens[1]);
+		XElement pProfile = Profile("A");
+		Assert.Equal(iId, (int)pProfile.Element("PlayerId"));
+		Assert.Equal(BRAZIL, (int)pProfile.Element("CountryId"));
+		Assert.Single(ServerPlayers("A").EnumerateObject());
 	}
+
+	[Fact]
+	public void TheCountrySearchShowsTheMatchingCountriesAndTheChoiceIsSaved()
+	{
+		// What the search input's submit calls (the Host's input has no onSubmit wired to it).
+		string[] vScreens = Play("A", "wait 10s\n" + NAME +
+			"tap SelectCountryPopup.OnSubmitInput xyz\nscreen\ntap SelectCountryPopup.OnSubmitInput an\nscreen\n" +
+			"tap SelectCountryPopup.OnClickCountryOption France\ntap SelectCountryPopup.OnClickConfirm\nwait 1s\nscreen\nquit\n");
+
+		Assert.Contains("Spain", Countries(vScreens[1]));
+		Assert.Empty(Countries(vScreens[2]));
+		Assert.Contains("m_labelNoResults: No results for \"xyz\"", vScreens[2]);
+		Assert.Contains("buttons: m_buttonConfirm (disabled)", vScreens[2]);
+		Assert.Equal(new[] { "Canada", "France", "Germany", "Japan" }, Countries(vScreens[3]));
+		Assert.Contains("m_labelDescription: Your region is now France.", vScreens[4]);
+		Assert.Equal((int)CountryType.FRANCE, (int)Profile("A").Element("CountryId"));
+	}
+
+	[Fact(Skip = LOGIN_WINDOW_MISSING)]
+	public void LoginWindowTakesAGuestOrAnAccountByItsTransferCodeAndRefusesAnUnknownCode()
+	{
+		// Device A: a guest, who then activates a transfer code for the mobile game.
+		string[] vScreens = Play("A", "wait 10s\nscreen\ntap LoginWindow.OnClickGuest\nwait 3s\n" + NAME + COUNTRY +
+			"tap MainMenuWindow.OnClickDownloadMobile\nwait 1s\ntap DownloadMobilePopup.OnClickActivate\nwait 1s\nquit\n");
+		Assert.Equal("window LoginWindow", Top(vScreens[0]));
+		Assert.Contains("popup SelectNamePopup", vScreens[1]);
+		using JsonDocument pState = JsonDocument.Parse(File.ReadAllText(Path.Combine(Device("A"), "server", "state.json")));
+		string sCode = Assert.Single(pState.RootElement.GetProperty("Codes").EnumerateObject()).Name;
+
+		// Device B, on the same server: an unknown code is refused, A's code brings A's account.
+		Directory.CreateDirectory(Device("B"));
+		File.Copy(Path.Combine(Device("A"), "server", "state.json"), Path.Combine(Directory.CreateDirectory(Path.Combine(Device("B"), "server")).FullName, "state.json"));
+		vScreens = Play("B", "wait 10s\ntap LoginWindow.OnClickCode\nwait 1s\n" +
+			"type LoginWithCodePopup.m_inputCode NOPE1234\ntap LoginWithCodePopup.OnClickConfirm\nwait 1s\nscreen\n" +
+			"type LoginWithCodePopup.m_inputCode " + sCode + "\ntap LoginWithCodePopup.OnClickConfirm\nwait 1s\nscreen\n" +
+			"tap LoginWithCodePopup.OnClickClose\nwait 5s\nscreen\n" + SETTINGS);
+		Assert.Contains("m_labelInvalidReason: The code NOPE1234 is not valid or has expired.", vScreens[0]);
+		Assert.Contains("m_labelSuccess: Your account has been restored!", vScreens[1]);
+		Assert.Equal("window MainMenuWindow", Top(vScreens[2]));
+		Assert.Contains("m_labelPlayerName: Runner", vScreens[3]);
+		Assert.Equal((int)Profile("A").Element("PlayerId"), (int)Profile("B").Element("PlayerId"));
+	}
+
+	[Fact(Skip = DOWNLOAD_SWITCH_MISSING)]
+	public void SettingsFilesComeFromTheServerAndTheNextStartUsesTheKeptCopies()
+	{
+		Play("A", FIRST_START, "--download");
+
+		// Every settings file the server has is kept on the device (encrypted, "<File>.dat").
+		string sServerFiles = Path.Combine(GameScenes.FindResourcesFolder(), "GameSettings");
+		string[] vKept = Directory.GetFiles(sServerFiles).Select(s => Path.Combine(Device("A"), Path.GetFileNameWithoutExtension(s) + ".dat")).ToArray();
+		Assert.All(vKept, s => Assert.True(File.Exists(s), s));
+		DateTime dKept = new DateTime(2020, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+		Array.ForEach(vKept, s => File.SetLastWriteTimeUtc(s, dKept));
+
+		// Unchanged on the server: the next start reads the kept copies and downloads nothing.
+		string[] vScreens = Play("A", NEXT_START, "--download");
+		Assert.Equal("window MainMenuWindow", Top(vScreens[0]));
+		Assert.Contains("m_labelPlayerName: Runner", vScreens[1]);
+		Assert.All(vKept, s => Assert.Equal(dKept, File.GetLastWriteTimeUtc(s)));
+	}
+
+	#endregion
 }

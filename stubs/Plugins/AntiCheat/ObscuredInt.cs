@@ -2,15 +2,12 @@
 // key of its own, beside a plain decoy copy that a memory scanner would find. When a read finds the
 // decoy changed (EditMemory stands for a memory editor), onCheatingDetected fires, once per value.
 using System;
-using System.Collections.Generic;
 
 namespace CodeStage.AntiCheat.ObscuredTypes
 {
 	public struct ObscuredInt
 	{
 		public static Action onCheatingDetected;
-
-		private static readonly HashSet<int> s_vReportedKeys = new HashSet<int>();
 
 		private int m_iKey;
 		private int m_iHiddenValue;
@@ -35,20 +32,7 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 
 		private int GetDecrypted()
 		{
-			int iValue = m_iHiddenValue ^ m_iKey;
-			if (m_bInited && iValue != m_iFakeValue)
-			{
-				bool bFirst;
-				lock (s_vReportedKeys)
-				{
-					bFirst = s_vReportedKeys.Add(m_iKey);
-				}
-				if (bFirst && onCheatingDetected != null)
-				{
-					onCheatingDetected();
-				}
-			}
-			return iValue;
+			return ObscuredDecoy<int>.Decrypt(m_iHiddenValue, m_iKey, m_iFakeValue, m_bInited, onCheatingDetected);
 		}
 
 		public static implicit operator ObscuredInt(int iValue)

@@ -233,13 +233,10 @@ public class EventDelegate
 		{
 			return null;
 		}
-		for (int i = 0; i < list.Count; ++i)
+		int iExisting = IndexOf(list, callback);
+		if (iExisting >= 0)
 		{
-			EventDelegate existing = list[i];
-			if (existing != null && existing.Equals(callback))
-			{
-				return existing;
-			}
+			return list[iExisting];
 		}
 		EventDelegate del = new EventDelegate(callback);
 		del.oneShot = oneShot;
@@ -254,17 +251,9 @@ public class EventDelegate
 
 	public static void Add(List<EventDelegate> list, EventDelegate ev, bool oneShot)
 	{
-		if (list == null || ev == null)
+		if (list == null || ev == null || IndexOf(list, ev) >= 0)
 		{
 			return;
-		}
-		for (int i = 0; i < list.Count; ++i)
-		{
-			EventDelegate existing = list[i];
-			if (existing != null && existing.Equals(ev))
-			{
-				return;
-			}
 		}
 		EventDelegate copy = ev.mCachedCallback != null ? new EventDelegate(ev.mCachedCallback) : new EventDelegate(ev.mTarget, ev.mMethodName);
 		copy.oneShot = oneShot;
@@ -273,35 +262,37 @@ public class EventDelegate
 
 	public static bool Remove(List<EventDelegate> list, Callback callback)
 	{
-		if (list != null)
-		{
-			for (int i = 0; i < list.Count; ++i)
-			{
-				EventDelegate del = list[i];
-				if (del != null && del.Equals(callback))
-				{
-					list.RemoveAt(i);
-					return true;
-				}
-			}
-		}
-		return false;
+		return RemoveMatch(list, callback);
 	}
 
 	public static bool Remove(List<EventDelegate> list, EventDelegate ev)
 	{
-		if (list != null)
+		return RemoveMatch(list, ev);
+	}
+
+	// Removes the first entry that Equals the callback or delegate.
+	static bool RemoveMatch(List<EventDelegate> list, object match)
+	{
+		int i = list != null ? IndexOf(list, match) : -1;
+		if (i < 0)
 		{
-			for (int i = 0; i < list.Count; ++i)
+			return false;
+		}
+		list.RemoveAt(i);
+		return true;
+	}
+
+	// The index of the first entry that Equals the callback or delegate, or -1.
+	static int IndexOf(List<EventDelegate> list, object match)
+	{
+		for (int i = 0; i < list.Count; ++i)
+		{
+			EventDelegate del = list[i];
+			if (del != null && del.Equals(match))
 			{
-				EventDelegate del = list[i];
-				if (del != null && del.Equals(ev))
-				{
-					list.RemoveAt(i);
-					return true;
-				}
+				return i;
 			}
 		}
-		return false;
+		return -1;
 	}
 }

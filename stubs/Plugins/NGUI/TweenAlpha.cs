@@ -1,12 +1,15 @@
 // Stand-in for the NGUI plug-in: tweens the alpha of the widget or panel on its object.
 using UnityEngine;
 
-public class TweenAlpha : UITweener
+public class TweenAlpha : TweenValue<float>
 {
-	public float from = 1f;
-	public float to = 1f;
-
 	UIRect mRect;
+
+	public TweenAlpha()
+	{
+		from = 1f;
+		to = 1f;
+	}
 
 	UIRect cachedRect
 	{
@@ -20,7 +23,7 @@ public class TweenAlpha : UITweener
 		}
 	}
 
-	public float value
+	public override float value
 	{
 		get { return cachedRect != null ? cachedRect.alpha : 1f; }
 		set
@@ -39,24 +42,6 @@ public class TweenAlpha : UITweener
 
 	public static TweenAlpha Begin(GameObject go, float duration, float alpha)
 	{
-		TweenAlpha comp = UITweener.Begin<TweenAlpha>(go, duration);
-		comp.from = comp.value;
-		comp.to = alpha;
-		if (duration <= 0f)
-		{
-			comp.Sample(1f, true);
-			comp.enabled = false;
-		}
-		return comp;
-	}
-
-	public override void SetStartToCurrentValue()
-	{
-		from = value;
-	}
-
-	public override void SetEndToCurrentValue()
-	{
-		to = value;
+		return Begin<TweenAlpha>(go, duration, alpha);
 	}
 }

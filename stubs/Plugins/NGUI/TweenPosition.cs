@@ -2,13 +2,11 @@
 // point to another.
 using UnityEngine;
 
-public class TweenPosition : UITweener
+public class TweenPosition : TweenValue<Vector3>
 {
-	public Vector3 from;
-	public Vector3 to;
 	public bool worldSpace = false;
 
-	public Vector3 value
+	public override Vector3 value
 	{
 		get { return worldSpace ? transform.position : transform.localPosition; }
 		set
@@ -31,24 +29,6 @@ public class TweenPosition : UITweener
 
 	public static TweenPosition Begin(GameObject go, float duration, Vector3 pos)
 	{
-		TweenPosition comp = UITweener.Begin<TweenPosition>(go, duration);
-		comp.from = comp.value;
-		comp.to = pos;
-		if (duration <= 0f)
-		{
-			comp.Sample(1f, true);
-			comp.enabled = false;
-		}
-		return comp;
-	}
-
-	public override void SetStartToCurrentValue()
-	{
-		from = value;
-	}
-
-	public override void SetEndToCurrentValue()
-	{
-		to = value;
+		return Begin<TweenPosition>(go, duration, pos);
 	}
 }

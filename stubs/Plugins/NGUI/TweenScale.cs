@@ -1,12 +1,15 @@
 // Stand-in for the NGUI plug-in: tweens the local scale from one value to another.
 using UnityEngine;
 
-public class TweenScale : UITweener
+public class TweenScale : TweenValue<Vector3>
 {
-	public Vector3 from = Vector3.one;
-	public Vector3 to = Vector3.one;
+	public TweenScale()
+	{
+		from = Vector3.one;
+		to = Vector3.one;
+	}
 
-	public Vector3 value
+	public override Vector3 value
 	{
 		get { return transform.localScale; }
 		set { transform.localScale = value; }
@@ -19,24 +22,6 @@ public class TweenScale : UITweener
 
 	public static TweenScale Begin(GameObject go, float duration, Vector3 scale)
 	{
-		TweenScale comp = UITweener.Begin<TweenScale>(go, duration);
-		comp.from = comp.value;
-		comp.to = scale;
-		if (duration <= 0f)
-		{
-			comp.Sample(1f, true);
-			comp.enabled = false;
-		}
-		return comp;
-	}
-
-	public override void SetStartToCurrentValue()
-	{
-		from = value;
-	}
-
-	public override void SetEndToCurrentValue()
-	{
-		to = value;
+		return Begin<TweenScale>(go, duration, scale);
 	}
 }

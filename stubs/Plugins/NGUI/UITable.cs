@@ -1,85 +1,23 @@
 // Stand-in for the NGUI plug-in: lays its children out like a table, each cell as big as the
 // widgets inside the child (plus padding): left to right, columns per line (0 = one line), lines
-// going down (or up). Order and repositionNow work as in UIGrid.
+// going down (or up). Order and repositionNow as in UIChildLayout.
 using System.Collections.Generic;
 using UnityEngine;
 
-public class UITable : MonoBehaviour
+public class UITable : UIChildLayout
 {
-	public delegate void OnReposition();
-
 	public enum Direction
 	{
 		Down,
 		Up
 	}
 
-	public enum Sorting
-	{
-		None,
-		Alphabetic,
-		Horizontal,
-		Vertical,
-		Custom
-	}
-
 	public int columns = 0;
 	public Direction direction = Direction.Down;
-	public Sorting sorting = Sorting.None;
-	public bool hideInactive = true;
 	public Vector2 padding = Vector2.zero;
-	public OnReposition onReposition;
-	public System.Comparison<Transform> onCustomSort;
 
-	protected bool mReposition = false;
-
-	public bool repositionNow
+	protected override void Arrange(List<Transform> children)
 	{
-		set
-		{
-			if (value)
-			{
-				mReposition = true;
-				enabled = true;
-			}
-		}
-	}
-
-	public List<Transform> GetChildList()
-	{
-		Transform t = transform;
-		List<Transform> list = new List<Transform>();
-		for (int i = 0; i < t.childCount; ++i)
-		{
-			Transform child = t.GetChild(i);
-			if (!hideInactive || child.gameObject.activeSelf)
-			{
-				list.Add(child);
-			}
-		}
-		UIGrid.SortChildren(list, (int)sorting, onCustomSort);
-		return list;
-	}
-
-	protected virtual void Start()
-	{
-		Reposition();
-		enabled = false;
-	}
-
-	protected virtual void Update()
-	{
-		if (mReposition)
-		{
-			Reposition();
-		}
-		enabled = false;
-	}
-
-	public virtual void Reposition()
-	{
-		mReposition = false;
-		List<Transform> children = GetChildList();
 		int iCount = children.Count;
 		int iPerLine = columns > 0 ? columns : Mathf.Max(1, iCount);
 		int iLines = iCount == 0 ? 0 : (iCount + iPerLine - 1) / iPerLine;
@@ -125,10 +63,6 @@ public class UITable : MonoBehaviour
 				fX += colWidth[col] + padding.x * 2f;
 			}
 			fY += lineHeight[line] + padding.y * 2f;
-		}
-		if (onReposition != null)
-		{
-			onReposition();
 		}
 	}
 }

@@ -1,8 +1,10 @@
 // Stand-in for the Unity engine: UnityEngine.Animator without a controller asset. It keeps its parameters
-// (floats, ints, bools, triggers) and the state set by Play; it moves nothing. A trigger stays set until
-// ResetTrigger, since no transition consumes it. The Host may attach StateMachineBehaviours with
-// AddBehaviour (Unity takes them from the controller asset): Play calls their OnStateExit/OnStateEnter, and
-// while the Animator is enabled and active they get OnStateUpdate every frame.
+// (floats, ints, bools, triggers) and its state; it moves nothing. Play enters a state. A set trigger is
+// taken, while the Animator is enabled and active and no triggered clip plays, by a transition into the state
+// named like the trigger, which the Animator leaves when its clip (CLIP_LENGTH of game time) ends; until then
+// a trigger stays set, and ResetTrigger clears it. The Host may attach StateMachineBehaviours with
+// AddBehaviour (Unity takes them from the controller asset): entering and leaving a state calls their
+// OnStateEnter/OnStateExit, and while the Animator is enabled and active they get OnStateUpdate every frame.
 using System.Collections.Generic;
 using System.Text;
 
@@ -10,7 +12,11 @@ namespace UnityEngine
 {
 	public class Animator : Behaviour
 	{
-		private static readonly List<Animator> s_pWithBehaviours = new List<Animator>();
+		// Without a controller asset every clip lasts this many seconds.
+		private const float CLIP_LENGTH = 1f;
+
+		private static readonly List<Animator> s_pTicking = new List<Animator>();
+		private static readonly Dictionary<int, string> s_dNames = new Dictionary<int, string>();
 		private static bool s_bTicking;
 
 		private Dictionary<int, float> m_pFloats;
@@ -18,11 +24,22 @@ namespace UnityEngine
 		private Dictionary<int, bool> m_pBools;
 		[SerializeField]
 		private List<StateMachineBehaviour> m_Behaviours = new List<StateMachineBehaviour>();
+		private readonly List<int> m_lTriggers = new List<int>();
 		private string m_sState;
+		// Game time at which the clip of the state a trigger entered ends; negative while none plays.
+		private float m_fClipEnd = -1f;
 
 		public float speed { get; set; } = 1f;
 
+		// Also remembers the name, so that a trigger set by its hash finds the state of that name.
 		public static int StringToHash(string name)
+		{
+			int iHash = Crc(name);
+			s_dNames[iHash] = name;
+			return iHash;
+		}
+
+		private static int Crc(string name)
 		{
 			uint iCrc = 0xFFFFFFFF;
 			foreach (byte b in Encoding.UTF8.GetBytes(name))
@@ -51,10 +68,17 @@ namespace UnityEngine
 		public bool GetBool(string name) { return GetBool(StringToHash(name)); }
 		public bool GetBool(int id) { bool b; return Bools.TryGetValue(id, out b) && b; }
 
-		public void SetTrigger(string name) { SetBool(name, true); }
-		public void SetTrigger(int id) { SetBool(id, true); }
-		public void ResetTrigger(string name) { SetBool(name, false); }
-		public void ResetTrigger(int id) { SetBool(id, false); }
+		public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
+		public void ResetTrigger(string name) { ResetTrigger(StringToHash(name)); }
+		public void ResetTrigger(int id) { m_lTriggers.Remove(id); }
+
+		public void SetTrigger(int id)
+		{
+			if (!m_lTriggers.Contains(id))
+				m_lTriggers.Add(id);
+			Register();
+			TakeTrigger();
+		}
 
 		#endregion
 
@@ -68,15 +92,46 @@ namespace UnityEngine
 
 		public void Play(string stateName, int layer = -1)
 		{
-			if (m_sState != null)
+			m_fClipEnd = -1f;
+			EnterState(stateName);
+		}
+
+		// The oldest set trigger whose state name is known moves the Animator into that state.
+		private void TakeTrigger()
+		{
+			if (m_fClipEnd >= 0f || !isActiveAndEnabled)
+				return;
+			while (m_lTriggers.Count > 0)
 			{
-				foreach (StateMachineBehaviour pBehaviour in m_Behaviours.ToArray())
-					pBehaviour.OnStateExit(this, new AnimatorStateInfo(m_sState), 0);
+				int iTrigger = m_lTriggers[0];
+				m_lTriggers.RemoveAt(0);
+				string sName;
+				if (s_dNames.TryGetValue(iTrigger, out sName))
+				{
+					m_fClipEnd = Time.time + CLIP_LENGTH;
+					EnterState(sName);
+					return;
+				}
 			}
-			m_sState = stateName;
+		}
+
+		private void EnterState(string sName)
+		{
+			LeaveState();
+			m_sState = sName;
 			Register();
 			foreach (StateMachineBehaviour pBehaviour in m_Behaviours.ToArray())
 				pBehaviour.OnStateEnter(this, new AnimatorStateInfo(m_sState), 0);
+		}
+
+		private void LeaveState()
+		{
+			if (m_sState == null)
+				return;
+			string sOld = m_sState;
+			m_sState = null;
+			foreach (StateMachineBehaviour pBehaviour in m_Behaviours.ToArray())
+				pBehaviour.OnStateExit(this, new AnimatorStateInfo(sOld), 0);
 		}
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
@@ -86,27 +141,38 @@ namespace UnityEngine
 
 		private void Register()
 		{
-			if (m_Behaviours.Count == 0 || s_pWithBehaviours.Contains(this))
+			if (s_pTicking.Contains(this))
 				return;
 
 			if (!s_bTicking)
-				EngineServiceRunner.Tick += UpdateBehaviours;
+				EngineServiceRunner.Tick += UpdateAnimators;
 			s_bTicking = true;
-			s_pWithBehaviours.Add(this);
+			s_pTicking.Add(this);
 			EngineServiceRunner.Ensure();
 		}
 
 		internal static void Reset()
 		{
-			s_pWithBehaviours.Clear();
+			s_pTicking.Clear();
 		}
 
-		private static void UpdateBehaviours()
+		// Each frame: a triggered clip that has ended leaves its state, a waiting trigger is taken, and the
+		// state's behaviours get OnStateUpdate.
+		private static void UpdateAnimators()
 		{
-			s_pWithBehaviours.RemoveAll(pAnimator => pAnimator == null);
-			foreach (Animator pAnimator in s_pWithBehaviours.ToArray())
+			s_pTicking.RemoveAll(pAnimator => pAnimator == null);
+			foreach (Animator pAnimator in s_pTicking.ToArray())
 			{
-				if (pAnimator == null || pAnimator.m_sState == null || !pAnimator.enabled || !pAnimator.gameObject.activeInHierarchy)
+				if (pAnimator == null || !pAnimator.enabled || !pAnimator.gameObject.activeInHierarchy)
+					continue;
+
+				if (pAnimator.m_fClipEnd >= 0f && Time.time >= pAnimator.m_fClipEnd)
+				{
+					pAnimator.m_fClipEnd = -1f;
+					pAnimator.LeaveState();
+				}
+				pAnimator.TakeTrigger();
+				if (pAnimator.m_sState == null)
 					continue;
 
 				foreach (StateMachineBehaviour pBehaviour in pAnimator.m_Behaviours.ToArray())
