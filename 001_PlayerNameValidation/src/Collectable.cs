@@ -207,9 +207,8 @@ public class Collectable : MonoBehaviour, IRenrenorHashObject, IComparable<Colle
             // Only events for this collectable's own mission are handled, matched by mission ID.
             if (pMission != null && m_pMission != null && pMission.ID == m_pMission.ID)
             {
-                // Percentage is used as a fraction here: at 0.4 this gives floor(0.6) = 0, and it
-                // only reaches 1 at 0.
-                int missingValue = Mathf.FloorToInt(1.0f - m_pMission.Percentage);
+                // What is left of the distance to run, in metres.
+                int missingValue = Mathf.RoundToInt((1.0f - m_pMission.Percentage) * m_pMission.TotalRunToAchieve);
                 OnAlmostCompleted(missingValue);
             }            
         }

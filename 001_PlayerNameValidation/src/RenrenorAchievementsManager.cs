@@ -172,6 +172,10 @@ public class RenrenorAchievementsManager : MonoBehaviour
             if(pAchievement != null)
             {
                 float fProgress = pEvent.GetParam<float>(1);
+                if (m_pRenrenorSocialGameCenter == null)
+                {
+                    m_pRenrenorSocialGameCenter = RenrenorDirect.GameCenter;
+                }
                 m_pRenrenorSocialGameCenter.PushAchievement(pAchievement.ApiId, fProgress);
 
                 if(fProgress >= 1.0f)

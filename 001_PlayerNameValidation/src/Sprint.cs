@@ -69,12 +69,8 @@ public class Sprint : Mission {
     }
     #endregion
 
-    /// <summary>
-    /// Deliberately skips base.ResetData, so percentage, completion and reward state are left as
-    /// they are.
-    /// </summary>
     public override void ResetData()
     {
-        // Nothing to do here.
+        base.ResetData();
     }
 }
