@@ -5,9 +5,16 @@
 //                             (ARG for a method with one argument: a value, or the name or label
 //                             text of a list item under the component, e.g. a country view)
 //   tap Type.field            click the button that field of the open component points at
-//   type Type.field TEXT      type TEXT into that UIInput (value, then its onChange and onSubmit)
+//   tap Type.member ARG       ARG names which one: of a list item type (a store row), the one named or
+//                             labelled ARG on the open panels; of a panel's field, the button or
+//                             toggle under it named or labelled ARG (a tab)
+//   type Type.field TEXT      type TEXT into that UIInput (value, then its onChange and onSubmit),
+//                             or drag that slider to TEXT (a value from 0 to 1)
 //   key KeyCode N             hold a key for N frames
 //   touch N                   hold a touch in the middle of the screen for N frames
+//   background | foreground   the app leaves the screen (loses focus, pauses; no frames run) or comes back
+//   analytics                 print the events the analytics back-ends were sent since the last time
+//   memory OLD NEW            a memory editor writes NEW over the game's obscured values holding OLD
 //   quit                      end (Application.Quit ends too)
 // Lines starting with # are comments. While a web request is unanswered each frame also lets a
 // frame's worth of real time pass, since the game's web timeouts count simulated time.
@@ -106,13 +113,29 @@ public class CommandInterpreter
 				case "touch":
 					HoldTouch(vWords.Length > 1 ? ParseCount(vWords[1]) : 1);
 					break;
+				case "background":
+					EngineHost.SendApplicationFocus(false);
+					EngineHost.SendApplicationPause(true);
+					break;
+				case "foreground":
+					EngineHost.SendApplicationPause(false);
+					EngineHost.SendApplicationFocus(true);
+					RunFrame();
+					break;
+				case "analytics":
+					m_pOut.Write(GameScenes.PrintAnalytics());
+					break;
+				case "memory":
+					m_pOut.WriteLine("memory: " + MemoryEditor.Edit(ParseLong(Argument(vWords, 1)), ParseLong(Argument(vWords, 2))) + " values written");
+					RunFrame();
+					break;
 				case "quit":
 					QuitByCommand = true;
 					EngineHost.Quit();
 					RunFrame();
 					return false;
 				case "help":
-					m_pOut.WriteLine("wait N | wait 2.5s | screen | tap Type.Method [ARG] | tap Type.buttonField | type Type.inputField TEXT | key KeyCode N | touch N | quit");
+					m_pOut.WriteLine("wait N | wait 2.5s | screen | tap Type.Method [ARG] | tap Type.buttonField | type Type.inputField TEXT | type Type.slider 0.5 | key KeyCode N | touch N | background | foreground | analytics | memory OLD NEW | quit");
 					break;
 				default:
 					throw new ArgumentException("unknown command \"" + vWords[0] + "\" (help lists them)");
@@ -148,7 +171,10 @@ public class CommandInterpreter
 
 	/// <summary>
 	/// A method taking one argument gets sArgument: a value, or for a component (a list item such
-	/// as a country view) the active one under the target whose name or label text it is.
+	/// as a country view) the active one under the target whose name or label text it is. Otherwise
+	/// sArgument names which one is tapped: for a type that is no panel, its list item (a view under
+	/// the open panels) named or labelled so; for a panel's field, the button or toggle under it
+	/// named or labelled so (a tab).
 	/// </summary>
 	private void Tap(string sTarget, string sArgument)
 	{
@@ -157,36 +183,83 @@ public class CommandInterpreter
 		Component pTarget = FindTarget(sTarget, out sType, out sMember);
 		WaitForInput();
 
-		MethodInfo pMethod = pTarget.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
-			.Where(m => m.Name == sMember)
-			.FirstOrDefault(m => sArgument == null ? m.GetParameters().All(p => p.IsOptional) : m.GetParameters().Length == 1);
+		MethodInfo[] vMethods = pTarget.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public).Where(m => m.Name == sMember).ToArray();
+		if (sArgument != null && !(pTarget is UIRenrenorPanel) && !vMethods.Any(m => m.GetParameters().Length == 1)
+			&& (vMethods.Length > 0 || FindItemOrNull(sType, sArgument) != null))
+		{
+			pTarget = FindItem(sType, sArgument);
+			sArgument = null;
+		}
+		MethodInfo pMethod = vMethods.FirstOrDefault(m => sArgument == null ? m.GetParameters().All(p => p.IsOptional) : m.GetParameters().Length == 1);
 		if (pMethod != null)
 		{
 			object[] vArguments = sArgument == null
 				? pMethod.GetParameters().Select(p => p.DefaultValue).ToArray()
 				: new[] { ParseArgument(pTarget, pMethod.GetParameters()[0].ParameterType, sArgument) };
-			pMethod.Invoke(pTarget, vArguments);
-			RunFrame();
+			RunAsInput(() => pMethod.Invoke(pTarget, vArguments));
 			return;
-		}
-		if (sArgument != null)
-		{
-			throw new ArgumentException(sType + " has no public method " + sMember + " with one argument");
 		}
 
 		object pValue = GetMember(pTarget, sMember);
+		if (sArgument != null)
+		{
+			pValue = FindNamed(ComponentOf<Transform>(pValue), sArgument, c => c is UIButton || c is UIToggle);
+			if (pValue == null)
+			{
+				throw new ArgumentException("no button or toggle named or labelled \"" + sArgument + "\" under " + sType + "." + sMember);
+			}
+		}
 		UIButton pButton = ComponentOf<UIButton>(pValue);
-		if (pButton == null)
+		UIToggle pToggle = ComponentOf<UIToggle>(pValue);
+		if (pButton == null && pToggle == null)
 		{
 			throw new ArgumentException(sType + "." + sMember + " is neither a public OnClick method without arguments nor a button");
 		}
-		if (!pButton.gameObject.activeInHierarchy || !pButton.isEnabled)
+		GameObject goClicked = pButton != null ? pButton.gameObject : pToggle.gameObject;
+		if (!goClicked.activeInHierarchy || (pButton != null && !pButton.isEnabled))
 		{
 			throw new ArgumentException(sType + "." + sMember + " is hidden or disabled");
 		}
-		// The click NGUI sends to the tapped object: the button runs its onClick delegates.
-		pButton.gameObject.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		// The click NGUI sends to the tapped object: a button runs its onClick delegates, a toggle flips.
+		RunAsInput(() => goClicked.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver));
+	}
+
+	/// <summary>
+	/// NGUI delivers a tap from its camera's update: the action runs in the next frame's update pass,
+	/// so what it starts (coroutines, views it shows) runs the rest of that frame as on a device.
+	/// </summary>
+	private static void RunAsInput(Action dAction)
+	{
+		Exception pError = null;
+		if (!UIRenrenorCamera.HasInstance())
+		{
+			dAction();
+			RunFrame();
+			return;
+		}
+		UIRenrenorCamera.GetInstance().StartCoroutine(RunInFrame(dAction, e => pError = e));
 		RunFrame();
+		if (pError != null)
+		{
+			throw new TargetInvocationException(pError);
+		}
+	}
+
+	private static System.Collections.IEnumerator RunInFrame(Action dAction, Action<Exception> dFailed)
+	{
+		yield return null;
+		try
+		{
+			dAction();
+		}
+		catch (TargetInvocationException e)
+		{
+			dFailed(e.InnerException);
+		}
+		catch (Exception e)
+		{
+			dFailed(e);
+		}
 	}
 
 	private void TypeText(string sTarget, string sText)
@@ -194,7 +267,14 @@ public class CommandInterpreter
 		string sType;
 		string sMember;
 		Component pTarget = FindTarget(sTarget, out sType, out sMember);
-		UIInput pInput = ComponentOf<UIInput>(GetMember(pTarget, sMember));
+		object pMember = GetMember(pTarget, sMember);
+		UIProgressBar pSlider = ComponentOf<UIProgressBar>(pMember);
+		if (pSlider != null)
+		{
+			DragSlider(pSlider, sType + "." + sMember, sText);
+			return;
+		}
+		UIInput pInput = ComponentOf<UIInput>(pMember);
 		if (pInput == null)
 		{
 			throw new ArgumentException(sType + "." + sMember + " is not a text input");
@@ -221,6 +301,25 @@ public class CommandInterpreter
 			}
 		}
 		pInput.Submit();
+		RunFrame();
+	}
+
+	/// <summary>
+	/// The slider's value follows the finger: its onChange runs with UIProgressBar.current set.
+	/// </summary>
+	private static void DragSlider(UIProgressBar pSlider, string sName, string sValue)
+	{
+		float fValue;
+		if (!float.TryParse(sValue, NumberStyles.Float, CultureInfo.InvariantCulture, out fValue) || fValue < 0f || fValue > 1f)
+		{
+			throw new ArgumentException(sName + " takes a value from 0 to 1, not \"" + sValue + "\"");
+		}
+		if (!pSlider.gameObject.activeInHierarchy)
+		{
+			throw new ArgumentException(sName + " is hidden");
+		}
+		WaitForInput();
+		pSlider.value = fValue;
 		RunFrame();
 	}
 
@@ -283,6 +382,54 @@ public class CommandInterpreter
 			}
 		}
 		throw new ArgumentException("no open " + sType + " (screen lists what is open)");
+	}
+
+	/// <summary>
+	/// The list item of that type named or labelled sName on the open panels, top one first.
+	/// </summary>
+	private static Component FindItem(string sType, string sName)
+	{
+		Component pItem = FindItemOrNull(sType, sName);
+		if (pItem == null)
+		{
+			throw new ArgumentException("no " + sType + " named or labelled \"" + sName + "\" on the open panels");
+		}
+		return pItem;
+	}
+
+	private static Component FindItemOrNull(string sType, string sName)
+	{
+		Type[] vTypes = FindTypes(sType).ToArray();
+		foreach (UIRenrenorPanel pPanel in ScreenPrinter.GetOpenPanels())
+		{
+			Component pItem = FindNamed(pPanel.transform, sName, c => vTypes.Any(t => t.IsInstanceOfType(c)));
+			if (pItem != null)
+			{
+				return pItem;
+			}
+		}
+		return null;
+	}
+
+	/// <summary>
+	/// The active enabled behaviour under tRoot that dIs accepts, whose object is named sName or has
+	/// an active label under it that reads sName.
+	/// </summary>
+	private static Component FindNamed(Transform tRoot, string sName, Func<Component, bool> dIs)
+	{
+		if (tRoot == null)
+		{
+			return null;
+		}
+		foreach (MonoBehaviour pItem in tRoot.GetComponentsInChildren<MonoBehaviour>(false))
+		{
+			if (pItem.enabled && dIs(pItem) && (string.Equals(pItem.name, sName, StringComparison.OrdinalIgnoreCase)
+				|| pItem.GetComponentsInChildren<UILabel>(false).Any(l => string.Equals((l.text ?? "").Trim(), sName, StringComparison.OrdinalIgnoreCase))))
+			{
+				return pItem;
+			}
+		}
+		return null;
 	}
 
 	private static bool IsOfType(Type pType, string sName)
@@ -414,6 +561,16 @@ public class CommandInterpreter
 			throw new ArgumentException(vWords[0] + ": missing argument");
 		}
 		return vWords[iIndex];
+	}
+
+	private static long ParseLong(string sValue)
+	{
+		long lValue;
+		if (!long.TryParse(sValue, NumberStyles.Integer, CultureInfo.InvariantCulture, out lValue))
+		{
+			throw new ArgumentException("not a whole number: " + sValue);
+		}
+		return lValue;
 	}
 
 	private static int ParseCount(string sCount)

@@ -1,14 +1,15 @@
-// The start: `dotnet run --project Host [--data DIR] [--script FILE] [--log FILE]`.
+// The start: `dotnet run --project Host [--data DIR] [--script FILE] [--log FILE] [--download]`.
 // Plays the Unity player's part: sets up the scenes and the game server stand-in (GameScenes),
 // loads the boot scene and runs frames, reading the device's commands (CommandInterpreter) from
 // standard input or from a script. The game's log goes to standard error, or to --log FILE.
+// --download: the settings files come from the game server stand-in (and are kept on the device).
 using System;
 using System.IO;
 using UnityEngine;
 
 public static class Program
 {
-	private const string USAGE = "usage: Host [--data DIR] [--script FILE] [--log FILE]";
+	private const string USAGE = "usage: Host [--data DIR] [--script FILE] [--log FILE] [--download]";
 
 	public static int Main(string[] vArgs)
 	{
@@ -17,6 +18,11 @@ public static class Program
 		string sLog = null;
 		for (int i = 0; i < vArgs.Length; i++)
 		{
+			if (vArgs[i] == "--download")
+			{
+				GameScenes.DownloadSettings = true;
+				continue;
+			}
 			string sValue = i + 1 < vArgs.Length ? vArgs[i + 1] : null;
 			switch (vArgs[i])
 			{

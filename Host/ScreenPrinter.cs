@@ -1,7 +1,7 @@
 // The Host's screen as text: the open window, popups and frames, each with the text of its active
 // labels that show something (named by the panel's serialized field that points at the label, else
-// by the object's name), its progress bars, text inputs and buttons, and the public OnClick methods
-// that can be tapped.
+// by the object's name), its progress bars, the images it shows (their size), text inputs and
+// buttons, and the public OnClick methods that can be tapped.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -105,6 +105,14 @@ public static class ScreenPrinter
 			pText.AppendFormat(CultureInfo.InvariantCulture, "  {0}: {1:0}%", NameOf(pBar, dNames), pBar.value * 100f).AppendLine();
 		}
 
+		foreach (UITexture pImage in pPanel.GetComponentsInChildren<UITexture>(false))
+		{
+			if (pImage.enabled && pImage.mainTexture != null)
+			{
+				pText.AppendFormat("  image {0}: {1}x{2}", NameOf(pImage, dNames), pImage.mainTexture.width, pImage.mainTexture.height).AppendLine();
+			}
+		}
+
 		foreach (UIInput pInput in pPanel.GetComponentsInChildren<UIInput>(false))
 		{
 			pText.AppendFormat("  input {0}: \"{1}\"", NameOf(pInput, dNames), OneLine(pInput.value)).AppendLine();
@@ -168,12 +176,14 @@ public static class ScreenPrinter
 	}
 
 	/// <summary>
-	/// The labels that scripts under the panel, other than the panel, point at: the views of list
-	/// items. The panel's own references are left out.
+	/// The labels of list items: the views under the panel, other than the panel and what it points
+	/// at, that point at labels. A label goes to the outermost such view above it (a row's price view
+	/// is part of the row), else to the view that points at it. The panel's own references are left out.
 	/// </summary>
 	private static Dictionary<Component, MonoBehaviour> ItemLabels(UIRenrenorPanel pPanel, Dictionary<Component, string> dPanelNames)
 	{
 		Dictionary<Component, MonoBehaviour> dItems = new Dictionary<Component, MonoBehaviour>();
+		HashSet<MonoBehaviour> hViews = new HashSet<MonoBehaviour>();
 		foreach (MonoBehaviour pOwner in pPanel.GetComponentsInChildren<MonoBehaviour>(false))
 		{
 			if (pOwner == pPanel || pOwner is UIWidget || dPanelNames.ContainsKey(pOwner))
@@ -182,9 +192,30 @@ public static class ScreenPrinter
 			}
 			foreach (Component pReference in SerializedReferences(pOwner).Keys)
 			{
-				if (pReference is UILabel && !dPanelNames.ContainsKey(pReference) && !dItems.ContainsKey(pReference))
+				if (pReference is UILabel && !dPanelNames.ContainsKey(pReference))
 				{
-					dItems.Add(pReference, pOwner);
+					hViews.Add(pOwner);
+					if (!dItems.ContainsKey(pReference))
+					{
+						dItems.Add(pReference, pOwner);
+					}
+				}
+			}
+		}
+		foreach (UILabel pLabel in pPanel.GetComponentsInChildren<UILabel>(false))
+		{
+			if (dPanelNames.ContainsKey(pLabel))
+			{
+				continue;
+			}
+			for (Transform tParent = pLabel.transform; tParent != null && tParent != pPanel.transform; tParent = tParent.parent)
+			{
+				foreach (MonoBehaviour pView in tParent.GetComponents<MonoBehaviour>())
+				{
+					if (hViews.Contains(pView))
+					{
+						dItems[pLabel] = pView;
+					}
 				}
 			}
 		}

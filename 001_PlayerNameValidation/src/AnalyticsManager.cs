@@ -245,9 +245,9 @@ public class AnalyticsManager : MonoBehaviour
                 oAnalyticsManager.RegisterEvent(RenrenorAnalyticsEventType.Resource, eParams);
 
                 oResourceType = GameAnalyticsSDK.GAResourceFlowType.Sink;
-				PowerupData.PowerupXmlReader.ItemLevel oPowerupItem = oPowerup.GetItemLevelBuy();
-                // The Sink amount is the price of the level being bought, taken from the item
-                // level returned by GetItemLevelBuy.
+				PowerupData.PowerupXmlReader.ItemLevel oPowerupItem = oPowerup.GetItemLevel();
+                // The Sink amount is the price of the level just bought: the trigger comes after
+                // the level-up, so it is the current level (GetItemLevelBuy is the next one).
                 fQuantity = oPowerupItem.ObsPrice;
                 sItemName = oPowerup.PowerUpName.ToString();
                 sItemCategory = oPowerup.Consumable ? ConsumablePurchase : PowerupUpgrade;

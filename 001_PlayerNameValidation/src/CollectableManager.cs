@@ -303,9 +303,6 @@ public class CollectableManager : SingletonComponent<CollectableManager>, IPlaye
 		
 		// Duplicate IDs make ToDictionary throw, and the reload is lost.
 		collectableDictionary = allCollectables.ToDictionary(collectable => collectable.ID, collectable => collectable);
-		// With load cleared here, the Load call below returns at once.
-		load = false;
-		
 		Load ();
 	}
 

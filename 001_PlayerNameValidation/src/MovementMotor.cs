@@ -256,7 +256,13 @@ public class MovementMotor : MonoBehaviour
 		Vector3 vVelocity = pBody.velocity;
 		bool bLaunched = ++m_iJumpSteps > 1;
 
-		if (m_bJumpingInsideFloating && (cachedTransform.position.y - m_fJumpStartY > FLOATING_CLEAR_HEIGHT || bLaunched && vVelocity.y <= 0f))
+		// Inside a one-way platform (PlatformIgnoreCollision puts the body on layer 23 there) the probe
+		// would find the platform being passed: the body floats through it.
+		if (gameObject.layer == 23)
+		{
+			m_bJumpingInsideFloating = true;
+		}
+		else if (m_bJumpingInsideFloating && (cachedTransform.position.y - m_fJumpStartY > FLOATING_CLEAR_HEIGHT || bLaunched && vVelocity.y <= 0f))
 		{
 			m_bJumpingInsideFloating = false;
 		}

@@ -447,7 +447,7 @@ public class PlayerDataManager : SingletonClass<PlayerDataManager>
     protected void OnItemCollectFinish(RenrenorTriggerEvent pEvent)
     {
         GameRewardData pGameRewardData = pEvent.GetParam<GameRewardData>(0);
-        if (pGameRewardData != null)
+        if (pGameRewardData != null && pGameRewardData.IsCollected())
         {
             AddReward(pGameRewardData);
         }

@@ -76,7 +76,7 @@ public class TestAdsHandler : RenrenorAdHandler
     /// The banner show handler gets only whether the banner was shown.
     /// </summary>
     [AdEventHandler("Banner", RenrenorAdType.BANNER)]
-    protected virtual void BannerEventAdEventHandler(bool bShown)
+    protected virtual void BannerEventAdEventHandler(string sService, bool bShown)
     {
         Debug.Log("Banner was show: " + bShown);
     }
@@ -86,13 +86,13 @@ public class TestAdsHandler : RenrenorAdHandler
     /// result.
     /// </summary>
     [AdEventHandler("Reward", RenrenorAdType.REWARD)]
-    protected virtual void RewardEventAdEventHandler(RenrenorAdSystem.AdResult eAdResult, RewardInfo pRewardInfo)
+    protected virtual void RewardEventAdEventHandler(string sService, RenrenorAdSystem.AdResult eAdResult, RewardInfo pRewardInfo)
     {
         Debug.Log("Result: " + eAdResult + " Reward: " + pRewardInfo);
     }
 
     [AdEventHandler("Interstitial", RenrenorAdType.INTERSTITIAL)]
-    protected virtual void InterstitialEventAdEventHandler(RenrenorAdSystem.AdResult eAdResult)
+    protected virtual void InterstitialEventAdEventHandler(string sService, RenrenorAdSystem.AdResult eAdResult)
     {
         Debug.Log("Result: " + eAdResult);
     }

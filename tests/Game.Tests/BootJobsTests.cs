@@ -1,100 +1,28 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text.Json;
 using System.Xml.Linq;
 using Xunit;
 
-// The start's jobs as a player does them: the Host program itself (`Host --data DIR`, as the README
-// runs it), one process per start, the commands typed on its input; what it printed on the screen
-// and what the device and the server stand-in saved are read back. A process per start is what
-// makes a second start a new start: the game keeps much of its state in statics.
-public class BootJobsTests : IDisposable
+// The start's jobs as a player does them, through the Host program (HostJobsTest): one process per
+// start on a device's data folder, the screens it printed and what the device and the server
+// stand-in saved read back.
+public class BootJobsTests : HostJobsTest
 {
-	private const string LOGIN_WINDOW_MISSING = "The Host's RenrenorDirect has no RenrenorFacebook child: Facebook is first made in CreateAccountNode and not ready yet, so the login window never opens.";
-	private const string DOWNLOAD_SWITCH_MISSING = "The Host has no switch that puts a \"GameDataDownloader\" object in the boot scene (here: --download).";
-
 	// CountriesConfig's id of Brazil.
 	private const int BRAZIL = 4;
 
-	// The prompts of a new device's start: the name, then the country; and the settings popup,
-	// which shows the player's name.
-	private const string NAME = "type SelectNamePopup.m_inputName Runner\ntap SelectNamePopup.OnClickConfirm\nwait 1s\nscreen\n" +
-		"tap GenericPopup.m_buttonConfirm\nwait 1s\ntap GenericPopup.m_buttonConfirm\nwait 2s\nscreen\n";
-	private const string COUNTRY = "tap SelectCountryPopup.OnClickCountryOption Brazil\ntap SelectCountryPopup.OnClickConfirm\nwait 1s\nscreen\n" +
-		"tap GenericPopup.m_buttonConfirm\nwait 2s\n";
-	private const string SETTINGS = "tap MainMenuWindow.OnClickSettings\nwait 1s\nscreen\nquit\n";
-	private const string FIRST_START = "wait 1s\nscreen\nwait 2s\nscreen\nwait 7s\nscreen\n" + NAME + COUNTRY + SETTINGS;
+	private const string FIRST_START = "wait 1s\nscreen\nwait 2s\nscreen\nwait 7s\nscreen\n" + GUEST + "screen\n" + NAME + COUNTRY + SETTINGS;
 	private const string NEXT_START = "wait 10s\nscreen\n" + SETTINGS;
 
-	private readonly string m_sRoot = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "boot-jobs-" + Guid.NewGuid().ToString("N"))).FullName;
-
-	public void Dispose()
-	{
-		try
-		{
-			Directory.Delete(m_sRoot, true);
-		}
-		catch (IOException)
-		{
-		}
-	}
-
 	#region Helpers
-
-	private string Device(string sName)
-	{
-		return Path.Combine(m_sRoot, sName);
-	}
-
-	// One start of the Host on that device's data folder; the screens it printed, in order. Every
-	// command must have been carried out (a refused one prints "! ...").
-	private string[] Play(string sDevice, string sScript, params string[] vArgs)
-	{
-		ProcessStartInfo pStart = new ProcessStartInfo(Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet")
-		{
-			RedirectStandardInput = true,
-			RedirectStandardOutput = true,
-			UseShellExecute = false,
-			WorkingDirectory = AppContext.BaseDirectory,
-		};
-		foreach (string sArg in new[] { Path.Combine(AppContext.BaseDirectory, "Host.dll"), "--data", Device(sDevice), "--log", Device(sDevice) + ".log" }.Concat(vArgs))
-		{
-			pStart.ArgumentList.Add(sArg);
-		}
-		using Process pHost = Process.Start(pStart);
-		pHost.StandardInput.Write(sScript);
-		pHost.StandardInput.Close();
-		string sOutput = pHost.StandardOutput.ReadToEnd();
-		Assert.True(pHost.WaitForExit(60000));
-		Assert.Equal(0, pHost.ExitCode);
-		Assert.DoesNotContain("\n! ", sOutput);
-		return sOutput.Split("-- frame ").Skip(1).ToArray();
-	}
-
-	// The topmost open panel of a printed screen ("popup X", "window X").
-	private static string Top(string sScreen)
-	{
-		return string.Join(" ", sScreen.Split('\n')[1].Split(' ').Take(2));
-	}
 
 	// The country names of the list items on a printed screen.
 	private static string[] Countries(string sScreen)
 	{
 		const string ITEM = "  item UIViewCountryData: ";
 		return sScreen.Split('\n').Where(s => s.StartsWith(ITEM, StringComparison.Ordinal)).Select(s => s.Substring(ITEM.Length).Split(" | ")[0]).ToArray();
-	}
-
-	private XElement Profile(string sDevice)
-	{
-		return XDocument.Load(Path.Combine(Device(sDevice), "RenrenorProfileData.xml")).Root;
-	}
-
-	private JsonElement ServerPlayers(string sDevice)
-	{
-		using JsonDocument pState = JsonDocument.Parse(File.ReadAllText(Path.Combine(Device(sDevice), "server", "state.json")));
-		return pState.RootElement.GetProperty("Players").Clone();
 	}
 
 	#endregion
@@ -108,15 +36,17 @@ public class BootJobsTests : IDisposable
 		Assert.Equal("window SplashScreenWindow", Top(vScreens[0]));
 		Assert.Equal("window LoadingScreenWindow", Top(vScreens[1]));
 		Assert.Contains("m_labelLoading: Loading", vScreens[1]);
+		// Facebook is ready, so a new device is asked how to log in.
+		Assert.Equal("window LoginWindow", Top(vScreens[2]));
 		// The device account the server stand-in made has a guest name until the player picks one.
-		Assert.Equal("popup SelectNamePopup", Top(vScreens[2]));
-		Assert.Contains("input m_inputName: \"Guest ", vScreens[2]);
-		Assert.Contains("m_labelDescription: Do you want to be called Runner?", vScreens[3]);
-		Assert.Equal("popup SelectCountryPopup", Top(vScreens[4]));
-		Assert.Contains("m_labelDescription: Your region is now Brazil.", vScreens[5]);
-		Assert.Equal("popup SettingsPopup", Top(vScreens[6]));
-		Assert.Contains("window MainMenuWindow", vScreens[6]);
-		Assert.Contains("m_labelPlayerName: Runner", vScreens[6]);
+		Assert.Equal("popup SelectNamePopup", Top(vScreens[3]));
+		Assert.Contains("input m_inputName: \"Guest ", vScreens[3]);
+		Assert.Contains("m_labelDescription: Do you want to be called Runner?", vScreens[4]);
+		Assert.Equal("popup SelectCountryPopup", Top(vScreens[5]));
+		Assert.Contains("m_labelDescription: Your region is now Brazil.", vScreens[6]);
+		Assert.Equal("popup SettingsPopup", Top(vScreens[7]));
+		Assert.Contains("window MainMenuWindow", vScreens[7]);
+		Assert.Contains("m_labelPlayerName: Runner", vScreens[7]);
 
 		XElement pProfile = Profile("A");
 		int iId = (int)pProfile.Element("PlayerId");
@@ -151,7 +81,7 @@ public class BootJobsTests : IDisposable
 	public void TheCountrySearchShowsTheMatchingCountriesAndTheChoiceIsSaved()
 	{
 		// What the search input's submit calls (the Host's input has no onSubmit wired to it).
-		string[] vScreens = Play("A", "wait 10s\n" + NAME +
+		string[] vScreens = Play("A", "wait 10s\n" + GUEST + NAME +
 			"tap SelectCountryPopup.OnSubmitInput xyz\nscreen\ntap SelectCountryPopup.OnSubmitInput an\nscreen\n" +
 			"tap SelectCountryPopup.OnClickCountryOption France\ntap SelectCountryPopup.OnClickConfirm\nwait 1s\nscreen\nquit\n");
 
@@ -164,11 +94,11 @@ public class BootJobsTests : IDisposable
 		Assert.Equal((int)CountryType.FRANCE, (int)Profile("A").Element("CountryId"));
 	}
 
-	[Fact(Skip = LOGIN_WINDOW_MISSING)]
+	[Fact]
 	public void LoginWindowTakesAGuestOrAnAccountByItsTransferCodeAndRefusesAnUnknownCode()
 	{
 		// Device A: a guest, who then activates a transfer code for the mobile game.
-		string[] vScreens = Play("A", "wait 10s\nscreen\ntap LoginWindow.OnClickGuest\nwait 3s\n" + NAME + COUNTRY +
+		string[] vScreens = Play("A", "wait 10s\nscreen\n" + GUEST + NAME + COUNTRY +
 			"tap MainMenuWindow.OnClickDownloadMobile\nwait 1s\ntap DownloadMobilePopup.OnClickActivate\nwait 1s\nquit\n");
 		Assert.Equal("window LoginWindow", Top(vScreens[0]));
 		Assert.Contains("popup SelectNamePopup", vScreens[1]);
@@ -189,7 +119,7 @@ public class BootJobsTests : IDisposable
 		Assert.Equal((int)Profile("A").Element("PlayerId"), (int)Profile("B").Element("PlayerId"));
 	}
 
-	[Fact(Skip = DOWNLOAD_SWITCH_MISSING)]
+	[Fact]
 	public void SettingsFilesComeFromTheServerAndTheNextStartUsesTheKeptCopies()
 	{
 		Play("A", FIRST_START, "--download");

@@ -435,6 +435,8 @@ namespace UnityEngine
 				RunInvokes();
 				CoroutineScheduler.Tick(CoroutineScheduler.Pass.Update);
 				ProcessDestroys();
+				// Start comes before any of the update methods: what an Update made gets it before LateUpdate.
+				RunStarts();
 				CallOnAll("LateUpdate");
 				ProcessDestroys();
 				CoroutineScheduler.Tick(CoroutineScheduler.Pass.EndOfFrame);

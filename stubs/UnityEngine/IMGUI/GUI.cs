@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine: UnityEngine.GUI (immediate-mode GUI; nothing is drawn and no button is ever pressed).
+// Stand-in for the Unity engine: UnityEngine.GUI (immediate-mode GUI; nothing is drawn). A button is pressed
+// in the frame the mouse button 0 goes down inside its rect (GUI space: origin top left).
 namespace UnityEngine
 {
 	public static class GUI
@@ -7,7 +8,9 @@ namespace UnityEngine
 
 		public static bool Button(Rect position, string text)
 		{
-			return false;
+			Vector3 vMouse = Input.mousePosition;
+			float fY = Screen.height - vMouse.y;
+			return Input.GetMouseButtonDown(0) && vMouse.x >= position.x && vMouse.x < position.x + position.width && fY >= position.y && fY < position.y + position.height;
 		}
 
 		public static void Label(Rect position, string text)

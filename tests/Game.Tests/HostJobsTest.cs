@@ -1,0 +1,99 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+using System.Xml.Linq;
+using Xunit;
+
+// The base of the job tests that play the Host program itself (`Host --data DIR`, as the README runs
+// it), one process per start, the commands typed on its input; what it printed on the screen and
+// what the device and the server stand-in saved are read back. A process per start is what makes a
+// second start a new start: the game keeps much of its state in statics.
+public abstract class HostJobsTest : IDisposable
+{
+	// The prompts of a new device's start: the log-in choice (a guest), the name, then the country;
+	// and the settings popup, which shows the player's name.
+	protected const string GUEST = "tap LoginWindow.OnClickGuest\nwait 3s\n";
+	protected const string NAME = "type SelectNamePopup.m_inputName Runner\ntap SelectNamePopup.OnClickConfirm\nwait 1s\nscreen\n" +
+		"tap GenericPopup.m_buttonConfirm\nwait 1s\ntap GenericPopup.m_buttonConfirm\nwait 2s\nscreen\n";
+	protected const string COUNTRY = "tap SelectCountryPopup.OnClickCountryOption Brazil\ntap SelectCountryPopup.OnClickConfirm\nwait 1s\nscreen\n" +
+		"tap GenericPopup.m_buttonConfirm\nwait 2s\n";
+	protected const string SETTINGS = "tap MainMenuWindow.OnClickSettings\nwait 1s\nscreen\nquit\n";
+	// A new device's start up to the main menu, the screens it prints not counted.
+	protected const string TO_MAIN_MENU = "wait 10s\n" + GUEST +
+		"type SelectNamePopup.m_inputName Runner\ntap SelectNamePopup.OnClickConfirm\nwait 1s\ntap GenericPopup.m_buttonConfirm\nwait 1s\ntap GenericPopup.m_buttonConfirm\nwait 2s\n" +
+		"tap SelectCountryPopup.OnClickCountryOption Brazil\ntap SelectCountryPopup.OnClickConfirm\nwait 1s\ntap GenericPopup.m_buttonConfirm\nwait 2s\n";
+
+	private readonly string m_sRoot = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "host-jobs-" + Guid.NewGuid().ToString("N"))).FullName;
+
+	public virtual void Dispose()
+	{
+		try
+		{
+			Directory.Delete(m_sRoot, true);
+		}
+		catch (IOException)
+		{
+		}
+	}
+
+	protected string Device(string sName)
+	{
+		return Path.Combine(m_sRoot, sName);
+	}
+
+	// What the game logged during the device's last start (its --log file).
+	protected string Log(string sDevice)
+	{
+		return File.ReadAllText(Device(sDevice) + ".log");
+	}
+
+	// One start of the Host on that device's data folder; the screens it printed, in order. Every
+	// command must have been carried out (a refused one prints "! ...").
+	protected string[] Play(string sDevice, string sScript, params string[] vArgs)
+	{
+		return PlayOutput(sDevice, sScript, vArgs).Split("-- frame ").Skip(1).ToArray();
+	}
+
+	// The same, all it printed.
+	protected string PlayOutput(string sDevice, string sScript, params string[] vArgs)
+	{
+		ProcessStartInfo pStart = new ProcessStartInfo(Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet")
+		{
+			RedirectStandardInput = true,
+			RedirectStandardOutput = true,
+			UseShellExecute = false,
+			WorkingDirectory = AppContext.BaseDirectory,
+		};
+		foreach (string sArg in new[] { Path.Combine(AppContext.BaseDirectory, "Host.dll"), "--data", Device(sDevice), "--log", Device(sDevice) + ".log" }.Concat(vArgs))
+		{
+			pStart.ArgumentList.Add(sArg);
+		}
+		using Process pHost = Process.Start(pStart);
+		pHost.StandardInput.Write(sScript);
+		pHost.StandardInput.Close();
+		string sOutput = pHost.StandardOutput.ReadToEnd();
+		Assert.True(pHost.WaitForExit(60000));
+		Assert.Equal(0, pHost.ExitCode);
+		Assert.DoesNotContain("\n! ", sOutput);
+		return sOutput;
+	}
+
+	// The topmost open panel of a printed screen ("popup X", "window X").
+	protected static string Top(string sScreen)
+	{
+		return string.Join(" ", sScreen.Split('\n')[1].Split(' ').Take(2));
+	}
+
+	protected XElement Profile(string sDevice)
+	{
+		return XDocument.Load(Path.Combine(Device(sDevice), "RenrenorProfileData.xml")).Root;
+	}
+
+	protected JsonElement ServerPlayers(string sDevice)
+	{
+		using JsonDocument pState = JsonDocument.Parse(File.ReadAllText(Path.Combine(Device(sDevice), "server", "state.json")));
+		return pState.RootElement.GetProperty("Players").Clone();
+	}
+}

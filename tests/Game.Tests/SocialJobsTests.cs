@@ -1,0 +1,158 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+using System.Text.RegularExpressions;
+using System.Xml.Linq;
+using Xunit;
+
+// The social and device services' jobs as a player meets them, through the Host program
+// (HostJobsTest): Facebook from the main menu, the game service, analytics, push messages and the
+// log file the game keeps. What the services got is read from the printed screens, the game's log
+// (--log), the device's files and the server stand-in's saved state.
+public class SocialJobsTests : HostJobsTest
+{
+	// A first run until the runner is out of lives (its last hit shows a tip), then the results.
+	private const string RUN = "tap MainMenuWindow.OnClickPlayGame\nwait 60s\ntap TutorialPopup.OnClickBackground\nwait 5s\n";
+
+	private const string CONNECT = "tap UIFacebookConnectButton.m_pRenrenorButton\nwait 3s\n";
+	private const string OK = "tap GenericPopup.m_buttonConfirm\nwait 1s\n";
+
+	#region Helpers
+
+	// The device's PlayerPrefs (its PlayerPrefs.txt: key, type, value a line).
+	private Dictionary<string, string> Prefs(string sDevice)
+	{
+		return File.ReadAllLines(Path.Combine(Device(sDevice), "PlayerPrefs.txt")).Select(s => s.Split('\t'))
+			.Where(v => v.Length == 3).ToDictionary(v => v[0], v => v[2]);
+	}
+
+	// The lines of the log that start so (the game's log keeper repeats each line inside its own).
+	private static int CountLines(string sLog, string sStart)
+	{
+		return Regex.Matches(sLog, "^" + Regex.Escape(sStart), RegexOptions.Multiline).Count;
+	}
+
+	#endregion
+	#region Facebook
+
+	[Fact]
+	public void FacebookConnectsFromTheMainMenuSyncsFriendsInvitesSharesAScoreAndDisconnects()
+	{
+		Directory.CreateDirectory(Device("A"));
+		File.WriteAllText(Path.Combine(Device("A"), "FacebookLocalAccount.txt"), "id=5001\nname=Ana Runner\npicture=https://pics.example/ana.png\n" +
+			"friend=5002|Bia|https://pics.example/bia.png\nfriend=5003|Caio|https://pics.example/caio.png\ninvitable=5004|Duda|https://pics.example/duda.png\n");
+
+		string[] vScreens = Play("A", TO_MAIN_MENU + "screen\n" + CONNECT + "screen\n" + OK +
+			"tap UIFacebookInviteButton.m_pRenrenorButton\nwait 1s\nscreen\n" + OK +
+			"tap MainMenuWindow.OnClickSettings\nwait 1s\nscreen\ntap SettingsPopup.OnClickClose\nwait 1s\n" +
+			RUN + "tap ResultsNormalPopup.OnClickShare\nwait 1s\nscreen\n" + OK +
+			"tap ResultsNormalPopup.OnClickHome\nwait 5s\n" + CONNECT + "screen\nquit\n");
+
+		Assert.Contains("item UIRenrenorButton: Connect", vScreens[0]);
+		Assert.Contains("m_labelDescription: You are now connected to Facebook.", vScreens[1]);
+		Assert.Contains("item UIRenrenorButton: Disconnect", vScreens[1]);
+		// The invite goes to the friends who do not play yet.
+		Assert.Contains("m_labelTitle: Invitation sent", vScreens[2]);
+		Assert.Contains("Facebook: app invite ", Log("A"));
+		// The profile takes the account's name and picture.
+		Assert.Contains("m_labelPlayerName: Ana Runner", vScreens[3]);
+		XElement pProfile = Profile("A");
+		Assert.Equal("5001", (string)pProfile.Element("FbId"));
+		Assert.Equal("https://pics.example/ana.png", (string)pProfile.Element("ImageUrl"));
+		// The results' share posts the run to the feed.
+		Assert.Contains("popup ResultsNormalPopup", vScreens[4]);
+		Assert.Contains("m_labelDescription: Shared on Facebook!", vScreens[4]);
+		Assert.Contains("item UIRenrenorButton: Connect", vScreens[5]);
+		Assert.DoesNotContain("session=", File.ReadAllText(Path.Combine(Device("A"), "FacebookLocalAccount.txt")));
+
+		// The server knows the player by the Facebook id, with the friends who play.
+		JsonElement pPlayer = Assert.Single(ServerPlayers("A").EnumerateObject()).Value;
+		Assert.Equal("5001", pPlayer.GetProperty("FbId").GetString());
+		Assert.Equal(new[] { "5002", "5003" }, pPlayer.GetProperty("FriendFbIds").EnumerateArray().Select(p => p.GetString()));
+	}
+
+	#endregion
+	#region Game service
+
+	[Fact]
+	public void TheGameServiceSignsInAtStartShowsItsScreensAndGetsTheRunsScoresAndAchievements()
+	{
+		Play("A", TO_MAIN_MENU + "tap MainMenuWindow.OnClickGameCenterLeaderBoards\ntap MainMenuWindow.OnClickGameCenterAchievements\n" + RUN +
+			"tap ResultsNormalPopup.OnClickHome\nwait 5s\ntap MainMenuWindow.OnClickGameCenterLeaderBoards\ntap MainMenuWindow.OnClickGameCenterAchievements\nquit\n");
+
+		// Signed in with the stand-in's local account, which it made on the first sign-in.
+		string sAccount = File.ReadAllText(Path.Combine(Device("A"), "LocalSocialAccount.txt"));
+		Assert.Contains("id=" + Prefs("A")["RenrenorGameCenter_UserID"] + "\n", sAccount);
+		Assert.Equal("0", Prefs("A")["RenrenorGameCenter_LoginCancelAmount"]);
+		// Before the run no leaderboard has a score and no achievement progress; after it both
+		// distance boards have the run's score, and the achievements the run unlocked were
+		// reported (with the progress of others).
+		string sLog = Log("A");
+		Assert.Contains("Social: ShowLeaderboardUI (0 leaderboards)", sLog);
+		Assert.Contains("Social: ShowAchievementsUI (0 achievements)", sLog);
+		Assert.Contains("Social: ShowLeaderboardUI (2 leaderboards)", sLog);
+		string[] vUnlocked = Prefs("A")["ACHIEVEMENTS"].Split(' ');
+		Assert.Contains("first_run", vUnlocked);
+		int iReported = int.Parse(Regex.Matches(sLog, @"^Social: ShowAchievementsUI \((\d+) achievements\)", RegexOptions.Multiline)[1].Groups[1].Value);
+		Assert.InRange(iReported, vUnlocked.Length, 6);
+	}
+
+	[Fact]
+	public void ARefusedSignInIsNotAskedAgainAtStartButTheMainMenuButtonSignsIn()
+	{
+		// The local account cannot be made: its file leads nowhere, so the sign-in fails.
+		string sAccount = Path.Combine(Directory.CreateDirectory(Device("A")).FullName, "LocalSocialAccount.txt");
+		File.CreateSymbolicLink(sAccount, Path.Combine(Device("A"), "missing", "account.txt"));
+		Play("A", TO_MAIN_MENU + "quit\n");
+		Assert.Equal("1", Prefs("A")["REFUSED_GAME_CENTER"]);
+		Assert.Equal("1", Prefs("A")["RenrenorGameCenter_LoginCancelAmount"]);
+
+		// The next start does not ask; the player signs in from the main menu.
+		File.Delete(sAccount);
+		Play("A", "wait 10s\nquit\n");
+		Assert.False(File.Exists(sAccount));
+		Play("A", "wait 10s\ntap MainMenuWindow.OnClickGameCenter\nwait 1s\nquit\n");
+		Assert.True(File.Exists(sAccount));
+		Assert.Equal("0", Prefs("A")["RenrenorGameCenter_LoginCancelAmount"]);
+		Assert.Contains("id=" + Prefs("A")["RenrenorGameCenter_UserID"] + "\n", File.ReadAllText(sAccount));
+	}
+
+	#endregion
+	#region Push, log file
+
+	[Fact]
+	public void PushRegistersOnceAStartAndSchedulesTheLocalMessagesWhenTheAppLeavesTheScreen()
+	{
+		Play("A", TO_MAIN_MENU + "quit\n");
+		Assert.Equal(1, CountLines(Log("A"), "[PNManager]: Remote registration of player "));
+		Assert.False(Prefs("A").ContainsKey("PNManager.Scheduled"));
+
+		// Each time the app goes to the background the messages are set again, not added.
+		Play("A", "wait 10s\nbackground\nforeground\nwait 1s\nbackground\nquit\n");
+		Assert.Equal(1, CountLines(Log("A"), "[PNManager]: Remote registration of player "));
+		using JsonDocument pScheduled = JsonDocument.Parse(Prefs("A")["PNManager.Scheduled"]);
+		Assert.Equal(new[] { "Your runner misses you. Come back for a run!", "New missions are waiting for you!" },
+			pScheduled.RootElement.EnumerateArray().Select(p => p.GetProperty("message").GetString()));
+		Assert.Equal(4, CountLines(Log("A"), "[PNManager]: Local notification "));
+	}
+
+	[Fact]
+	public void AnExceptionTheGameLogsIsKeptInItsLogFile()
+	{
+		Play("A", TO_MAIN_MENU + "quit\n");
+
+		// A damaged saved value: the session count fails to read it when the app comes back.
+		string sPrefs = Path.Combine(Device("A"), "PlayerPrefs.txt");
+		File.WriteAllLines(sPrefs, File.ReadAllLines(sPrefs).Where(s => !s.StartsWith("RenrenorSessionTracker.DayOfSession\t", StringComparison.Ordinal))
+			.Append("RenrenorSessionTracker.DayOfSession\ts\tyesterday"));
+		Play("A", "wait 10s\nbackground\nforeground\nwait 1s\nbackground\nquit\n");
+
+		string sKept = File.ReadAllText(Path.Combine(Device("A"), "logs.dat"));
+		Assert.Contains("type[Exception] condition[FormatException: The input string 'yesterday' was not in a correct format.]", sKept);
+		Assert.Contains("at SessionTracker.", sKept);
+	}
+
+	#endregion
+}
