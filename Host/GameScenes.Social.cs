@@ -57,12 +57,17 @@ public static partial class GameScenes
 	}
 
 	/// <summary>
-	/// The main menu's Facebook buttons: connect (its label says Connect or Disconnect) and invite.
-	/// Each wires itself to its button's click while Facebook is ready, else removes itself.
+	/// The main menu's Facebook buttons (added to its prefab once): connect (its label says Connect
+	/// or Disconnect) and invite. Each wires itself to its button's click while Facebook is ready,
+	/// else removes itself.
 	/// </summary>
 	private static void RegisterSocialPrefabs()
 	{
 		MainMenuWindow pMenu = LoadPanelPlaceholder<MainMenuWindow>(UIWindowManager.RESOURCE_PATH);
+		if (pMenu.GetComponentInChildren<UIFacebookConnectButton>(true) != null)
+		{
+			return;
+		}
 		SetField(AddChild(pMenu.gameObject, "FacebookConnect").AddComponent<UIFacebookConnectButton>(), "m_pRenrenorButton", AddLabelledButton(pMenu.gameObject, "FacebookConnectButton"));
 		SetField(AddChild(pMenu.gameObject, "FacebookInvite").AddComponent<UIFacebookInviteButton>(), "m_pRenrenorButton", AddLabelledButton(pMenu.gameObject, "FacebookInviteButton"));
 	}

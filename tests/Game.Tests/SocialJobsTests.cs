@@ -13,8 +13,9 @@ using Xunit;
 // (--log), the device's files and the server stand-in's saved state.
 public class SocialJobsTests : HostJobsTest
 {
-	// A first run until the runner is out of lives (its last hit shows a tip), then the results.
-	private const string RUN = "tap MainMenuWindow.OnClickPlayGame\nwait 60s\ntap TutorialPopup.OnClickBackground\nwait 5s\n";
+	// A device's first run: the boost choice passes, the runner runs until out of lives (the last
+	// hit shows a tip, which waits for a tap), then the results.
+	private const string RUN = "tap MainMenuWindow.OnClickPlayGame\nwait 90s\ntap TutorialPopup.OnClickBackground\nwait 5s\n";
 
 	private const string CONNECT = "tap UIFacebookConnectButton.m_pRenrenorButton\nwait 3s\n";
 	private const string OK = "tap GenericPopup.m_buttonConfirm\nwait 1s\n";
@@ -26,6 +27,12 @@ public class SocialJobsTests : HostJobsTest
 	{
 		return File.ReadAllLines(Path.Combine(Device(sDevice), "PlayerPrefs.txt")).Select(s => s.Split('\t'))
 			.Where(v => v.Length == 3).ToDictionary(v => v[0], v => v[2]);
+	}
+
+	// The coins the device's wallet holds.
+	private int Notes(string sDevice)
+	{
+		return (int)XDocument.Load(Path.Combine(Device(sDevice), "RenrenorWalletData.xml")).Root.Element("SoftCurrency").Element("Available");
 	}
 
 	// The lines of the log that start so (the game's log keeper repeats each line inside its own).
@@ -40,8 +47,11 @@ public class SocialJobsTests : HostJobsTest
 	[Fact]
 	public void FacebookConnectsFromTheMainMenuSyncsFriendsInvitesSharesAScoreAndDisconnects()
 	{
-		Directory.CreateDirectory(Device("A"));
-		File.WriteAllText(Path.Combine(Device("A"), "FacebookLocalAccount.txt"), "id=5001\nname=Ana Runner\npicture=https://pics.example/ana.png\n" +
+		// The account's picture: a 2x3 PNG (its header is what the engine reads).
+		string sPicture = Path.Combine(Directory.CreateDirectory(Device("A")).FullName, "ana.png");
+		File.WriteAllBytes(sPicture, new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G', 0x0D, 0x0A, 0x1A, 0x0A, 0, 0, 0, 13, (byte)'I', (byte)'H', (byte)'D', (byte)'R', 0, 0, 0, 2, 0, 0, 0, 3, 8, 6, 0, 0, 0 });
+		string sPictureUrl = new Uri(sPicture).AbsoluteUri;
+		File.WriteAllText(Path.Combine(Device("A"), "FacebookLocalAccount.txt"), "id=5001\nname=Ana Runner\npicture=" + sPictureUrl + "\n" +
 			"friend=5002|Bia|https://pics.example/bia.png\nfriend=5003|Caio|https://pics.example/caio.png\ninvitable=5004|Duda|https://pics.example/duda.png\n");
 
 		string[] vScreens = Play("A", TO_MAIN_MENU + "screen\n" + CONNECT + "screen\n" + OK +
@@ -51,16 +61,19 @@ public class SocialJobsTests : HostJobsTest
 			"tap ResultsNormalPopup.OnClickHome\nwait 5s\n" + CONNECT + "screen\nquit\n");
 
 		Assert.Contains("item UIRenrenorButton: Connect", vScreens[0]);
+		Assert.Contains("item UIViewProfileData: Runner ", vScreens[0]);
+		// The main menu's profile takes the account's name and picture.
 		Assert.Contains("m_labelDescription: You are now connected to Facebook.", vScreens[1]);
 		Assert.Contains("item UIRenrenorButton: Disconnect", vScreens[1]);
+		Assert.Contains("item UIViewProfileData: Ana Runner ", vScreens[1]);
+		Assert.Contains("image m_textureImage: 2x3", vScreens[1]);
 		// The invite goes to the friends who do not play yet.
 		Assert.Contains("m_labelTitle: Invitation sent", vScreens[2]);
 		Assert.Contains("Facebook: app invite ", Log("A"));
-		// The profile takes the account's name and picture.
 		Assert.Contains("m_labelPlayerName: Ana Runner", vScreens[3]);
 		XElement pProfile = Profile("A");
 		Assert.Equal("5001", (string)pProfile.Element("FbId"));
-		Assert.Equal("https://pics.example/ana.png", (string)pProfile.Element("ImageUrl"));
+		Assert.Equal(sPictureUrl, (string)pProfile.Element("ImageUrl"));
 		// The results' share posts the run to the feed.
 		Assert.Contains("popup ResultsNormalPopup", vScreens[4]);
 		Assert.Contains("m_labelDescription: Shared on Facebook!", vScreens[4]);
@@ -117,6 +130,41 @@ public class SocialJobsTests : HostJobsTest
 		Assert.True(File.Exists(sAccount));
 		Assert.Equal("0", Prefs("A")["RenrenorGameCenter_LoginCancelAmount"]);
 		Assert.Contains("id=" + Prefs("A")["RenrenorGameCenter_UserID"] + "\n", File.ReadAllText(sAccount));
+	}
+
+	#endregion
+	#region Analytics
+
+	[Fact]
+	public void ARunsEventsReachEveryAnalyticsBackEndWithTheirValues()
+	{
+		// The player comes back long after the last time the app left the screen.
+		Play("A", TO_MAIN_MENU + "background\nquit\n");
+		int iNotes = Notes("A");
+		string sPrefs = Path.Combine(Device("A"), "PlayerPrefs.txt");
+		File.WriteAllLines(sPrefs, File.ReadAllLines(sPrefs).Select(s => s.StartsWith("AppOpen\t", StringComparison.Ordinal)
+			? "AppOpen\ts\t" + new DateTime(2020, 1, 1, 0, 0, 0, DateTimeKind.Utc).Ticks : s));
+
+		// A run with a boost bought before it.
+		string sOutput = PlayOutput("A", "wait 10s\nanalytics\ntap MainMenuWindow.OnClickPlayGame\nwait 4s\n" +
+			"tap UIViewPowerupItem.m_buttonAction Super Start\nwait 90s\ntap TutorialPopup.OnClickBackground\nwait 5s\nanalytics\nquit\n");
+		string[] vSent = sOutput.Substring(sOutput.LastIndexOf("> analytics", StringComparison.Ordinal)).Split('\n');
+		string sLog = Log("A");
+
+		// The start: GameAnalytics and Unity Analytics.
+		Assert.Contains("GameAnalytics: Design StartFlow:Action:StartRun", vSent);
+		Assert.Contains("Unity Analytics: CustomEvent Design-OnInitGame eventId=StartFlow:Action:StartRun", vSent);
+		// The boost: GameAnalytics and the game service's events, by their ids.
+		Assert.Contains("GameAnalytics: Resource Source:SuperStart:Purchase:ConsumablePowerPopup 1", vSent);
+		Assert.Contains("GameAnalytics: Resource Sink:SoftCurrency:ConsumablePurchase:SuperStart 250", vSent);
+		Assert.Contains("Google Play Games: event event_boost_obtained +1 = 1", sLog);
+		Assert.Contains("Google Play Games: event event_soft_currency_spent +250 = 250", sLog);
+		// The results: the coins collected, as the wallet got them.
+		const string EARNED = "GameAnalytics: Resource Source:SoftCurrency:Reward:GameplayHUDWindow ";
+		int iCoins = int.Parse(vSent.Single(s => s.StartsWith(EARNED, StringComparison.Ordinal)).Substring(EARNED.Length));
+		Assert.True(iCoins > 0);
+		Assert.Contains("Google Play Games: event event_soft_currency_earned +" + iCoins + " = " + iCoins, sLog);
+		Assert.Equal(iNotes - 250 + iCoins, Notes("A"));
 	}
 
 	#endregion
