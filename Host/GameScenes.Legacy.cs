@@ -34,6 +34,7 @@ public static partial class GameScenes
 		BuildLegacyStoreItems();
 
 		MenuContentManager pManager = new GameObject("MenuContentManager").AddComponent<MenuContentManager>();
+		pManager.connectionTestUrl = s_sServerListUrl;
 		pManager.background = new GameObject("Background").AddComponent<ContentController>();
 
 		pManager.mainMenu = CreateLegacyScreen("MainMenu", "Options", "Credits");

@@ -1,7 +1,8 @@
 // The Host's screen as text: the open window, popups and frames, each with the text of its active
 // labels that show something (named by the panel's serialized field that points at the label, else
-// by the object's name), its progress bars, the images it shows (their size), text inputs and
-// buttons, and the public OnClick methods that can be tapped.
+// by the object's name), its progress bars, the sprites it shows (their image names, e.g. the HUD's
+// hearts), the images it shows (their size), text inputs and buttons, and the public OnClick methods
+// that can be tapped.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -105,6 +106,12 @@ public static class ScreenPrinter
 			pText.AppendFormat(CultureInfo.InvariantCulture, "  {0}: {1:0}%", NameOf(pBar, dNames), pBar.value * 100f).AppendLine();
 		}
 
+		string sSprites = PrintSprites(pPanel, dNames);
+		if (sSprites.Length > 0)
+		{
+			pText.Append("  sprites: ").AppendLine(sSprites);
+		}
+
 		foreach (UITexture pImage in pPanel.GetComponentsInChildren<UITexture>(false))
 		{
 			if (pImage.enabled && pImage.mainTexture != null)
@@ -138,6 +145,73 @@ public static class ScreenPrinter
 		{
 			pText.Append("  tap: ").AppendLine(string.Join(", ", lTaps));
 		}
+	}
+
+	/// <summary>
+	/// The active sprites that show an image, by the panel's field that points at them (an array
+	/// field, such as the HUD's hearts, as a whole) else by their object's name, with a count of each
+	/// image: "health: sprite-life-active x2, sprite-life-loser".
+	/// </summary>
+	private static string PrintSprites(UIRenrenorPanel pPanel, Dictionary<Component, string> dNames)
+	{
+		Dictionary<Component, string> dArrays = ArrayReferences(pPanel);
+		List<string> lOwners = new List<string>();
+		Dictionary<string, List<KeyValuePair<string, int>>> dImages = new Dictionary<string, List<KeyValuePair<string, int>>>();
+		foreach (UISprite pSprite in pPanel.GetComponentsInChildren<UISprite>(false))
+		{
+			if (!pSprite.enabled || string.IsNullOrEmpty(pSprite.spriteName))
+			{
+				continue;
+			}
+			string sOwner;
+			if (!dArrays.TryGetValue(pSprite, out sOwner))
+			{
+				sOwner = NameOf(pSprite, dNames);
+			}
+			List<KeyValuePair<string, int>> lImages;
+			if (!dImages.TryGetValue(sOwner, out lImages))
+			{
+				lOwners.Add(sOwner);
+				dImages.Add(sOwner, lImages = new List<KeyValuePair<string, int>>());
+			}
+			int iIndex = lImages.FindIndex(p => p.Key == pSprite.spriteName);
+			if (iIndex < 0)
+			{
+				lImages.Add(new KeyValuePair<string, int>(pSprite.spriteName, 1));
+			}
+			else
+			{
+				lImages[iIndex] = new KeyValuePair<string, int>(pSprite.spriteName, lImages[iIndex].Value + 1);
+			}
+		}
+		return string.Join("; ", lOwners.Select(sOwner => sOwner + ": " + string.Join(", ", dImages[sOwner].Select(p => p.Value > 1 ? p.Key + " x" + p.Value : p.Key))));
+	}
+
+	/// <summary>
+	/// The components in the panel's own serialized array fields, by field name.
+	/// </summary>
+	private static Dictionary<Component, string> ArrayReferences(Component pOwner)
+	{
+		Dictionary<Component, string> dNames = new Dictionary<Component, string>();
+		for (Type pType = pOwner.GetType(); pType != null && pType != typeof(MonoBehaviour); pType = pType.BaseType)
+		{
+			foreach (FieldInfo pField in pType.GetFields(FIELD_FLAGS))
+			{
+				if ((!pField.IsPublic && pField.GetCustomAttribute<SerializeField>() == null) || !typeof(Component[]).IsAssignableFrom(pField.FieldType))
+				{
+					continue;
+				}
+				Component[] vValues = pField.GetValue(pOwner) as Component[];
+				foreach (Component pValue in vValues ?? new Component[0])
+				{
+					if (pValue != null && !dNames.ContainsKey(pValue))
+					{
+						dNames.Add(pValue, pField.Name);
+					}
+				}
+			}
+		}
+		return dNames;
 	}
 
 	/// <summary>

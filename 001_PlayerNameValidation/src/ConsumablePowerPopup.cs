@@ -5,6 +5,7 @@ using UnityEngine;
 using Solmevio.AdSystem;
 using Solmevio.AdSystem.Config;
 using Solmevio.Localization;
+using Solmevio.Trigger;
 using Solmevio.Utils;
 
 /// <summary>
@@ -59,6 +60,10 @@ public class ConsumablePowerPopup : GameBasePopup
 		m_pSelected = null;
 		m_bFinished = true;
 
+		if (pSelected != null)
+		{
+			RenrenorTriggerManager.TriggerEvent(GAME_TRIGGER.OnPowerupSelect, pSelected);
+		}
 		if (delOnSelect != null)
 		{
 			delOnSelect(pSelected);

@@ -12,7 +12,7 @@ public class DistanceJudge : GameModeJudge
     private int m_iCurrentDistance;
     private int m_iStoredDistance;
 
-    public int Distance { get { return m_iCurrentDistance; } }
+    public int Distance { get { return m_iStoredDistance + m_iCurrentDistance; } }
 
     protected override void Awake()
     {
@@ -40,6 +40,7 @@ public class DistanceJudge : GameModeJudge
         // Banks the segment distance so resuming from a new position keeps the total. Example: 120
         // before a pause, then 30 after resuming, reports 150.
         m_iStoredDistance += m_iCurrentDistance;
+        m_iCurrentDistance = 0;
     }
 
     public override void ResumeJudge()

@@ -5,8 +5,9 @@ using Solmevio.Patterns;
 /// Keeps the floor new platforms are built on and the rules for floor transitions: an elevator or a
 /// portal (each one a transition to a special floor) is shown only in normal play on a theme floor,
 /// with no transition running, and at least TRANSITION_INTERVAL along the run after the previous
-/// one. The player entering a transitor goes to the next special floor; finishing that floor's mode,
-/// won or lost, takes the player back to the floor left.
+/// one or after the way back from a special floor. The player entering a transitor goes to the next
+/// special floor (a dash ends there, and nothing hurts the player on the way in); finishing that
+/// floor's mode, won or lost, takes the player back to the floor left.
 /// </summary>
 public static class FloorManager
 {
@@ -94,6 +95,7 @@ public static class FloorManager
 		{
 			return;
 		}
+		ElevatorShowed(GameManager.Player.Transform.position);
 		FloorTransition.StartTransition(FloorTransition.GetTransitionNext());
 	}
 
@@ -107,6 +109,12 @@ public static class FloorManager
 		{
 			return;
 		}
+		RunnerPlayer pPlayer = pCollider.GetComponentInParent<RunnerPlayer>();
+		foreach (Dash pDash in pPlayer.GetComponentsInChildren<Dash>())
+		{
+			pDash.Deactivate();
+		}
+		pPlayer.PowerUpsController.UseCheatedPowerup(PowerUpName.Invulnerability, 0f, 1f);
 		Platform.Floor eFloor = SPECIAL_FLOORS[s_iNextSpecialFloor];
 		s_iNextSpecialFloor = (s_iNextSpecialFloor + 1) % SPECIAL_FLOORS.Length;
 		FloorTransition.StartTransition(eFloor);

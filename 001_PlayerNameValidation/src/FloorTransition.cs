@@ -211,7 +211,7 @@ public class FloorTransition : SingletonComponent<FloorTransition>
 			// Scale and rotation are reset once the shrink is done, so the player is visible again
 			// on the new floor.
 			t.localScale = vLocalScaleOrig;
-			t.rotation = Quaternion.Euler(Vector3.one);
+			t.rotation = Quaternion.Euler(Vector3.zero);
 		}
 	}
 

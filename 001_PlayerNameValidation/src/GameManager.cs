@@ -292,6 +292,7 @@ public class GameManager : MonoBehaviour
         RenrenorTriggerManager.AddEvent( GAME_TRIGGER.OnPowerupEnabled, this.OnPowerupEnabled );
         RenrenorTriggerManager.AddEvent( GAME_TRIGGER.OnPowerupAcquired, this.OnPowerupAcquired );
         RenrenorTriggerManager.AddEvent( GAME_TRIGGER.OnPowerupSelect, this.OnPowerupSelect );
+        RenrenorTriggerManager.AddEvent( "Collected_Coins_Event", pEvent => { if( pEvent.GetParam<ITEM_TYPE>( 1 ) == ITEM_TYPE.HardCurrency ) AddHardToScore( pEvent.GetParam<int>( 0 ) ); else AddSoftToScore( pEvent.GetParam<int>( 0 ) ); } );
     }
 
     /// <summary>

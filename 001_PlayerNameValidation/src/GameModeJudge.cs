@@ -150,6 +150,7 @@ public class GameModeJudge : MonoBehaviour
 
     public virtual void OnGameVictory()
     {
+        PauseJudge();
         FloorManager.FinishModWithVictory();
 
         if (OnModeWin != null)

@@ -9,6 +9,8 @@ public class MenuContentManager : ContentManager
 	public GameObject store;
 	public GameObject collectables;
 	public GameObject loading;
+	// The address that tests connectivity before the genuine check.
+	public string connectionTestUrl = "http://www.google.com";
 
 	private bool isLicensed;
 	private WWW www;
@@ -136,7 +138,7 @@ public class MenuContentManager : ContentManager
 		isLicensed = _default;
 		// This request only tests connectivity. Whether the copy is genuine is read from Unity
 		// once it finishes.
-		www = new WWW("http://www.google.com");
+		www = new WWW(connectionTestUrl);
 		StartCoroutine(CheckConnection(_default));
 	}
 

@@ -248,6 +248,7 @@ public class PlatformManager : Solmevio.Patterns.SingletonComponent<PlatformMana
 		GameCycle.OnGameInit -= OnGameInit;
 		GameCycle.OnGameReset -= OnGameReset;
 		GameCycle.OnGameOver -= OnGameOver;
+		GameCycle.OnGameModeChanged -= OnGameModeChanged;
 	}
 
 	public static bool HasPlatformName(string sName)

@@ -52,6 +52,15 @@ public class SequencialPlatformSelector : PlatformSelector
         return GetCurrentPlatform();
     }
 
+    public override PlatformPosition NextPlatform(PlatformPosition platform, out Vector3 position, out Platform.Position pos, PlatformManager pManager)
+    {
+        // One continuous track: each piece begins where the last one ends.
+        PlatformPosition pNext = GetCurrentPlatform();
+        pos = Platform.Position.Far;
+        position = platform.WorldEnd() - pNext.begin.localPosition;
+        return pNext;
+    }
+
     #endregion
 
 }

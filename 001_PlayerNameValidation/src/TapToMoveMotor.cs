@@ -44,6 +44,11 @@ public class TapToMoveMotor : SpecialMotor {
 		UpdatePowerBarHUD(fValue);
 	}
 	
+	protected override void OnDisable () {
+		base.OnDisable();
+		m_pMotor.Speed = m_fLastSpeed;
+	}
+	
 	protected override void OnFinishTriggerEnter () {
 		if (this.enabled) {
 			UpdatePowerBarHUD(0);

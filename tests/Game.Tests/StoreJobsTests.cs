@@ -1,8 +1,6 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Text;
 using System.Xml.Linq;
 using Xunit;
 
@@ -14,89 +12,6 @@ public class StoreJobsTests : HostJobsTest
 {
 	private const string OPEN_STORE = "tap MainMenuWindow.OnClickStore\nwait 1s\n";
 
-	#region Helpers
-
-	private XElement Saved(string sDevice, string sFile)
-	{
-		return XDocument.Load(Path.Combine(Device(sDevice), sFile + ".xml")).Root;
-	}
-
-	// A power-up's saved level and stock.
-	private (int, int) Powerup(string sDevice, string sName)
-	{
-		XElement pItem = Saved(sDevice, "RenrenorPowerupData").Descendants("Item").Single(e => (string)e.Element("PowerupName") == sName);
-		return ((int)pItem.Element("CurrentLevel"), (int)pItem.Element("Quantity"));
-	}
-
-	// A saved wallet count: "SoftCurrency/Available", "HardCurrency/Advertisement"...
-	private int Wallet(string sDevice, string sCurrency, string sCount)
-	{
-		return (int)Saved(sDevice, "RenrenorWalletData").Element(sCurrency).Element(sCount);
-	}
-
-	// A start of the Host driven a few commands at a time: how long a runner lasts varies from run
-	// to run, so the next commands wait for what the screen shows.
-	private sealed class Session : IDisposable
-	{
-		private const string DONE = "# done";
-		private readonly Process m_pHost;
-
-		public Session(string sDevice)
-		{
-			ProcessStartInfo pStart = new ProcessStartInfo(Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet")
-			{
-				RedirectStandardInput = true,
-				RedirectStandardOutput = true,
-				UseShellExecute = false,
-				WorkingDirectory = AppContext.BaseDirectory,
-			};
-			foreach (string sArg in new[] { Path.Combine(AppContext.BaseDirectory, "Host.dll"), "--data", sDevice, "--log", sDevice + ".log" })
-			{
-				pStart.ArgumentList.Add(sArg);
-			}
-			m_pHost = Process.Start(pStart);
-		}
-
-		// What the Host printed for the commands; every one must have been carried out.
-		public string Run(string sCommands)
-		{
-			m_pHost.StandardInput.Write(sCommands + DONE + "\n");
-			m_pHost.StandardInput.Flush();
-			StringBuilder pText = new StringBuilder("\n");
-			string sLine;
-			while ((sLine = m_pHost.StandardOutput.ReadLine()) != null && sLine != "> " + DONE)
-			{
-				pText.AppendLine(sLine);
-			}
-			Assert.True(sLine != null, "the Host ended early:" + pText);
-			Assert.DoesNotContain("\n! ", pText.ToString());
-			return pText.ToString();
-		}
-
-		// The screen once it shows sText, looked at every half second of play, for at most fSeconds.
-		public string WaitFor(string sText, float fSeconds)
-		{
-			string sScreen = "";
-			for (float f = 0f; f < fSeconds && !sScreen.Contains(sText); f += 0.5f)
-			{
-				sScreen = Run("wait 0.5s\nscreen\n");
-			}
-			Assert.True(sScreen.Contains(sText), "no screen showed \"" + sText + "\" within " + fSeconds + "s:" + sScreen);
-			return sScreen.Substring(sScreen.IndexOf("-- frame ", StringComparison.Ordinal));
-		}
-
-		public void Dispose()
-		{
-			m_pHost.StandardInput.Write("quit\n");
-			m_pHost.StandardInput.Close();
-			m_pHost.StandardOutput.ReadToEnd();
-			Assert.True(m_pHost.WaitForExit(60000));
-			Assert.Equal(0, m_pHost.ExitCode);
-			m_pHost.Dispose();
-		}
-	}
-
-	#endregion
 	#region Jobs
 
 	[Fact]

@@ -142,6 +142,9 @@ namespace UnityEngine
 					m_sError = "Malformed URL";
 				else if (pUri.IsFile)
 					await ReadFile(pUri.LocalPath);
+				else if (!pUri.IsLoopback)
+					// This machine has no network beyond itself: other hosts are not asked.
+					m_sError = "Cannot resolve destination host";
 				else
 					await Send(pUri, pPostData, pHeaders);
 			}

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: UnityEngine.Application as a desktop player reports it.
-// A licence check is never passed (genuine and genuineCheckAvailable are false); OpenURL only logs;
+// A licence check is never passed (the check is available and genuine is false); OpenURL only logs;
 // Quit asks the host loop to end.
 using UnityEngine.SceneManagement;
 
@@ -38,7 +38,7 @@ namespace UnityEngine
 
 		public static bool genuineCheckAvailable
 		{
-			get { return false; }
+			get { return true; }
 		}
 
 		public static string persistentDataPath

@@ -1,0 +1,322 @@
+using System;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Xml.Linq;
+using Xunit;
+
+// A run as a player plays it, through the Host program (HostJobsTest): started from the main menu,
+// the runner's jumps at the end of the starting runway, the pause popup's choices, falls and the
+// second chance, a boost's effect with the coins and gems collected, and the results with what the
+// device saved. The track after the runway is drawn anew at each start, so the commands wait for
+// what the screen shows (Session) and the checks hold on any track.
+public class RunJobsTests : HostJobsTest
+{
+	// The starting runway ends 78 m into the run, before a gap. A jump from 65 m: tapped, the runner
+	// lands on the runway and runs off its end; held, or tapped twice, it lands on the next platform.
+	private const int JUMP_AT = 65;
+	// Frames from the jump to the look: a runner that ran off the runway has fallen out of the world
+	// by then; one that landed on the next platform has not, even if that platform has a hole.
+	private const int LOOK_AFTER = 175;
+	private const string CLOSE_BOOSTS = "tap ConsumablePowerPopup.OnClickClose\nwait 0.5s\n";
+	private const string OK = "tap GenericPopup.m_buttonConfirm\nwait 1s\n";
+
+	#region Helpers
+
+	// The number labelled sName on the topmost panel that shows one ("distance" is the HUD's).
+	private static int Number(string sScreen, string sName)
+	{
+		Match pMatch = Regex.Match(sScreen, "\n  " + sName + ": (\\d+)");
+		Assert.True(pMatch.Success, "no " + sName + " on the screen:" + sScreen);
+		return int.Parse(pMatch.Groups[1].Value);
+	}
+
+	// The full hearts the HUD shows (its lives).
+	private static int Lives(string sScreen)
+	{
+		Match pMatch = Regex.Match(sScreen, "health: (sprite-life-active(?: x(\\d+))?)?");
+		Assert.True(pMatch.Success, "no hearts on the screen:" + sScreen);
+		return !pMatch.Groups[1].Success ? 0 : pMatch.Groups[2].Success ? int.Parse(pMatch.Groups[2].Value) : 1;
+	}
+
+	// Plays on, a look every few frames, until the HUD's distance reaches iMetres.
+	private static void RunTo(Session pHost, int iMetres)
+	{
+		for (int i = 0; i < 400; i++)
+		{
+			if (Number(pHost.Run("wait 3\nscreen\n"), "distance") >= iMetres)
+			{
+				return;
+			}
+		}
+		Assert.Fail("the run did not reach " + iMetres + " m");
+	}
+
+	// The last screen the commands printed.
+	private static string Last(string sOutput)
+	{
+		return sOutput.Substring(sOutput.LastIndexOf("-- frame ", StringComparison.Ordinal));
+	}
+
+	// The screen once the jump's commands (iFrames long) have been carried out and LOOK_AFTER frames
+	// have passed since the jump.
+	private static string Look(Session pHost, string sJump, int iFrames)
+	{
+		return Last(pHost.Run(sJump + "wait " + (LOOK_AFTER - iFrames) + "\nscreen\n"));
+	}
+
+	// Lets the run end as it will: a tip is tapped away, a second chance refused (it is offered at
+	// most once a death) and any other popup closed (also one over the results, a collectable that
+	// the run unlocked) until the results show; their screen once its counters have finished.
+	private static string ToResults(Session pHost)
+	{
+		string sScreen = "";
+		for (int i = 0; i < 240; i++)
+		{
+			sScreen = pHost.WaitFor("-- frame", 0.5f);
+			string sTop = Top(sScreen);
+			if (sTop == "popup ResultsNormalPopup")
+			{
+				if (sScreen.Contains("m_buttonSkip (disabled)"))
+				{
+					return sScreen;
+				}
+			}
+			else if (sTop == "popup TutorialPopup")
+			{
+				pHost.Run("tap TutorialPopup.OnClickBackground\n");
+			}
+			else if (sTop.StartsWith("popup ", StringComparison.Ordinal))
+			{
+				pHost.Run("tap " + sTop.Substring(6) + ".m_buttonClose\n");
+			}
+		}
+		Assert.Fail("the run did not end:" + sScreen);
+		return null;
+	}
+
+	// Another run from the results, once the pages shown on the way (more games, a collectable
+	// unlocked) are closed: the boost offer shows.
+	private static void Retry(Session pHost)
+	{
+		pHost.Run("tap ResultsNormalPopup.OnClickRetry\n");
+		for (int i = 0; i < 20; i++)
+		{
+			string sTop = Top(pHost.WaitFor("-- frame", 0.5f));
+			if (sTop == "popup ConsumablePowerPopup")
+			{
+				return;
+			}
+			if (sTop == "popup WebViewPopup" || sTop == "popup NewCollectablePopup")
+			{
+				pHost.Run("tap " + sTop.Substring(6) + ".m_buttonClose\n");
+			}
+		}
+		Assert.Fail("no boost offer after the retry");
+	}
+
+	#endregion
+	#region Jobs
+
+	[Fact]
+	public void ARunStartsFromTheMenuItsJumpsClearTheRunwaysEndAndThePausePopupResumesRetriesAndLeaves()
+	{
+		int iDistance;
+		using (Session pHost = new Session(Device("A")))
+		{
+			pHost.Run(TO_MAIN_MENU);
+
+			// Play: the boost offer opens over the run, which starts at once.
+			string sStart = pHost.Run("tap MainMenuWindow.OnClickPlayGame\nwait 1s\nscreen\n");
+			Assert.Contains("popup ConsumablePowerPopup", sStart);
+			Assert.Contains("title: Choose a boost", sStart);
+			pHost.Run(CLOSE_BOOSTS);
+			RunTo(pHost, 20);
+			string sHud = pHost.WaitFor("window GameplayHUDWindow", 1f);
+			Assert.Equal("window GameplayHUDWindow", Top(sHud));
+			Assert.Contains("\n  coins: 0\n", sHud);
+			Assert.Contains("\n  gems: 0\n", sHud);
+			Assert.Equal(3, Lives(sHud));
+
+			// Paused the run stands still; resumed it goes on.
+			string sPaused = pHost.Run("tap GameplayHUDWindow.OnClickPause\nwait 1s\nscreen\n");
+			Assert.Equal("popup PausePopup", Top(sPaused.Split("-- frame ")[1]));
+			Assert.Contains("m_labelTitle: Paused", sPaused);
+			Assert.Equal(Number(sPaused, "distance"), Number(pHost.WaitFor("popup PausePopup", 2f), "distance"));
+			Assert.True(Number(pHost.Run("tap PausePopup.OnClickResume\nwait 1s\nscreen\n"), "distance") > Number(sPaused, "distance"));
+
+			// A tap is too short a jump: the runner lands on the runway, runs off its end and falls
+			// out; the first fall of a player shows a tip, then the results.
+			RunTo(pHost, JUMP_AT);
+			string sFell = Look(pHost, "key Space 2\n", 2);
+			Assert.Equal("popup TutorialPopup", Top(sFell));
+			Assert.Contains("m_labelDescription: Ouch, you ran out of lives!", sFell);
+			Assert.Equal(0, Lives(sFell));
+			// Game over: the run's distance, the best before it, a new record and no coins.
+			string sResults = ToResults(pHost);
+			Assert.Equal("popup ResultsNormalPopup", Top(sResults));
+			iDistance = Number(sResults, "m_labelDistanceCurrent");
+			Assert.True(iDistance >= 78, sResults);
+			Assert.Contains("\n  m_labelDistanceBest: 0\n  newRecord: New record!\n", sResults);
+			Assert.Equal(0, Number(sResults, "coins"));
+
+			// Retried, the jump held longer goes higher and farther: the runner is still running on
+			// the platforms past the runway.
+			Retry(pHost);
+			pHost.Run(CLOSE_BOOSTS);
+			RunTo(pHost, JUMP_AT);
+			string sHeld = Look(pHost, "key Space 20\n", 20);
+			Assert.Equal("window GameplayHUDWindow", Top(sHeld));
+			Assert.True(Number(sHeld, "distance") > 80, sHeld);
+
+			// Retried from the pause popup (once confirmed): a tap, then a tap in the air, is the
+			// double jump, which clears the gap too.
+			pHost.Run("tap GameplayHUDWindow.OnClickPause\nwait 1s\ntap PausePopup.OnClickRetry\nwait 1s\n" + OK);
+			pHost.WaitFor("popup ConsumablePowerPopup", 5f);
+			pHost.Run(CLOSE_BOOSTS);
+			Assert.True(Number(pHost.WaitFor("window GameplayHUDWindow", 1f), "distance") < JUMP_AT);
+			RunTo(pHost, JUMP_AT);
+			string sDouble = Look(pHost, "key Space 2\nwait 10\nkey Space 2\n", 14);
+			Assert.Equal("window GameplayHUDWindow", Top(sDouble));
+			Assert.True(Number(sDouble, "distance") > 80, sDouble);
+
+			// Home from the pause popup (once confirmed): the main menu.
+			pHost.Run("tap GameplayHUDWindow.OnClickPause\nwait 1s\ntap PausePopup.OnClickHome\nwait 1s\n" + OK);
+			pHost.WaitFor("window MainMenuWindow", 5f);
+		}
+		// The run that fell out was saved; the ones left from the pause popup were not finished.
+		Assert.Equal(iDistance, (int)Profile("A").Element("LatestDistances").Elements().Single());
+	}
+
+	[Fact]
+	public void AnObstacleCostsALifeAndAFallEndsTheRunWhateverTheLivesLeft()
+	{
+		using (Session pHost = new Session(Device("A")))
+		{
+			pHost.Run(TO_MAIN_MENU + "tap MainMenuWindow.OnClickPlayGame\nwait 1s\n" + CLOSE_BOOSTS);
+			Assert.Equal(3, Lives(pHost.WaitFor("window GameplayHUDWindow", 1f)));
+
+			// The runner hops along the platforms past the runway (their obstacles stand where the
+			// track draws them) until one costs a heart; a run that ends first is retried, up to ten.
+			string sHit = null;
+			for (int iHop = 0; sHit == null && iHop < 250; iHop++)
+			{
+				if (iHop % 25 == 0)
+				{
+					if (iHop > 0)
+					{
+						ToResults(pHost);
+						Retry(pHost);
+						pHost.Run(CLOSE_BOOSTS);
+					}
+					RunTo(pHost, JUMP_AT);
+				}
+				string sScreen = Last(pHost.Run("key Space 20\nwait 85\nscreen\n"));
+				if (Lives(sScreen) == 0)
+				{
+					iHop += 24 - iHop % 25;
+				}
+				else if (Lives(sScreen) < 3)
+				{
+					sHit = sScreen;
+				}
+			}
+			Assert.NotNull(sHit);
+			Assert.Matches("health: sprite-life-active( x2)?, sprite-life-loser( x2)?\n", sHit);
+
+			// The run goes on with the lives left; without more jumps the runner soon falls into a
+			// gap, which ends the run whatever the lives left: no heart is full any more.
+			Assert.True(Lives(Last(pHost.Run("wait 1s\nscreen\n"))) > 0);
+			pHost.WaitFor("health: sprite-life-loser x3\n", 60f);
+			Assert.Equal("popup ResultsNormalPopup", Top(ToResults(pHost)));
+		}
+	}
+
+	[Fact]
+	public void ASecondChanceRefusedStaysInStockAndTakenAtTheNextDeathRevivesTheRunner()
+	{
+		using (Session pHost = new Session(Device("A")))
+		{
+			// A first run without jumps: the runner runs off the runway and falls out (a tip).
+			pHost.Run(TO_MAIN_MENU + "tap MainMenuWindow.OnClickPlayGame\nwait 1s\n" + CLOSE_BOOSTS);
+			pHost.WaitFor("Ouch, you ran out of lives!", 20f);
+			Assert.Contains("m_labelDistanceCurrent: ", ToResults(pHost));
+
+			// The second fall: a free second chance is put in the player's stock and offered;
+			// refused, the run ends and the stock stays.
+			Retry(pHost);
+			pHost.Run(CLOSE_BOOSTS);
+			string sFree = pHost.WaitFor("Here is a free Second Chance", 20f);
+			Assert.Contains("item UIViewPowerupItem: Second Chance | Keep running after you lose all your lives. | Owned: 1\n", sFree);
+			string sRefused = pHost.Run("wait 1s\ntap TutorialPopup.OnClickBackground\nwait 0.5s\ntap ConsumablePowerPopup.OnClickClose\nwait 1s\nscreen\n");
+			Assert.Contains("popup ResultsNormalPopup", sRefused);
+			Assert.Equal((0, 1), Powerup("A", "SecondChance"));
+
+			// The next fall offers the stock again; taken, the runner is put back on the track with
+			// its lives and runs on.
+			pHost.WaitFor("popup ResultsNormalPopup", 3f);
+			Retry(pHost);
+			pHost.Run(CLOSE_BOOSTS);
+			string sOffer = pHost.WaitFor("popup ConsumablePowerPopup", 20f);
+			Assert.Equal("popup ConsumablePowerPopup", Top(sOffer));
+			Assert.Contains("item UIViewPowerupItem: Second Chance | Keep running after you lose all your lives. | Owned: 1\n", sOffer);
+			Assert.Equal(0, Lives(sOffer));
+			pHost.Run("tap UIViewPowerupItem.m_buttonAction Second Chance\n");
+			string sBack = pHost.WaitFor("sprite-life-active x3", 10f);
+			Assert.Equal("window GameplayHUDWindow", Top(sBack));
+			Assert.True(Number(pHost.Run("wait 0.5s\nscreen\n"), "distance") > Number(sBack, "distance"));
+			Assert.Equal((0, 0), Powerup("A", "SecondChance"));
+		}
+		Assert.Equal(10, Wallet("A", "HardCurrency", "Available"));
+	}
+
+	[Fact]
+	public void ASuperStartCarriesTheRunnerThroughCoinsAndGemsWhichTheResultsPayIntoTheSavedWallet()
+	{
+		int iRuns = 0;
+		int iCoins = 0;
+		int iGems = 0;
+		string sMenu;
+		using (Session pHost = new Session(Device("A")))
+		{
+			// The welcome gift's 500 coins pay for up to four Super Starts (250 each): a run goes
+			// over gems only if the track drew any, so the runs go on until one did.
+			pHost.Run(TO_MAIN_MENU + "tap MainMenuWindow.OnClickRewardCenter\nwait 1s\ntap UIViewGameRewardData.OnClickCollect Welcome gift\nwait 1s\n" +
+				"tap RewardCenterPopup.OnClickClose\nwait 1s\ntap MainMenuWindow.OnClickPlayGame\nwait 1s\n");
+			while (iGems == 0 && iRuns < 4)
+			{
+				if (iRuns > 0)
+				{
+					Retry(pHost);
+				}
+				// The boost carries the runner over the track, 300 m in a few seconds unless a portal
+				// on the way ends it after 250 m; running, the runner covers 80 m.
+				string sBoosted = pHost.Run("tap UIViewPowerupItem.m_buttonAction Super Start\nwait 8s\nscreen\n");
+				Assert.True(Number(sBoosted, "distance") > 200, sBoosted);
+
+				// The results show what the run collected.
+				string sResults = ToResults(pHost);
+				iCoins += Number(sResults, "coins");
+				iGems += Number(sResults, "gems");
+				iRuns++;
+			}
+			Assert.True(iCoins > 0);
+			Assert.True(iGems > 0);
+			pHost.Run("tap ResultsNormalPopup.OnClickHome\n");
+			sMenu = pHost.WaitFor("window MainMenuWindow", 5f);
+		}
+
+		// Each run's coins and gems were paid into the wallet; the profile has the runs and the best
+		// one, which the menu shows.
+		Assert.Equal(1000 - 250 * iRuns + iCoins, Wallet("A", "SoftCurrency", "Available"));
+		Assert.Equal(iCoins, Wallet("A", "SoftCurrency", "Collected"));
+		Assert.Equal(10 + iGems, Wallet("A", "HardCurrency", "Available"));
+		Assert.Equal(iGems, Wallet("A", "HardCurrency", "Collected"));
+		XElement pProfile = Profile("A");
+		Assert.Equal(iRuns, (int)pProfile.Element("GamesPlayed"));
+		Assert.Equal(iRuns, pProfile.Element("LatestDistances").Elements().Count());
+		Assert.Contains("item UIViewProfileData: Runner | " + (int)pProfile.Element("BestRun") + " | ", sMenu);
+		Assert.Equal((0, 0), Powerup("A", "SuperStart"));
+	}
+
+	#endregion
+}
