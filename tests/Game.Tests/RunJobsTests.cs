@@ -302,7 +302,8 @@ public class RunJobsTests : HostJobsTest
 			Assert.True(iCoins > 0);
 			Assert.True(iGems > 0);
 			pHost.Run("tap ResultsNormalPopup.OnClickHome\n");
-			sMenu = pHost.WaitFor("window MainMenuWindow", 5f);
+			// The menu's ranking row shows the best run once the server has answered.
+			sMenu = pHost.WaitFor("item UIViewProfileData: Runner | " + (int)Profile("A").Element("BestRun") + " | ", 10f);
 		}
 
 		// Each run's coins and gems were paid into the wallet; the profile has the runs and the best
@@ -314,8 +315,48 @@ public class RunJobsTests : HostJobsTest
 		XElement pProfile = Profile("A");
 		Assert.Equal(iRuns, (int)pProfile.Element("GamesPlayed"));
 		Assert.Equal(iRuns, pProfile.Element("LatestDistances").Elements().Count());
-		Assert.Contains("item UIViewProfileData: Runner | " + (int)pProfile.Element("BestRun") + " | ", sMenu);
 		Assert.Equal((0, 0), Powerup("A", "SuperStart"));
+	}
+
+	[Fact]
+	public void APortalLeadsToTheDashFloorWhoseGoldMedalGivesAThreeHundredMetreDashBackOnTheTrack()
+	{
+		// A device past its first start (the 500 coins of a new player pay for a Super Start): the
+		// boost carries the runner into a portal and onto the special floor, the 100 m dash, where
+		// the taps on the jump key fill an energy bar while the HUD's number counts the seconds down.
+		using (Session pHost = new Session(Device("A")))
+		{
+			pHost.Run(TO_MAIN_MENU);
+		}
+		using (Session pHost = new Session(Device("A")))
+		{
+			string sBoosted = Last(pHost.Run("wait 10s\ntap MainMenuWindow.OnClickPlayGame\nwait 1s\ntap UIViewPowerupItem.m_buttonAction Super Start\nwait 6s\nscreen\n"));
+			string sFloor = Last(pHost.Run("wait 3s\nscreen\n"));
+			Assert.Contains("\n  energy: ", sFloor);
+			Assert.True(Number(sFloor, "distance") < Number(sBoosted, "distance"), sFloor);
+
+			// Tapped fast enough the dash is won: a gold medal, whose reward, back on the track, is a
+			// dash of 300 m on top of the distance run before the portal.
+			string sBefore = sFloor;
+			string sMedal = null;
+			for (int i = 0; i < 30 && sMedal == null; i++)
+			{
+				string sScreen = Last(pHost.Run("key Space 1\nwait 0.4s\nscreen\n"));
+				if (sScreen.Contains("Medal:"))
+				{
+					sMedal = sScreen;
+				}
+				else
+				{
+					sBefore = sScreen;
+				}
+			}
+			Assert.NotNull(sMedal);
+			Assert.Contains("\n  item UITransitionManager: Rewards: / Medal: Gold / Dash: 300\n", sMedal);
+			int iAfter = Number(Last(pHost.Run("wait 1s\nscreen\n")), "distance");
+			Assert.True(iAfter > Number(sBefore, "distance") + 200, sBefore + sMedal + iAfter);
+			Assert.True(iAfter > Number(sBoosted, "distance"), sBoosted + iAfter);
+		}
 	}
 
 	#endregion
