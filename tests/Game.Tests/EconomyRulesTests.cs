@@ -39,19 +39,6 @@ public class EconomyRulesTests : EngineTest
 
 	#region Setup
 
-	private static string FindResources()
-	{
-		for (DirectoryInfo pDir = new DirectoryInfo(AppContext.BaseDirectory); pDir != null; pDir = pDir.Parent)
-		{
-			string sPath = Path.Combine(pDir.FullName, "001_PlayerNameValidation", "Resources");
-			if (Directory.Exists(sPath))
-			{
-				return sPath;
-			}
-		}
-		throw new DirectoryNotFoundException("001_PlayerNameValidation/Resources");
-	}
-
 	// The game's static state that a new process would not have.
 	private static void ResetGameStatics()
 	{

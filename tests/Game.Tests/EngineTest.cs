@@ -10,6 +10,19 @@ using Xunit;
 // persistent data folder per test.
 public abstract class EngineTest : IDisposable
 {
+	protected static string FindResources()
+	{
+		for (DirectoryInfo pDir = new DirectoryInfo(AppContext.BaseDirectory); pDir != null; pDir = pDir.Parent)
+		{
+			string sPath = Path.Combine(pDir.FullName, "001_PlayerNameValidation", "Resources");
+			if (Directory.Exists(sPath))
+			{
+				return sPath;
+			}
+		}
+		throw new DirectoryNotFoundException("001_PlayerNameValidation/Resources");
+	}
+
 	protected readonly string m_sDataPath;
 
 	protected EngineTest()

@@ -53,19 +53,6 @@ public class SocialServicesTests : EngineTest
 
 	#region Setup
 
-	private static string FindResources()
-	{
-		for (DirectoryInfo pDir = new DirectoryInfo(AppContext.BaseDirectory); pDir != null; pDir = pDir.Parent)
-		{
-			string sPath = Path.Combine(pDir.FullName, "001_PlayerNameValidation", "Resources");
-			if (Directory.Exists(sPath))
-			{
-				return sPath;
-			}
-		}
-		throw new DirectoryNotFoundException("001_PlayerNameValidation/Resources");
-	}
-
 	private static void ResetGameStatics()
 	{
 		GameDataDownloader.Clear();
