@@ -117,17 +117,7 @@ public class AccountRulesTests : EngineTest
 		AddNode<SaveAccountNode>(pSequence, "SaveAccount");
 		EngineHost.RegisterResource("Trees/Account", goTree);
 
-		GameObject goRunner = new GameObject("RenrenorCoroutineTrees");
-		RenrenorCoroutineTreesConfig pConfig = goRunner.AddComponent<RenrenorCoroutineTreesConfig>();
-		pConfig.CoroutineTreeResourcesPath = "Trees/";
-		pConfig.Parser = new ConditionalParser();
-		RenrenorCoroutineTrees pTrees = goRunner.AddComponent<RenrenorCoroutineTrees>();
-		EngineHost.RunFrame();
-
-		bool? bResult = null;
-		Assert.True(pTrees.ExecuteTree("Account", "Account", () => bResult = true, () => bResult = false, new Dictionary<string, object>()));
-		Assert.True(RunWeb(() => bResult != null));
-		return bResult.Value;
+		return ExecuteTree("Account", RunWeb);
 	}
 
 	// The preload scene until it opens "Gameplay".

@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Threading;
+using Solmevio.CoroutineTrees;
+using Solmevio.Utils.Parsers.Conditional;
 using UnityEngine;
 using Xunit;
 
@@ -10,6 +13,23 @@ using Xunit;
 // persistent data folder per test.
 public abstract class EngineTest : IDisposable
 {
+	// Runs the tree registered under "Trees/<name>" through the framework's tree runner, as the boot
+	// runs its trees; dWait runs frames until the tree has ended.
+	protected static bool ExecuteTree(string sName, Func<Func<bool>, bool> dWait)
+	{
+		GameObject goRunner = new GameObject("RenrenorCoroutineTrees");
+		RenrenorCoroutineTreesConfig pConfig = goRunner.AddComponent<RenrenorCoroutineTreesConfig>();
+		pConfig.CoroutineTreeResourcesPath = "Trees/";
+		pConfig.Parser = new ConditionalParser();
+		RenrenorCoroutineTrees pTrees = goRunner.AddComponent<RenrenorCoroutineTrees>();
+		EngineHost.RunFrame();
+
+		bool? bResult = null;
+		Assert.True(pTrees.ExecuteTree(sName, sName, () => bResult = true, () => bResult = false, new Dictionary<string, object>()));
+		Assert.True(dWait(() => bResult != null));
+		return bResult.Value;
+	}
+
 	protected static string FindResources()
 	{
 		for (DirectoryInfo pDir = new DirectoryInfo(AppContext.BaseDirectory); pDir != null; pDir = pDir.Parent)

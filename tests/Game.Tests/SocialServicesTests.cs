@@ -108,17 +108,7 @@ public class SocialServicesTests : EngineTest
 		AddChild(goSequence, "RenrenorDirect").AddComponent<RenrenorDirectInitializationNode>();
 		EngineHost.RegisterResource("Trees/Services", goTree);
 
-		GameObject goRunner = new GameObject("RenrenorCoroutineTrees");
-		RenrenorCoroutineTreesConfig pConfig = goRunner.AddComponent<RenrenorCoroutineTreesConfig>();
-		pConfig.CoroutineTreeResourcesPath = "Trees/";
-		pConfig.Parser = new ConditionalParser();
-		RenrenorCoroutineTrees pTrees = goRunner.AddComponent<RenrenorCoroutineTrees>();
-		EngineHost.RunFrame();
-
-		bool? bResult = null;
-		Assert.True(pTrees.ExecuteTree("Services", "Services", () => bResult = true, () => bResult = false, new Dictionary<string, object>()));
-		Assert.True(RunUntil(() => bResult != null));
-		return bResult.Value;
+		return ExecuteTree("Services", c => RunUntil(c));
 	}
 
 	#endregion
