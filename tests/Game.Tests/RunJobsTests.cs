@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Xml.Linq;
@@ -8,7 +9,9 @@ using Xunit;
 // the runner's jumps at the end of the starting runway, the pause popup's choices, falls and the
 // second chance, a boost's effect with the coins and gems collected, and the results with what the
 // device saved. The track after the runway is drawn anew at each start, so the commands wait for
-// what the screen shows (Session) and the checks hold on any track.
+// what the screen shows (Session) and the checks hold on any track; the power-ups are shown on a
+// track of our own, served by the server stand-in (PowerUpTrack/), on which a run goes the same way
+// every time.
 public class RunJobsTests : HostJobsTest
 {
 	// The starting runway ends 78 m into the run, before a gap. A jump from 65 m: tapped, the runner
@@ -112,6 +115,18 @@ public class RunJobsTests : HostJobsTest
 			}
 		}
 		Assert.Fail("no boost offer after the retry");
+	}
+
+	// The HUD's distance, coins and lives on each screen of a run.
+	private static (int Distance, int Coins, int Lives)[] Track(string[] vScreens)
+	{
+		return vScreens.Select(s => (Number(s, "distance"), Number(s, "coins"), Lives(s))).ToArray();
+	}
+
+	// The values as they changed, each once.
+	private static int[] Changes(int[] vValues)
+	{
+		return vValues.Where((iValue, i) => i == 0 || iValue != vValues[i - 1]).ToArray();
 	}
 
 	#endregion
@@ -357,6 +372,44 @@ public class RunJobsTests : HostJobsTest
 			Assert.True(iAfter > Number(sBefore, "distance") + 200, sBefore + sMedal + iAfter);
 			Assert.True(iAfter > Number(sBoosted, "distance"), sBoosted + iAfter);
 		}
+	}
+
+	[Fact]
+	public void PowerUpsOnTheTrackPullCoinsDownCountThemTwiceAndBreakObstaclesAndABikeRideTakesAHit()
+	{
+		// With --download the settings files come from the server stand-in, whose folder holds the
+		// build's files with our track over them: flat platforms without gaps, each with a coin 5 m
+		// up, out of the runner's reach; after the first four, power-up spots: the magnet at 150 m,
+		// double coins at 166 m, invulnerability at 178 m, and from there an obstacle on each platform
+		// (186, 202, 218, 234 m...). The runner does not jump; a look every quarter second.
+		string sBuild = Path.Combine(GameScenes.FindResourcesFolder(), "GameSettings");
+		string sServer = Directory.CreateDirectory(Path.Combine(Device("A"), "server", "GameSettings")).FullName;
+		foreach (string sFile in Directory.GetFiles(sBuild).Concat(Directory.GetFiles(Path.Combine(sBuild, "../../../tests/Game.Tests/PowerUpTrack"))))
+		{
+			File.Copy(sFile, Path.Combine(sServer, Path.GetFileName(sFile)), true);
+		}
+		string sLook = "wait 0.25s\nscreen\n";
+		(int Distance, int Coins, int Lives)[] vRun = Track(Play("A", TO_MAIN_MENU + "tap MainMenuWindow.OnClickPlayGame\nwait 1s\n" + CLOSE_BOOSTS +
+			string.Concat(Enumerable.Repeat(sLook, 104)), "--download"));
+
+		// The coins as they changed: none from the first four platforms (to 142 m); the magnet pulls
+		// them down, each worth one; double coins counts each twice; once the magnet is over (8 s)
+		// they stay up there.
+		Assert.Equal(new[] { 0, 1, 2, 4, 6, 8, 10 }, Changes(vRun.Select(r => r.Coins).ToArray()));
+		Assert.True(vRun.First(r => r.Coins > 0).Distance > 142);
+		// The lives: invulnerability (5 s) breaks the obstacles at 186, 202 and 218 m; each of the
+		// next ones costs a life, and the third ends the run.
+		Assert.Equal(new[] { 3, 2, 1, 0 }, Changes(vRun.Select(r => r.Lives).ToArray()));
+		Assert.InRange(vRun.First(r => r.Lives < 3).Distance, 219, 240);
+
+		// The next start, on the same track: a bike ride taken at the boost offer (3 of the 10 gems)
+		// breaks on the obstacle at 234 m instead of a life (and losing it leaves the runner
+		// invulnerable for 2 s, past the next one).
+		vRun = Track(Play("A", "wait 10s\ntap MainMenuWindow.OnClickPlayGame\nwait 1s\ntap UIViewPowerupItem.m_buttonAction Bike Ride\n" +
+			string.Concat(Enumerable.Repeat(sLook, 108)), "--download"));
+		Assert.Equal(new[] { 3, 2 }, Changes(vRun.Select(r => r.Lives).ToArray()));
+		Assert.True(vRun.First(r => r.Lives < 3).Distance > 250);
+		Assert.Equal(7, Wallet("A", "HardCurrency", "Available"));
 	}
 
 	#endregion
