@@ -24,6 +24,15 @@ public class BalanceDataManager : SingletonClass<BalanceDataManager>
 	#region Initialize
 
 	/// <summary>
+	/// Loaded on first use, as the power-up data is: the Gameplay scene's managers read it when the
+	/// scene loads, before any run is preloaded.
+	/// </summary>
+	public BalanceDataManager()
+	{
+		LoadXmlData();
+	}
+
+	/// <summary>
 	/// The callback runs on every later notifying load, and at once when data is already loaded.
 	/// </summary>
 	public void RegisterInitializeCallback(Action pAction)

@@ -28,6 +28,7 @@ public class MovementMotor : MonoBehaviour
 
 	private Rigidbody m_pBody;
 	private CapsuleCollider m_pCol;
+	private Health m_pHealth;
 	private Transform m_pCachedTransform;
 
 	private bool m_bGrounded;
@@ -227,6 +228,9 @@ public class MovementMotor : MonoBehaviour
 		GameCycle.OnGameReset += OnGameReset;
 		GameManager.OnPlayerHit += LoseJump;
 		GameManager.OnPlayerDeath += OnPlayerDeath;
+		m_pHealth = GetComponent<Health>();
+		m_pHealth.OnDeath += OnDeath;
+		m_pHealth.OnRevived += OnRevived;
 	}
 
 	private void OnDestroy()
@@ -235,6 +239,8 @@ public class MovementMotor : MonoBehaviour
 		GameCycle.OnGameReset -= OnGameReset;
 		GameManager.OnPlayerHit -= LoseJump;
 		GameManager.OnPlayerDeath -= OnPlayerDeath;
+		m_pHealth.OnDeath -= OnDeath;
+		m_pHealth.OnRevived -= OnRevived;
 	}
 
 	/// <summary>
@@ -334,6 +340,23 @@ public class MovementMotor : MonoBehaviour
 	{
 		LoseJump();
 	}
+
+	/// <summary>
+	/// A dead runner stands still, neither running nor jumping, until it is revived or a run starts.
+	/// </summary>
+	private void OnDeath(WayToDeath eWayToDeath)
+	{
+		m_bJump = false;
+		m_bGlide = false;
+		SetGliding(false);
+		Body.velocity = Vector3.zero;
+		Body.isKinematic = true;
+	}
+
+	private void OnRevived(WayToDeath eWayToDeath)
+	{
+		Body.isKinematic = false;
+	}
 	#endregion
 
 	#region Game cycle
@@ -361,6 +384,7 @@ public class MovementMotor : MonoBehaviour
 		m_bRising = false;
 		m_bJumpingInsideFloating = false;
 		SetGliding(false);
+		Body.isKinematic = false;
 	}
 	#endregion
 }

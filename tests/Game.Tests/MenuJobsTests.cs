@@ -13,9 +13,6 @@ using Xunit;
 public class MenuJobsTests : HostJobsTest
 {
 	private const string OK = "tap GenericPopup.m_buttonConfirm\nwait 1s\n";
-	// A first run: the runner runs out of lives (a tip shows, the run goes on to the end of the
-	// tutorial part), then the results.
-	private const string RUN = "tap MainMenuWindow.OnClickPlayGame\nwait 70s\ntap TutorialPopup.OnClickBackground\nwait 5s\nscreen\nquit\n";
 
 	#region Helpers
 
@@ -103,34 +100,42 @@ public class MenuJobsTests : HostJobsTest
 	#region Missions and achievements
 
 	[Fact]
-	public void AMissionCompletedInARunHasItsRewardCollected()
+	public void AMissionCompletedInARunHasItsRewardCollectedAndTheRunUnlocksTheAchievementsOfItsEvents()
 	{
-		// The first run is long enough for the active sprint mission (300 or 500 m).
-		string[] vScreens = Play("A", TO_MAIN_MENU + RUN);
-		string[] vDone = Items(vScreens[0], "UIViewMission").Where(s => s.StartsWith("Collect | ", StringComparison.Ordinal)).ToArray();
+		// A new player's first run past 500 m, long enough for the active sprint mission (300 or
+		// 500 m): the player's coins pay for a Super Start, which carries the runner 300 m into a
+		// portal to the 100 m dash; tapped fast, the dash is won and its gold medal's dash of 300 m
+		// carries the runner on. Then the runner falls out (the first time, a tip shows).
+		string sResults;
+		using (Session pHost = new Session(Device("A")))
+		{
+			pHost.Run(TO_MAIN_MENU + "tap MainMenuWindow.OnClickPlayGame\nwait 1s\ntap UIViewPowerupItem.m_buttonAction Super Start\n");
+			pHost.WaitFor("\n  energy: ", 15f);
+			for (int i = 0; i < 40 && !pHost.Run("key Space 1\nwait 0.4s\nscreen\n").Contains("Medal: Gold"); i++)
+			{
+			}
+			pHost.WaitFor("Ouch, you ran out of lives!", 90f);
+			pHost.Run("wait 1s\ntap TutorialPopup.OnClickBackground\n");
+			pHost.WaitFor("popup ResultsNormalPopup", 10f);
+			sResults = pHost.Run("wait 5s\nscreen\n");
+		}
+		string[] vDone = Items(sResults, "UIViewMission").Where(s => s.StartsWith("Collect | ", StringComparison.Ordinal)).ToArray();
 		Assert.NotEmpty(vDone);
 		string[] vMission = vDone[0].Split(" | ");
 		string sTitle = vMission[1];
 		int iReward = int.Parse(vMission[vMission.Length - 1]);
 		Assert.Contains("Run ", vMission[2]);
 		int iCoins = SoftCoins("A");
+		// The run's start, the boost bought, its 500 m and its completed mission; not the 2000 m.
+		string[] vUnlocked = Prefs("A")["ACHIEVEMENTS"].Split(' ');
+		Assert.Equal(new[] { "first_mission", "first_run", "run_500", "shopper" }, vUnlocked.OrderBy(s => s, StringComparer.Ordinal));
 
-		vScreens = Play("A", "wait 10s\nscreen\ntap UIViewMission.OnClickCollect " + sTitle + "\nwait 1s\nscreen\nquit\n");
+		string[] vScreens = Play("A", "wait 10s\nscreen\ntap UIViewMission.OnClickCollect " + sTitle + "\nwait 1s\nscreen\nquit\n");
 
 		// Still waiting on the main menu after the restart; collected, its card goes.
 		Assert.Contains(vDone[0], Items(vScreens[0], "UIViewMission"));
 		Assert.DoesNotContain(Items(vScreens[1], "UIViewMission"), s => s.Contains(sTitle));
 		Assert.Equal(iCoins + iReward, SoftCoins("A"));
-	}
-
-	[Fact]
-	public void ARunUnlocksTheAchievementsOfItsEvents()
-	{
-		Play("A", TO_MAIN_MENU + RUN);
-
-		// The run's start, its 500 m and its completed mission; not the 2000 m nor the store's.
-		string[] vUnlocked = Prefs("A")["ACHIEVEMENTS"].Split(' ');
-		Assert.Equal(new[] { "first_mission", "first_run", "run_500" }, vUnlocked.OrderBy(s => s, StringComparer.Ordinal));
 	}
 
 	#endregion

@@ -41,6 +41,7 @@ public class RunRulesTests : EngineTest
 		GameObject goPlayer = new GameObject(GameScenes.PLAYER_NAME);
 		goPlayer.AddComponent<Rigidbody>().isKinematic = true;
 		goPlayer.AddComponent<CapsuleCollider>();
+		goPlayer.AddComponent<Health>();
 		goPlayer.AddComponent<MovementMotor>();
 		RunnerPlayer pPlayer = goPlayer.AddComponent<RunnerPlayer>();
 		new GameObject("GameManager").AddComponent<GameManager>().player = pPlayer;
@@ -223,15 +224,28 @@ public class RunRulesTests : EngineTest
 		pHealth.OnHit();
 		Assert.Equal(0, pHealth.Lives);
 
-		// Falling below the track's floor ends the run at once, with every life left.
-		Health pFalling = new GameObject("Faller").AddComponent<Health>();
+		// Falling below the track's floor ends the run at once, with every life left; the dead
+		// runner stops, its distance no longer grows.
+		GameObject goFaller = new GameObject("Faller");
+		Rigidbody pBody = goFaller.AddComponent<Rigidbody>();
+		Health pFalling = goFaller.AddComponent<Health>();
+		goFaller.AddComponent<MovementMotor>();
+		DistanceMonitor pDistance = goFaller.AddComponent<DistanceMonitor>();
+		pDistance.initialPosition = new GameObject("Start").transform;
 		pFalling.OnDeath += lDeaths.Add;
 		EngineHost.RunFrame();
-		pFalling.transform.position = new Vector3(0f, GameManager.MinHeight - 0.1f, 0f);
+		pBody.useGravity = false;
+		pBody.velocity = new Vector3(10f, 0f, 0f);
+		EngineHost.RunSeconds(1f);
+		pFalling.transform.position = new Vector3(pFalling.transform.position.x, GameManager.MinHeight - 0.1f, 0f);
 		EngineHost.RunFrames(3);
 		Assert.True(pFalling.Dead);
 		Assert.Equal(0, pFalling.Lives);
 		Assert.Equal(new[] { WayToDeath.NoLives, WayToDeath.PlatformFall }, lDeaths);
+		int iDistance = pDistance.Distance;
+		Assert.InRange(iDistance, 9, 11);
+		EngineHost.RunSeconds(1f);
+		Assert.Equal(iDistance, pDistance.Distance);
 	}
 
 	[Fact]
