@@ -1,8 +1,11 @@
-// The Host's part of the Unity player (GameScenes, continued): the scenes of the older menus and the
-// developer's run scene, which the start does not reach but the code loads by name.
+// The Host's part of the Unity player (GameScenes, continued): the scenes of the older menus and game and
+// the developer's run scene, which the start does not reach but the code loads by name.
 // "MainMenuScene" (Application.LoadLevel from the older pause and results screens, and LoadLevelOnClick):
 // the content manager of the older menus with its five screens, each a switcher "camera" with its
 // content stack, the old store with its items, the character choice and the collectables.
+// "GameScene" (the character choice's game scene): the run under the older game screens (missions,
+// boosts, HUD, pause, results, store, collectables, tutorial, special floors).
+// "SplashScene": the older start's splash pictures, then the older menus.
 // "RunnerTemplate": the run's scene with LoadLocalXml, which starts a run from the local settings
 // files, and the developer's helpers (cheat keys, frame rate, callbacks log, FPS label).
 using System.Collections.Generic;
@@ -13,6 +16,8 @@ public static partial class GameScenes
 	#region Constants
 
 	public const string SCENE_LEGACY_MENU = "MainMenuScene";
+	public const string SCENE_LEGACY_GAME = "GameScene";
+	public const string SCENE_LEGACY_SPLASH = "SplashScene";
 	public const string SCENE_RUNNER_TEMPLATE = "RunnerTemplate";
 	private const string LEGACY_PREFABS = "Legacy/";
 
@@ -22,12 +27,14 @@ public static partial class GameScenes
 	private static void RegisterLegacyScenes()
 	{
 		EngineHost.RegisterScene(SCENE_LEGACY_MENU, BuildLegacyMenuScene);
+		EngineHost.RegisterScene(SCENE_LEGACY_GAME, BuildLegacyGameScene);
+		EngineHost.RegisterScene(SCENE_LEGACY_SPLASH, BuildLegacySplashScene);
 		EngineHost.RegisterScene(SCENE_RUNNER_TEMPLATE, BuildRunnerTemplateScene);
 	}
 
 	/// <summary>
 	/// Items first: the character choice looks its characters up in the inventory in its Awake.
-	/// The character choice plays the run in the Gameplay scene.
+	/// The character choice plays the run in the older game scene.
 	/// </summary>
 	private static void BuildLegacyMenuScene()
 	{
@@ -39,21 +46,102 @@ public static partial class GameScenes
 
 		pManager.mainMenu = CreateLegacyScreen("MainMenu", "Options", "Credits");
 		UIMainMenuManager pMainMenu = pManager.mainMenu.AddComponent<UIMainMenuManager>();
-		pMainMenu.missions = new List<UIMission>();
-		for (int i = 0; i < 3; i++)
-		{
-			pMainMenu.missions.Add(AddPlaceholder<UIMission>(pManager.mainMenu, "Mission" + i));
-		}
+		pMainMenu.missions = AddMissionSlots(pManager.mainMenu);
 		pMainMenu.fxButton = AddChild(pManager.mainMenu, "Sound").AddComponent<UIImageToggleButton>();
 		pMainMenu.musicButton = AddChild(pManager.mainMenu, "Music").AddComponent<UIImageToggleButton>();
 
 		pManager.chooseCharacter = CreateLegacyScreen("ChooseCharacter");
 		BuildCharacterChoice(pManager);
 		pManager.store = CreateLegacyScreen("Store", "Popup", "Upgrades", "Consumables", "Coins");
-		BuildLegacyStore(pManager.store);
+		BuildLegacyStore(pManager.store, true);
 		pManager.collectables = CreateLegacyScreen("Collectables", "Popup", "Facts", "Pictures", "SoundTracks", "Wallpapers");
 		BuildLegacyCollectables(pManager.collectables);
 		pManager.loading = CreateLegacyScreen("Loading");
+	}
+
+	/// <summary>
+	/// The run without the new menu, started from the local settings files (LoadLocalXml: the game is
+	/// loaded, which shows the missions, and begun, which shows the boosts; their choice closing
+	/// shows the HUD), under the older game screens. The store's items too: the equips screen takes
+	/// the notes pack from the inventory. The story screen has no place among the manager's screens.
+	/// </summary>
+	private static void BuildLegacyGameScene()
+	{
+		BuildGameplayScene();
+		Object.DestroyImmediate(GameObject.Find("SceneGame"));
+		new GameObject("LoadLocalXml").AddComponent<LoadLocalXml>();
+		BuildLegacyStoreItems();
+
+		GameContentManager pManager = new GameObject("GameContentManager").AddComponent<GameContentManager>();
+		pManager.background = new GameObject("Background").AddComponent<ContentController>();
+
+		pManager.currentMissions = CreateLegacyScreen("CurrentMissions");
+		UICurrentMissionsManager pMissions = pManager.currentMissions.AddComponent<UICurrentMissionsManager>();
+		pMissions.contentManager = pManager;
+		pMissions.totalMissions = AddChild(pManager.currentMissions, "Total").AddComponent<UILabel>();
+		pMissions.missions = AddMissionSlots(pManager.currentMissions);
+		new GameObject("Story").AddComponent<UIStoryManager>().currentMissionsManager = pMissions;
+
+		pManager.equips = CreateLegacyScreen("Equips");
+		UIEquipsManager pEquips = pManager.equips.AddComponent<UIEquipsManager>();
+		pEquips.manager = pManager;
+		GameObject goPlayer = GameObject.Find(PLAYER_NAME);
+		pEquips.powerUpController = goPlayer.GetComponent<PowerUpsController>();
+		pEquips.targetHealth = goPlayer.GetComponent<Health>();
+		pEquips.targetCharge = goPlayer.GetComponent<Charge>();
+		// The character choice's four runners (the chosen one is the player's mesh): two more, blank.
+		PlayerMesh pMesh = goPlayer.GetComponentInChildren<PlayerMesh>();
+		List<PlayerMesh.MeshConfig> lMeshes = new List<PlayerMesh.MeshConfig>(pMesh.meshConfigs);
+		lMeshes.Add(CreateMeshConfig(pMesh.gameObject, CharacterName.Char_3));
+		lMeshes.Add(CreateMeshConfig(pMesh.gameObject, CharacterName.Char_4));
+		pMesh.meshConfigs = lMeshes.ToArray();
+
+		pManager.inGame = CreateLegacyScreen("HUD");
+		BuildLegacyHUD(pManager.inGame);
+
+		pManager.pause = CreateLegacyScreen("Pause");
+		UIPauseManager pPause = pManager.pause.AddComponent<UIPauseManager>();
+		pPause.missions = AddMissionSlots(pManager.pause);
+		pPause.fxButton = AddChild(pManager.pause, "Sound").AddComponent<UIImageToggleButton>();
+		pPause.musicButton = AddChild(pManager.pause, "Music").AddComponent<UIImageToggleButton>();
+
+		pManager.results = CreateLegacyScreen("Results", "Popup");
+		BuildLegacyResults(pManager.results);
+
+		pManager.store = CreateLegacyScreen("Store", "Popup", "Upgrades", "Consumables", "Coins");
+		BuildLegacyStore(pManager.store, false);
+		pManager.collectables = CreateLegacyScreen("Collectables", "Popup", "Facts", "Pictures", "SoundTracks", "Wallpapers");
+		BuildLegacyCollectables(pManager.collectables);
+
+		pManager.tutorial = CreateLegacyScreen("Tutorial");
+		UITutorialManager pTutorial = pManager.tutorial.AddComponent<UITutorialManager>();
+		pTutorial.dialog = AddChild(pManager.tutorial, "Dialog").AddComponent<ContentController>();
+		pTutorial.text = AddChild(pTutorial.dialog.gameObject, "Text").AddComponent<UILabel>();
+		pManager.StartSpecial = CreateLegacyScreen("StartSpecial");
+		pManager.FinishSpecial = CreateLegacyScreen("FinishSpecial");
+	}
+
+	/// <summary>
+	/// Two pictures shown in turn, each fading in, held, faded out (its fade's end tells it to go),
+	/// then the older menus.
+	/// </summary>
+	private static void BuildLegacySplashScene()
+	{
+		SplashManager pSplash = new GameObject("SplashManager").AddComponent<SplashManager>();
+		pSplash.individualSplashTime = 1.5f;
+		pSplash.nextScene = SCENE_LEGACY_MENU;
+		pSplash.splashScreens = new GameObject[2];
+		for (int i = 0; i < pSplash.splashScreens.Length; i++)
+		{
+			GameObject goScreen = AddChild(pSplash.gameObject, "Splash" + i);
+			goScreen.SetActive(false);
+			goScreen.AddComponent<UISprite>().spriteName = "splash" + i;
+			TweenAlpha pFade = goScreen.AddComponent<TweenAlpha>();
+			pFade.from = 0f;
+			pFade.duration = 0.5f;
+			EventDelegate.Add(pFade.onFinished, new EventDelegate(goScreen.AddComponent<SplashAnimation>(), "Disable"));
+			pSplash.splashScreens[i] = goScreen;
+		}
 	}
 
 	/// <summary>
@@ -73,7 +161,7 @@ public static partial class GameScenes
 	}
 
 	#endregion
-	#region Older menus
+	#region Older menus and game
 
 	/// <summary>
 	/// A screen of the content manager: the "camera" object that the manager switches to (its
@@ -94,6 +182,64 @@ public static partial class GameScenes
 		}
 		pStack.screens = lScreens.ToArray();
 		return goCamera;
+	}
+
+	/// <summary>
+	/// A screen's three mission cards (the most missions active at once).
+	/// </summary>
+	private static List<UIMission> AddMissionSlots(GameObject goScreen)
+	{
+		List<UIMission> lMissions = new List<UIMission>();
+		for (int i = 0; i < MissionManager.MAX_ACTIVE_MISSIONS; i++)
+		{
+			lMissions.Add(AddPlaceholder<UIMission>(goScreen, "Mission" + i));
+		}
+		return lMissions;
+	}
+
+	/// <summary>
+	/// The HUD screen: the completed-mission notice (a bar sliding in and out) and the distance bar
+	/// to the next collectable, hidden until one is near.
+	/// </summary>
+	private static void BuildLegacyHUD(GameObject goHUD)
+	{
+		UIHUDManager pHUD = goHUD.AddComponent<UIHUDManager>();
+		GameObject goNotice = AddChild(goHUD, "MissionCompleted");
+		pHUD.missionCompletedBar = goNotice.AddComponent<TweenPosition>();
+		pHUD.missionCompletedBar.duration = 0.5f;
+		pHUD.missionAcomplished = AddChild(goNotice, "Description").AddComponent<UILabel>();
+		pHUD.missionIcon = AddChild(goNotice, "Icon").AddComponent<UISprite>();
+		pHUD.timeToRetract = 3f;
+		pHUD.distanceToCollectableBar = AddChild(goHUD, "CollectableBar");
+		pHUD.distanceToCollectable = AddChild(pHUD.distanceToCollectableBar, "Distance").AddComponent<UILabel>();
+		pHUD.collectableIcon = AddChild(pHUD.distanceToCollectableBar, "Icon").AddComponent<UISprite>();
+		pHUD.distanceToCollectableBar.SetActive(false);
+	}
+
+	/// <summary>
+	/// The results screen: count-ups of the distance and notes (two seconds each), the best distance
+	/// with its record tween, the collectables' progress bar (a completed one shows in the stack's
+	/// first screen) and the mission cards.
+	/// </summary>
+	private static void BuildLegacyResults(GameObject goResults)
+	{
+		UIResultsManager pResults = goResults.AddComponent<UIResultsManager>();
+		SetCountUp(pResults.distance, goResults, "Distance");
+		SetCountUp(pResults.coins, goResults, "Notes");
+		SetCountUp(pResults.totalCoins, goResults, "TotalNotes");
+		pResults.bestDistance.label = AddChild(goResults, "BestDistance").AddComponent<UILabel>();
+		pResults.bestDistance.tweenTarget = pResults.bestDistance.label.transform;
+		pResults.accumulated.progressBar = AddChild(goResults, "Progress").AddComponent<UISprite>();
+		pResults.accumulated.icon = AddChild(goResults, "CollectableIcon").AddComponent<UISprite>();
+		pResults.accumulated.popUp = AddPlaceholder<CollectablePopUpInfo>(goResults.transform.Find("Popup").gameObject, "Info");
+		pResults.accumulated.resultsManager = goResults;
+		pResults.missions.missions = AddMissionSlots(goResults);
+	}
+
+	private static void SetCountUp(LabelAnimation pAnimation, GameObject goScreen, string sName)
+	{
+		pAnimation.label = AddChild(goScreen, sName).AddComponent<UILabel>();
+		pAnimation.updateSeconds = 2;
 	}
 
 	/// <summary>
@@ -138,7 +284,7 @@ public static partial class GameScenes
 	{
 		UIChooseCharacterManager pChoice = pManager.chooseCharacter.AddComponent<UIChooseCharacterManager>();
 		pChoice.manager = pManager;
-		pChoice.gameSceneName = ScenePreload.SCENE_GAMEPLAY;
+		pChoice.gameSceneName = SCENE_LEGACY_GAME;
 		pChoice.selectedColor = Color.white;
 		pChoice.unselectedColor = new Color(0.5f, 0.5f, 0.5f);
 		pChoice.notPurchasedTextColor = Color.black;
@@ -166,10 +312,10 @@ public static partial class GameScenes
 	/// The store screen: a row factory per tab (its grid under the tab's screen), the tab and coins
 	/// labels, the tabs' first checkbox and the item popup (the stack's first screen).
 	/// </summary>
-	private static void BuildLegacyStore(GameObject goStore)
+	private static void BuildLegacyStore(GameObject goStore, bool bFromMenu)
 	{
 		UIStoreManager pStore = goStore.AddComponent<UIStoreManager>();
-		pStore.fromMenu = true;
+		pStore.fromMenu = bFromMenu;
 		pStore.upgradableItemFactory = CreateStoreFactory<StoreUpgradeItemInfo>(goStore, "Upgrades");
 		pStore.consumableItemFactory = CreateStoreFactory<StoreConsumableItemInfo>(goStore, "Consumables");
 		pStore.coinsItemFactory = CreateStoreFactory<StoreCoinsItemInfo>(goStore, "Coins");

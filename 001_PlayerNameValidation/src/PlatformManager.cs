@@ -249,6 +249,7 @@ public class PlatformManager : Solmevio.Patterns.SingletonComponent<PlatformMana
 		GameCycle.OnGameReset -= OnGameReset;
 		GameCycle.OnGameOver -= OnGameOver;
 		GameCycle.OnGameModeChanged -= OnGameModeChanged;
+		GameManager.OnStart -= OnStartGameManager;
 	}
 
 	public static bool HasPlatformName(string sName)

@@ -245,6 +245,12 @@ public abstract class UITweener : MonoBehaviour
 		mStartTime = (ignoreTimeScale ? RealTime.time : Time.time) + fSeconds;
 	}
 
+	// The older name of ResetToBeginning; the older screens send it as a message.
+	public void Reset()
+	{
+		ResetToBeginning();
+	}
+
 	public void ResetToBeginning()
 	{
 		mStarted = false;
