@@ -289,6 +289,19 @@ namespace UnityEngine
 					}
 				}
 			}
+			// Every OnDestroy of the tree runs before any of its components is gone, so that one can
+			// still find its siblings, as in Unity.
+			foreach (GameObject pObject in lTree)
+			{
+				foreach (Component pComponent in pObject.m_lComponents.ToArray())
+				{
+					if (pComponent.m_bAwoken && !pComponent.m_bDestroyed)
+					{
+						pComponent.m_bAwoken = false;
+						Messages.Call(pComponent, "OnDestroy");
+					}
+				}
+			}
 			foreach (GameObject pObject in lTree)
 			{
 				foreach (Component pComponent in pObject.m_lComponents.ToArray())
