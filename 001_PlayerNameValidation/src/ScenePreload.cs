@@ -7,10 +7,10 @@ using UnityEngine.SceneManagement;
 
 /// <summary>
 /// The preload scene, loaded when the start-up tree has finished: brings the settings files up to
-/// date (in download mode, from the game server), loads the saved progress into the managers, sets
-/// the saved language and opens the "Gameplay" scene. When the download fails the preload restarts
-/// it, up to DOWNLOAD_MAX_ATTEMPTS_XML times, unless m_bNoAskRestart is set; the game then goes on
-/// with the copies saved on the device or built in.
+/// date (in download mode, from the game server), loads the saved progress into the managers, gives
+/// the player its segment tags, sets the saved language and opens the "Gameplay" scene. When the
+/// download fails the preload restarts it, up to DOWNLOAD_MAX_ATTEMPTS_XML times, unless
+/// m_bNoAskRestart is set; the game then goes on with the copies saved on the device or built in.
 /// </summary>
 public class ScenePreload : MonoBehaviour
 {
@@ -58,6 +58,7 @@ public class ScenePreload : MonoBehaviour
 
 		GameDataReaderUtility.ClearCache();
 		SaveDataManager.LoadSerializedData();
+		Solmevio.PlayerSegmentSystem.PlayerSegmentSystem.GetInstance().Evaluate();
 		Lokaki.SetCurrentLanguage(GameSaverUtility.GetLanguage());
 
 		SceneManager.LoadScene(SCENE_GAMEPLAY);

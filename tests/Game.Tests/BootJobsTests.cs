@@ -13,7 +13,7 @@ public class BootJobsTests : HostJobsTest
 	// CountriesConfig's id of Brazil.
 	private const int BRAZIL = 4;
 
-	private const string FIRST_START = "wait 1s\nscreen\nwait 2s\nscreen\nwait 7s\nscreen\n" + GUEST + "screen\n" + NAME + COUNTRY + SETTINGS;
+	private const string FIRST_START = "wait 1s\nscreen\nwait 2s\nscreen\nwait 7s\nscreen\n" + GUEST + "screen\n" + NAME + COUNTRY + TUTORIAL + SETTINGS;
 	private const string NEXT_START = "wait 10s\nscreen\n" + SETTINGS;
 
 	#region Helpers
@@ -78,6 +78,35 @@ public class BootJobsTests : HostJobsTest
 	}
 
 	[Fact]
+	public void ANewPlayerGetsTheIntroAndATutorialRunWhoseStepsAreShownOnce()
+	{
+		// The first start: the intro, then a run whose tutorial platforms stop it with a tip each.
+		string[] vScreens = Play("A", "wait 10s\n" + GUEST + NAME + COUNTRY + "wait 5s\nscreen\ntap PlayIntroWindow.OnClick\nwait 10s\nscreen\n" +
+			TIP + "wait 0.2s\nkey Space 20\nwait 2s\nscreen\n" + TIP + "wait 2.5s\nscreen\n" + TIP + "wait 1s\nscreen\nquit\n");
+
+		Assert.Equal("window PlayIntroWindow", Top(vScreens[3]));
+		Assert.Equal("popup TutorialPopup", Top(vScreens[4]));
+		Assert.Contains("m_labelDescription: Tap the screen to jump over the obstacles!", vScreens[4]);
+		// Tapped away, the run goes on; the jump clears the obstacle (no heart lost).
+		Assert.Contains("m_labelDescription: Grab the coins on the way.", vScreens[5]);
+		Assert.Contains("health: sprite-life-active x3", vScreens[5]);
+		Assert.Contains("m_labelDescription: Well done! Now run as far as you can.", vScreens[6]);
+		Assert.Equal("window GameplayHUDWindow", Top(vScreens[7]));
+
+		// The last step is saved and ends the player's tutorial segment, which the server is told; the
+		// tutorial run is no game played.
+		XElement pProfile = Profile("A");
+		Assert.Contains("GetStartTutorial_Part7", (string)pProfile.Element("TutoJson"));
+		Assert.Equal(0, (int)pProfile.Element("GamesPlayed"));
+		Assert.Equal("", Assert.Single(ServerPlayers("A").EnumerateObject()).Value.GetProperty("Segments").GetString());
+
+		// The next start goes to the main menu, and a run there starts with the boost offer.
+		vScreens = Play("A", "wait 10s\nscreen\ntap MainMenuWindow.OnClickPlayGame\nwait 1s\nscreen\nquit\n");
+		Assert.Equal("window MainMenuWindow", Top(vScreens[0]));
+		Assert.Equal("popup ConsumablePowerPopup", Top(vScreens[1]));
+	}
+
+	[Fact]
 	public void TheCountrySearchShowsTheMatchingCountriesAndTheChoiceIsSaved()
 	{
 		// What the search input's submit calls (the Host's input has no onSubmit wired to it).
@@ -98,23 +127,24 @@ public class BootJobsTests : HostJobsTest
 	public void LoginWindowTakesAGuestOrAnAccountByItsTransferCodeAndRefusesAnUnknownCode()
 	{
 		// Device A: a guest, who then activates a transfer code for the mobile game.
-		string[] vScreens = Play("A", "wait 10s\nscreen\n" + GUEST + NAME + COUNTRY +
+		string[] vScreens = Play("A", "wait 10s\nscreen\n" + GUEST + NAME + COUNTRY + TUTORIAL +
 			"tap MainMenuWindow.OnClickDownloadMobile\nwait 1s\ntap DownloadMobilePopup.OnClickActivate\nwait 1s\nquit\n");
 		Assert.Equal("window LoginWindow", Top(vScreens[0]));
 		Assert.Contains("popup SelectNamePopup", vScreens[1]);
 		using JsonDocument pState = JsonDocument.Parse(File.ReadAllText(Path.Combine(Device("A"), "server", "state.json")));
 		string sCode = Assert.Single(pState.RootElement.GetProperty("Codes").EnumerateObject()).Name;
 
-		// Device B, on the same server: an unknown code is refused, A's code brings A's account.
+		// Device B, on the same server: an unknown code is refused, A's code brings A's account (as
+		// the server last had it, before A's tutorial, which B then plays).
 		Directory.CreateDirectory(Device("B"));
 		File.Copy(Path.Combine(Device("A"), "server", "state.json"), Path.Combine(Directory.CreateDirectory(Path.Combine(Device("B"), "server")).FullName, "state.json"));
 		vScreens = Play("B", "wait 10s\ntap LoginWindow.OnClickCode\nwait 1s\n" +
 			"type LoginWithCodePopup.m_inputCode NOPE1234\ntap LoginWithCodePopup.OnClickConfirm\nwait 1s\nscreen\n" +
 			"type LoginWithCodePopup.m_inputCode " + sCode + "\ntap LoginWithCodePopup.OnClickConfirm\nwait 1s\nscreen\n" +
-			"tap LoginWithCodePopup.OnClickClose\nwait 5s\nscreen\n" + SETTINGS);
+			"tap LoginWithCodePopup.OnClickClose\nwait 5s\nscreen\n" + TUTORIAL + SETTINGS);
 		Assert.Contains("m_labelInvalidReason: The code NOPE1234 is not valid or has expired.", vScreens[0]);
 		Assert.Contains("m_labelSuccess: Your account has been restored!", vScreens[1]);
-		Assert.Equal("window MainMenuWindow", Top(vScreens[2]));
+		Assert.Equal("window PlayIntroWindow", Top(vScreens[2]));
 		Assert.Contains("m_labelPlayerName: Runner", vScreens[3]);
 		Assert.Equal((int)Profile("A").Element("PlayerId"), (int)Profile("B").Element("PlayerId"));
 	}

@@ -21,10 +21,16 @@ public abstract class HostJobsTest : IDisposable
 	protected const string COUNTRY = "tap SelectCountryPopup.OnClickCountryOption Brazil\ntap SelectCountryPopup.OnClickConfirm\nwait 1s\nscreen\n" +
 		"tap GenericPopup.m_buttonConfirm\nwait 2s\n";
 	protected const string SETTINGS = "tap MainMenuWindow.OnClickSettings\nwait 1s\nscreen\nquit\n";
+	// A new player's first run, the tutorial: the intro is tapped away once its animation has
+	// stopped; each step of the run stops it with a tip, tapped away (a first tap ends its fade-in);
+	// the runner jumps the obstacle after the first; after the last the run is left for the menu.
+	protected const string TIP = "tap TutorialPopup.OnClickBackground\nwait 2\ntap TutorialPopup.OnClickBackground\n";
+	protected const string TUTORIAL = "wait 5s\ntap PlayIntroWindow.OnClick\nwait 10s\n" + TIP + "wait 0.2s\nkey Space 20\nwait 2s\n" + TIP + "wait 2.5s\n" + TIP +
+		"wait 1s\ntap GameplayHUDWindow.OnClickPause\nwait 1s\ntap PausePopup.OnClickHome\nwait 1s\ntap GenericPopup.m_buttonConfirm\nwait 2s\n";
 	// A new device's start up to the main menu, the screens it prints not counted.
 	protected const string TO_MAIN_MENU = "wait 10s\n" + GUEST +
 		"type SelectNamePopup.m_inputName Runner\ntap SelectNamePopup.OnClickConfirm\nwait 1s\ntap GenericPopup.m_buttonConfirm\nwait 1s\ntap GenericPopup.m_buttonConfirm\nwait 2s\n" +
-		"tap SelectCountryPopup.OnClickCountryOption Brazil\ntap SelectCountryPopup.OnClickConfirm\nwait 1s\ntap GenericPopup.m_buttonConfirm\nwait 2s\n";
+		"tap SelectCountryPopup.OnClickCountryOption Brazil\ntap SelectCountryPopup.OnClickConfirm\nwait 1s\ntap GenericPopup.m_buttonConfirm\nwait 2s\n" + TUTORIAL;
 
 	private readonly string m_sRoot = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "host-jobs-" + Guid.NewGuid().ToString("N"))).FullName;
 
