@@ -48,6 +48,8 @@ public abstract class EngineTest : IDisposable
 	protected EngineTest()
 	{
 		EngineHost.Reset();
+		// The segment tags are the game's static state: each test starts untagged.
+		Solmevio.PlayerSegmentSystem.PlayerSegmentSystem.GetInstance().SetTags();
 		m_sDataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(m_sDataPath);
 		EngineHost.PersistentDataPath = m_sDataPath;

@@ -381,16 +381,18 @@ public class RunJobsTests : HostJobsTest
 		// build's files with our track over them: flat platforms without gaps, each with a coin 5 m
 		// up, out of the runner's reach; after the first four, power-up spots: the magnet at 150 m,
 		// double coins at 166 m, invulnerability at 178 m, and from there an obstacle on each platform
-		// (186, 202, 218, 234 m...). The runner does not jump; a look every quarter second.
+		// (186, 202, 218, 234 m...). The runner does not jump; a look every tenth of a second (a metre).
+		// The first start (its tutorial run) on the build's files, then the track is served.
+		Play("A", TO_MAIN_MENU + "quit\n");
 		string sBuild = Path.Combine(GameScenes.FindResourcesFolder(), "GameSettings");
 		string sServer = Directory.CreateDirectory(Path.Combine(Device("A"), "server", "GameSettings")).FullName;
 		foreach (string sFile in Directory.GetFiles(sBuild).Concat(Directory.GetFiles(Path.Combine(sBuild, "../../../tests/Game.Tests/PowerUpTrack"))))
 		{
 			File.Copy(sFile, Path.Combine(sServer, Path.GetFileName(sFile)), true);
 		}
-		string sLook = "wait 0.25s\nscreen\n";
-		(int Distance, int Coins, int Lives)[] vRun = Track(Play("A", TO_MAIN_MENU + "tap MainMenuWindow.OnClickPlayGame\nwait 1s\n" + CLOSE_BOOSTS +
-			string.Concat(Enumerable.Repeat(sLook, 104)), "--download"));
+		string sLook = "wait 0.1s\nscreen\n";
+		(int Distance, int Coins, int Lives)[] vRun = Track(Play("A", "wait 10s\ntap MainMenuWindow.OnClickPlayGame\nwait 1s\n" + CLOSE_BOOSTS +
+			string.Concat(Enumerable.Repeat(sLook, 260)), "--download"));
 
 		// The coins as they changed: none from the first four platforms (to 142 m); the magnet pulls
 		// them down, each worth one; double coins counts each twice; once the magnet is over (8 s)
@@ -405,8 +407,8 @@ public class RunJobsTests : HostJobsTest
 		// The next start, on the same track: a bike ride taken at the boost offer (3 of the 10 gems)
 		// breaks on the obstacle at 234 m instead of a life (and losing it leaves the runner
 		// invulnerable for 2 s, past the next one).
-		vRun = Track(Play("A", "wait 10s\ntap MainMenuWindow.OnClickPlayGame\nwait 1s\ntap UIViewPowerupItem.m_buttonAction Bike Ride\n" +
-			string.Concat(Enumerable.Repeat(sLook, 108)), "--download"));
+		vRun = Track(Play("A", "wait 10s\ntap MainMenuWindow.OnClickPlayGame\nwait 1s\ntap UIViewPowerupItem.m_buttonAction Bike Ride\nwait 0.5s\n" +
+			string.Concat(Enumerable.Repeat(sLook, 265)), "--download"));
 		Assert.Equal(new[] { 3, 2 }, Changes(vRun.Select(r => r.Lives).ToArray()));
 		Assert.True(vRun.First(r => r.Lives < 3).Distance > 250);
 		Assert.Equal(7, Wallet("A", "HardCurrency", "Available"));

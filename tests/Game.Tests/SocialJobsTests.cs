@@ -99,12 +99,12 @@ public class SocialJobsTests : HostJobsTest
 		string sAccount = File.ReadAllText(Path.Combine(Device("A"), "LocalSocialAccount.txt"));
 		Assert.Contains("id=" + Prefs("A")["RenrenorGameCenter_UserID"] + "\n", sAccount);
 		Assert.Equal("0", Prefs("A")["RenrenorGameCenter_LoginCancelAmount"]);
-		// Before the run no leaderboard has a score and no achievement progress; after it both
+		// Before the run no leaderboard has a score and only the tutorial run's achievements; after it both
 		// distance boards have the run's score, and the achievements the run unlocked were
 		// reported (with the progress of others).
 		string sLog = Log("A");
 		Assert.Contains("Social: ShowLeaderboardUI (0 leaderboards)", sLog);
-		Assert.Contains("Social: ShowAchievementsUI (0 achievements)", sLog);
+		Assert.Contains("Social: ShowAchievementsUI (3 achievements)", sLog);
 		Assert.Contains("Social: ShowLeaderboardUI (2 leaderboards)", sLog);
 		string[] vUnlocked = Prefs("A")["ACHIEVEMENTS"].Split(' ');
 		Assert.Contains("first_run", vUnlocked);
