@@ -89,8 +89,27 @@ public static class GameWebPlatformUtility
 				PlayerPrefs.SetString(PREFS_CODE, pCode.GetString("code"));
 				PlayerPrefs.SetString(PREFS_ACTIVATION, iCreated.ToString());
 				PlayerPrefs.Save();
+				SyncCodeToPopup(dCallback);
+				return;
 			}
 			dCallback(bPassed);
+		});
+	}
+
+	/// <summary>
+	/// The popup reads the code from the player's custom data (account_code), which the account sync
+	/// brings from the server; the open popup is given it at once. dCallback(true) then.
+	/// </summary>
+	private static void SyncCodeToPopup(Action<bool> dCallback)
+	{
+		PlayerDataManager.GetInstance().SyncAccount(delegate(RenrenorWebRequestData pRequest, RenrenorWebRequestResponse pResponse)
+		{
+			DownloadMobilePopup pPopup = UIPopupManager.GetPopup<DownloadMobilePopup>(true);
+			if (pPopup != null)
+			{
+				pPopup.SetCode(PlayerDataManager.GetPlayerCustomData("account_code"));
+			}
+			dCallback(true);
 		});
 	}
 

@@ -128,23 +128,27 @@ public class BootJobsTests : HostJobsTest
 	{
 		// Device A: a guest, who then activates a transfer code for the mobile game.
 		string[] vScreens = Play("A", "wait 10s\nscreen\n" + GUEST + NAME + COUNTRY + TUTORIAL +
-			"tap MainMenuWindow.OnClickDownloadMobile\nwait 1s\ntap DownloadMobilePopup.OnClickActivate\nwait 1s\nquit\n");
+			"tap MainMenuWindow.OnClickDownloadMobile\nwait 1s\ntap DownloadMobilePopup.OnClickActivate\nwait 1s\nscreen\n" +
+			"tap DownloadMobilePopup.OnClickClose\nwait 1s\ntap MainMenuWindow.OnClickDownloadMobile\nwait 1s\nscreen\nquit\n");
 		Assert.Equal("window LoginWindow", Top(vScreens[0]));
 		Assert.Contains("popup SelectNamePopup", vScreens[1]);
 		using JsonDocument pState = JsonDocument.Parse(File.ReadAllText(Path.Combine(Device("A"), "server", "state.json")));
 		string sCode = Assert.Single(pState.RootElement.GetProperty("Codes").EnumerateObject()).Name;
+		// The popup shows the code once activated, and again when opened while the code is active.
+		Assert.Contains("input m_inputCode: \"" + sCode + "\"", vScreens[^2]);
+		Assert.Contains("input m_inputCode: \"" + sCode + "\"", vScreens[^1]);
 
 		// Device B, on the same server: an unknown code is refused, A's code brings A's account (as
-		// the server last had it, before A's tutorial, which B then plays).
+		// A synced it on activating the code, after A's tutorial).
 		Directory.CreateDirectory(Device("B"));
 		File.Copy(Path.Combine(Device("A"), "server", "state.json"), Path.Combine(Directory.CreateDirectory(Path.Combine(Device("B"), "server")).FullName, "state.json"));
 		vScreens = Play("B", "wait 10s\ntap LoginWindow.OnClickCode\nwait 1s\n" +
 			"type LoginWithCodePopup.m_inputCode NOPE1234\ntap LoginWithCodePopup.OnClickConfirm\nwait 1s\nscreen\n" +
 			"type LoginWithCodePopup.m_inputCode " + sCode + "\ntap LoginWithCodePopup.OnClickConfirm\nwait 1s\nscreen\n" +
-			"tap LoginWithCodePopup.OnClickClose\nwait 5s\nscreen\n" + TUTORIAL + SETTINGS);
+			"tap LoginWithCodePopup.OnClickClose\nwait 5s\nscreen\n" + SETTINGS);
 		Assert.Contains("m_labelInvalidReason: The code NOPE1234 is not valid or has expired.", vScreens[0]);
 		Assert.Contains("m_labelSuccess: Your account has been restored!", vScreens[1]);
-		Assert.Equal("window PlayIntroWindow", Top(vScreens[2]));
+		Assert.Equal("window MainMenuWindow", Top(vScreens[2]));
 		Assert.Contains("m_labelPlayerName: Runner", vScreens[3]);
 		Assert.Equal((int)Profile("A").Element("PlayerId"), (int)Profile("B").Element("PlayerId"));
 	}
