@@ -109,9 +109,8 @@ public class BootJobsTests : HostJobsTest
 	[Fact]
 	public void TheCountrySearchShowsTheMatchingCountriesAndTheChoiceIsSaved()
 	{
-		// What the search input's submit calls (the Host's input has no onSubmit wired to it).
 		string[] vScreens = Play("A", "wait 10s\n" + GUEST + NAME +
-			"tap SelectCountryPopup.OnSubmitInput xyz\nscreen\ntap SelectCountryPopup.OnSubmitInput an\nscreen\n" +
+			"type SelectCountryPopup.m_inputCountryName xyz\nscreen\ntype SelectCountryPopup.m_inputCountryName an\nscreen\n" +
 			"tap SelectCountryPopup.OnClickCountryOption France\ntap SelectCountryPopup.OnClickConfirm\nwait 1s\nscreen\nquit\n");
 
 		Assert.Contains("Spain", Countries(vScreens[1]));

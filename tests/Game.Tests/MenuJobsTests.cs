@@ -220,20 +220,24 @@ public class MenuJobsTests : HostJobsTest
 
 		string[] vScreens = Play("A", "wait 10s\ntap MainMenuWindow.OnClickSettings\nwait 1s\n" +
 			"type SettingsPopup.m_pMusicUISlider 0.25\ntype SettingsPopup.m_pSoundEffectsUISlider 0.5\n" +
-			"tap SettingsPopup.OnClickSelectName\nwait 1s\ntype SelectNamePopup.m_inputName Sprinter\ntap SelectNamePopup.OnClickConfirm\nwait 1s\n" + OK + OK + "wait 1s\n" +
+			"tap SettingsPopup.OnClickSelectName\nwait 1s\ntype SelectNamePopup.m_inputName Al\nscreen\ntype SelectNamePopup.m_inputName Sprinter\ntap SelectNamePopup.OnClickConfirm\nwait 1s\n" + OK + OK + "wait 1s\n" +
+			"tap SettingsPopup.OnClickSelectName\nwait 1s\nscreen\ntap SelectNamePopup.OnClickConfirm\nwait 1s\n" +
 			"tap SettingsPopup.m_pCountryButton\nwait 1s\ntap SelectCountryPopup.OnClickCountryOption France\ntap SelectCountryPopup.OnClickConfirm\nwait 1s\n" + OK + "wait 1s\n" +
 			"tap SettingsPopup.m_pLanguageButton\nwait 1s\ntap SelectLanguagePopup.OnClickLanguageOption Português\ntap SelectLanguagePopup.OnClickConfirm\nwait 1s\nscreen\n" + OK + "wait 1s\nscreen\n" +
 			"tap SettingsPopup.m_pCreditsButton\nwait 1s\nscreen\ntap CreditsPopup.OnClickClose\nwait 1s\ntap SettingsPopup.OnClickClose\nwait 1s\nquit\n");
 
-		Assert.Contains("m_labelDescription: Change the language to Português?", vScreens[0]);
+		// The name is checked as it is typed; a second rename within the cooldown hides the input.
+		Assert.Contains("m_labelInvalidReason: Names need at least 3 characters.", vScreens[0]);
+		Assert.DoesNotContain("input m_inputName", vScreens[1]);
+		Assert.Contains("m_labelDescription: Change the language to Português?", vScreens[2]);
 		// The settings' labels change with the language.
-		Assert.Contains("title: Configurações", vScreens[1]);
-		Assert.Contains("music: Música", vScreens[1]);
-		Assert.Contains("m_pLanguageLabel: Português", vScreens[1]);
-		Assert.Contains("m_labelName: França", vScreens[1]);
-		Assert.Contains("m_labelPlayerName: Sprinter", vScreens[1]);
-		Assert.Equal("popup CreditsPopup", Top(vScreens[2]));
-		Assert.Contains("title: Créditos", vScreens[2]);
+		Assert.Contains("title: Configurações", vScreens[3]);
+		Assert.Contains("music: Música", vScreens[3]);
+		Assert.Contains("m_pLanguageLabel: Português", vScreens[3]);
+		Assert.Contains("m_labelName: França", vScreens[3]);
+		Assert.Contains("m_labelPlayerName: Sprinter", vScreens[3]);
+		Assert.Equal("popup CreditsPopup", Top(vScreens[4]));
+		Assert.Contains("title: Créditos", vScreens[4]);
 
 		vScreens = Play("A", "wait 10s\ntap MainMenuWindow.OnClickSettings\nwait 1s\nscreen\nquit\n");
 		Assert.Contains("title: Configurações", vScreens[0]);

@@ -1,7 +1,8 @@
 // Stand-in for the NGUI plug-in: a callback a control calls (button click, value change, tween
-// end...). It is either a delegate, or a MonoBehaviour and the name of its parameterless method
-// (as wired in a scene), called by reflection. Lists of them are run by Execute; one-shot entries
-// are removed once run; an exception in one entry is logged and the others still run.
+// end...). It is either a delegate, or a MonoBehaviour and the name of its method (as wired in a
+// scene), called by reflection; a method's arguments are read from the objects bound to them. Lists
+// of them are run by Execute; one-shot entries are removed once run; an exception in one entry is
+// logged and the others still run.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -12,8 +13,29 @@ public class EventDelegate
 {
 	public delegate void Callback();
 
+	// An argument of the method, bound as in the inspector: a property of an object (e.g. an input's
+	// value), read when the method runs.
+	[Serializable]
+	public class Parameter
+	{
+		public UnityEngine.Object obj;
+		public string field;
+
+		public Parameter(UnityEngine.Object obj, string field)
+		{
+			this.obj = obj;
+			this.field = field;
+		}
+
+		public object value
+		{
+			get { return obj.GetType().GetProperty(field).GetValue(obj); }
+		}
+	}
+
 	[SerializeField] MonoBehaviour mTarget;
 	[SerializeField] string mMethodName;
+	[SerializeField] Parameter[] mParameters;
 
 	public bool oneShot = false;
 
@@ -41,6 +63,20 @@ public class EventDelegate
 	public string methodName
 	{
 		get { return mMethodName; }
+	}
+
+	// The method's arguments, one a parameter of the method.
+	public Parameter[] parameters
+	{
+		get
+		{
+			if ((mParameters == null || mParameters.Length == 0) && mTarget != null)
+			{
+				MethodInfo method = FindMethod(mTarget.GetType(), mMethodName, -1);
+				mParameters = new Parameter[method != null ? method.GetParameters().Length : 0];
+			}
+			return mParameters;
+		}
 	}
 
 	public bool isValid
@@ -86,9 +122,13 @@ public class EventDelegate
 
 	public bool Execute()
 	{
+		if (mParameters != null && mParameters.Length > 0)
+		{
+			return ExecuteWithParameters();
+		}
 		if (mCachedCallback == null && mTarget != null && !string.IsNullOrEmpty(mMethodName))
 		{
-			MethodInfo method = FindMethod(mTarget.GetType(), mMethodName);
+			MethodInfo method = FindMethod(mTarget.GetType(), mMethodName, 0);
 			if (method == null)
 			{
 				Debug.LogError("Could not find method '" + mMethodName + "' on " + mTarget.GetType(), mTarget);
@@ -109,14 +149,28 @@ public class EventDelegate
 		return true;
 	}
 
-	static MethodInfo FindMethod(Type type, string name)
+	bool ExecuteWithParameters()
+	{
+		MethodInfo method = mTarget != null ? FindMethod(mTarget.GetType(), mMethodName, mParameters.Length) : null;
+		if (method == null)
+		{
+			return false;
+		}
+		method.Invoke(mTarget, Array.ConvertAll(mParameters, p => p.value));
+		return true;
+	}
+
+	// The void method of that name with iParameters parameters (any number when -1).
+	static MethodInfo FindMethod(Type type, string name, int iParameters)
 	{
 		for (Type t = type; t != null; t = t.BaseType)
 		{
-			MethodInfo method = t.GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
-			if (method != null && method.ReturnType == typeof(void))
+			foreach (MethodInfo method in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 			{
-				return method;
+				if (method.Name == name && method.ReturnType == typeof(void) && (iParameters < 0 || method.GetParameters().Length == iParameters))
+				{
+					return method;
+				}
 			}
 		}
 		return null;
