@@ -37,6 +37,7 @@ public class SceneInitializer : SingletonComponent<SceneInitializer>
             UnityEngine.CrashLog.CrashReporting.Init("YOUR_CRASH_REPORTING_PROJECT_ID", GetCi(), string.Empty);
 
 		Application.targetFrameRate = 60;
+		LoadLokaki();
 		
 		// When a coroutine tree is present, its "Scene Initialization" run loads the preload scene
 		// on completion.

@@ -239,13 +239,15 @@ public class MenuJobsTests : HostJobsTest
 		Assert.Equal("popup CreditsPopup", Top(vScreens[4]));
 		Assert.Contains("title: Créditos", vScreens[4]);
 
-		vScreens = Play("A", "wait 10s\ntap MainMenuWindow.OnClickSettings\nwait 1s\nscreen\nquit\n");
-		Assert.Contains("title: Configurações", vScreens[0]);
-		Assert.Contains("m_pMusicUISlider: 25%", vScreens[0]);
-		Assert.Contains("m_pSoundEffectsUISlider: 50%", vScreens[0]);
-		Assert.Contains("m_pLanguageLabel: Português", vScreens[0]);
-		Assert.Contains("m_labelName: França", vScreens[0]);
-		Assert.Contains("m_labelPlayerName: Sprinter", vScreens[0]);
+		// The saved language is set before the start's loading screen.
+		vScreens = Play("A", "wait 3s\nscreen\nwait 7s\ntap MainMenuWindow.OnClickSettings\nwait 1s\nscreen\nquit\n");
+		Assert.Contains("m_labelLoading: Carregando", vScreens[0]);
+		Assert.Contains("title: Configurações", vScreens[1]);
+		Assert.Contains("m_pMusicUISlider: 25%", vScreens[1]);
+		Assert.Contains("m_pSoundEffectsUISlider: 50%", vScreens[1]);
+		Assert.Contains("m_pLanguageLabel: Português", vScreens[1]);
+		Assert.Contains("m_labelName: França", vScreens[1]);
+		Assert.Contains("m_labelPlayerName: Sprinter", vScreens[1]);
 	}
 
 	[Fact]
