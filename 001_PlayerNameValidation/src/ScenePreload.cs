@@ -57,6 +57,7 @@ public class ScenePreload : MonoBehaviour
 		}
 
 		GameDataReaderUtility.ClearCache();
+		PlayerNameValidation.BlackList.ClearCache();
 		SaveDataManager.LoadSerializedData();
 		Solmevio.PlayerSegmentSystem.PlayerSegmentSystem.GetInstance().Evaluate();
 		Lokaki.SetCurrentLanguage(GameSaverUtility.GetLanguage());

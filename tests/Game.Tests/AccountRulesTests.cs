@@ -259,7 +259,10 @@ public class AccountRulesTests : EngineTest
 		File.WriteAllText(sBadWords, "dragon\n");
 		StartServer(sConfig);
 
+		// The start's name check reads the built-in list before the download; the download's list
+		// is then the one checked.
 		StartDevice(true);
+		Assert.Null(Refusal("Dragon Ana"));
 		RunPreload();
 		Assert.Equal("dragon\n", GameDataDownloader.GetInstance().GetFile(GameDataDownloader.FILES.BadWords));
 		Assert.Equal("This name contains words that are not allowed.", Refusal("Dragon Ana"));

@@ -58,6 +58,10 @@ namespace PlayerNameValidation {
 			return m_sBadWordsList;
 		}
 
+		public static void ClearCache(){
+			m_sBadWordsList = null;
+		}
+
 		private static string GetBadWords()
 		{
 			if ( m_sBadWordsAsset == null)
