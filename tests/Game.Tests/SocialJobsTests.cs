@@ -84,6 +84,15 @@ public class SocialJobsTests : HostJobsTest
 		JsonElement pPlayer = Assert.Single(ServerPlayers("A").EnumerateObject()).Value;
 		Assert.Equal("5001", pPlayer.GetProperty("FbId").GetString());
 		Assert.Equal(new[] { "5002", "5003" }, pPlayer.GetProperty("FriendFbIds").EnumerateArray().Select(p => p.GetString()));
+
+		// Signed out, the results' share waits for their connect button's log-in, then posts (a later
+		// run: the boost offer and the second chance are refused).
+		vScreens = Play("A", "wait 10s\ntap MainMenuWindow.OnClickPlayGame\nwait 1s\ntap ConsumablePowerPopup.OnClickClose\nwait 90s\n" +
+			"tap TutorialPopup.OnClickBackground\ntap ConsumablePowerPopup.OnClickClose\nwait 5s\n" +
+			"tap ResultsNormalPopup.OnClickShare\nwait 1s\nscreen\n" + CONNECT + "screen\nquit\n");
+		Assert.Equal("popup ResultsNormalPopup", Top(vScreens[0]));
+		Assert.Contains("item UIRenrenorButton: Connect", vScreens[0]);
+		Assert.Contains("m_labelDescription: Shared on Facebook!", vScreens[1]);
 	}
 
 	#endregion
