@@ -1,4 +1,5 @@
 using System.Collections;
+using Solmevio.Exceptions;
 using Solmevio.JSON;
 using Solmevio.Localization;
 using Solmevio.Web;
@@ -8,9 +9,10 @@ using UnityEngine.SceneManagement;
 /// <summary>
 /// The preload scene, loaded when the start-up tree has finished: brings the settings files up to
 /// date (in download mode, from the game server), loads the saved progress into the managers, gives
-/// the player its segment tags, sets the saved language and opens the "Gameplay" scene. When the
-/// download fails the preload restarts it, up to DOWNLOAD_MAX_ATTEMPTS_XML times, unless
-/// m_bNoAskRestart is set; the game then goes on with the copies saved on the device or built in.
+/// the player its segment tags, sets the saved language, sends the kept log when the settings ask
+/// for it and opens the "Gameplay" scene. When the download fails the preload restarts it, up to
+/// DOWNLOAD_MAX_ATTEMPTS_XML times, unless m_bNoAskRestart is set; the game then goes on with the
+/// copies saved on the device or built in.
 /// </summary>
 public class ScenePreload : MonoBehaviour
 {
@@ -58,6 +60,7 @@ public class ScenePreload : MonoBehaviour
 
 		GameDataReaderUtility.ClearCache();
 		PlayerNameValidation.BlackList.ClearCache();
+		SendCrashReports();
 		SaveDataManager.LoadSerializedData();
 		Solmevio.PlayerSegmentSystem.PlayerSegmentSystem.GetInstance().Evaluate();
 		Lokaki.SetCurrentLanguage(GameSaverUtility.GetLanguage());
@@ -127,6 +130,18 @@ public class ScenePreload : MonoBehaviour
 			}
 		}
 		return false;
+	}
+
+	/// <summary>
+	/// With the client log enabled in the settings, the log the device kept goes to the server (the
+	/// kept log then starts over).
+	/// </summary>
+	protected void SendCrashReports()
+	{
+		if (GameServerDefs.GetData().IsClientLogEnabled())
+		{
+			GameWebService.GetInstance().CallProcessSaveCrashReports(FindObjectOfType<ErrorExceptionHandler>().GetLogs());
+		}
 	}
 
 	#endregion

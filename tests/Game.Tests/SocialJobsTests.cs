@@ -196,7 +196,7 @@ public class SocialJobsTests : HostJobsTest
 	}
 
 	[Fact]
-	public void AnExceptionTheGameLogsIsKeptInItsLogFile()
+	public void AnExceptionTheGameLogsIsKeptInItsLogFileAndSentWhenTheSettingsEnableIt()
 	{
 		Play("A", TO_MAIN_MENU + "quit\n");
 
@@ -209,6 +209,19 @@ public class SocialJobsTests : HostJobsTest
 		string sKept = File.ReadAllText(Path.Combine(Device("A"), "logs.dat"));
 		Assert.Contains("type[Exception] condition[FormatException: The input string 'yesterday' was not in a correct format.]", sKept);
 		Assert.Contains("at SessionTracker.", sKept);
+
+		// With the client log enabled in the served settings, the next start sends the kept log to
+		// the server and keeps a new one.
+		string sBuild = Path.Combine(GameScenes.FindResourcesFolder(), "GameSettings");
+		string sServer = Directory.CreateDirectory(Path.Combine(Device("A"), "server", "GameSettings")).FullName;
+		foreach (string sFile in Directory.GetFiles(sBuild))
+		{
+			File.WriteAllText(Path.Combine(sServer, Path.GetFileName(sFile)), File.ReadAllText(sFile).Replace("<ClientLogEnabled>0<", "<ClientLogEnabled>1<"));
+		}
+		Play("A", "wait 10s\nquit\n", "--download");
+		string sReport = Assert.Single(Assert.Single(ServerPlayers("A").EnumerateObject()).Value.GetProperty("CrashReports").EnumerateArray()).GetString();
+		Assert.Contains("condition[FormatException: The input string 'yesterday' was not in a correct format.]", sReport);
+		Assert.DoesNotContain("yesterday", File.ReadAllText(Path.Combine(Device("A"), "logs.dat")));
 	}
 
 	#endregion
