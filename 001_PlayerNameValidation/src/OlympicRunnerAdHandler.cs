@@ -162,17 +162,17 @@ public class OlympicRunnerAdHandler : RenrenorAdHandler {
     {
         // Every reward event raises the same OnRewardAdResult trigger, and the AD_TYPE tells them
         // apart; the reward info is not forwarded.
-        RenrenorTriggerManager.TriggerEvent(AD_TRIGGER.OnRewardAdResult, sServiceName, AD_TYPE.SecondChance, eAdResult);
+        RenrenorTriggerManager.TriggerEvent(AD_TRIGGER.OnRewardAdResult, sServiceName, AD_TYPE.SecondChance.ToString(), eAdResult);
     }
     [AdEventHandler(AD_TYPE.RewardPowerup, RenrenorAdType.REWARD)]
     protected virtual void RewardPowerupEventAdEventHandler(string sServiceName, RenrenorAdSystem.AdResult eAdResult, RewardInfo pRewardInfo)
     {
-        RenrenorTriggerManager.TriggerEvent(AD_TRIGGER.OnRewardAdResult, sServiceName, AD_TYPE.RewardPowerup, eAdResult);
+        RenrenorTriggerManager.TriggerEvent(AD_TRIGGER.OnRewardAdResult, sServiceName, AD_TYPE.RewardPowerup.ToString(), eAdResult);
     }
     [AdEventHandler(AD_TYPE.RewardRuby, RenrenorAdType.REWARD)]
     protected virtual void RewardRubyEventAdEventHandler(string sServiceName, RenrenorAdSystem.AdResult eAdResult, RewardInfo pRewardInfo)
     {
-        RenrenorTriggerManager.TriggerEvent(AD_TRIGGER.OnRewardAdResult, sServiceName, AD_TYPE.RewardRuby, eAdResult);
+        RenrenorTriggerManager.TriggerEvent(AD_TRIGGER.OnRewardAdResult, sServiceName, AD_TYPE.RewardRuby.ToString(), eAdResult);
     }
 
 	[AdEventHandler (AD_TYPE.Interstitial, RenrenorAdType.INTERSTITIAL)]

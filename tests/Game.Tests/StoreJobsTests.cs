@@ -88,7 +88,7 @@ public class StoreJobsTests : HostJobsTest
 		string[] vScreens = Play("A", TO_MAIN_MENU + OPEN_STORE + "tap StorePopup.m_tabManager Store\nwait 1s\n" +
 			"tap UIViewShopingItem.m_buttonAction Free Gems\nwait 1s\nscreen\nwait 3s\nscreen\n" +
 			"tap GenericPopup.m_buttonConfirm\nwait 1s\ntap StorePopup.m_tabManager Boosts\nwait 1s\n" +
-			"tap UIViewShopingItem.m_buttonAction Free Super Start\nwait 4s\nscreen\nquit\n");
+			"tap UIViewShopingItem.m_buttonAction Free Super Start\nwait 4s\nscreen\nanalytics\nquit\n");
 
 		// The ad plays for 3 seconds behind the loading frame; the gems come when it has finished.
 		Assert.Contains("frame LoadingScreenFrame", vScreens[0]);
@@ -103,6 +103,9 @@ public class StoreJobsTests : HostJobsTest
 		string sPrefs = File.ReadAllText(Path.Combine(Device("A"), "PlayerPrefs.txt"));
 		Assert.Contains("RewardRuby AdsDisplayCount", sPrefs);
 		Assert.Contains("RewardPowerup AdsDisplayCount", sPrefs);
+		// Analytics hear of each rewarded ad by its placement.
+		Assert.Contains("GameAnalytics: Design Ads:RewardAd:RewardRuby\n", vScreens[2]);
+		Assert.Contains("GameAnalytics: Design Ads:RewardAd:RewardPowerup\n", vScreens[2]);
 	}
 
 	[Fact]
