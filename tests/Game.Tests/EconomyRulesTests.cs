@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
-using Solmevio.FileSystem;
-using Solmevio.FileSystem.NativeImplementation;
 using Solmevio.Localization;
 using Solmevio.Patterns;
 using Solmevio.Store;
@@ -297,17 +295,9 @@ public class EconomyRulesTests : EngineTest
 		pService.m_sServerListUrl = m_pServer.ServerListUrl;
 		Assert.True(RunUntil(() => pService.IsReady(), 2000, 5));
 
-		// The boot scene's services: file system, and the store with its billing and validator.
-		GameObject goFiles = new GameObject("FileSystem");
-		new GameObject("Implementation").AddComponent<RenrenorDesktopFileSystemImplementation>().transform.SetParent(goFiles.transform);
-		goFiles.AddComponent<RenrenorFileSystem>().Initialize(new RenrenorFileSystemConfig(true, "store", CompressionType.GZIP, HashType.SHA_1));
-		GameObject goDirect = new GameObject("RenrenorDirect");
-		goDirect.AddComponent<RenrenorDirect>();
-		GameObject goStore = new GameObject("RenrenorStoreManager");
-		goStore.transform.SetParent(goDirect.transform);
-		goStore.AddComponent<RenrenorStoreManager>();
-		new GameObject("UnityIAP").AddComponent<RenrenorUnityIAP>().transform.SetParent(goStore.transform);
-		new GameObject("Validator").AddComponent<RenrenorUnityIAPPurchaseValidator>().transform.SetParent(goStore.transform);
+		// The boot scene's services as the program builds them: the file system, and the store with
+		// its billing and validator.
+		GameScenes.BuildRenrenorDirect(new GameObject("RenrenorDirect"));
 		string sInit = null;
 		RenrenorDirect.Store.Initialize(RenrenorStoreConfigHelper.GenerateRenrenorStoreConfig(), (bError, sMessage) => sInit = bError + " " + sMessage);
 		Assert.True(RunUntil(() => sInit != null, 100));
@@ -324,6 +314,9 @@ public class EconomyRulesTests : EngineTest
 		UIViewShopingItem pRow = new GameObject("Row").AddComponent<UIViewShopingItem>();
 		UnityPurchasing.TestMakeNextPurchasePaid("{\"Store\":\"GooglePlay\",\"TransactionID\":\"t-1\",\"Payload\":\"{\\\"json\\\":\\\"{\\\\\\\"orderId\\\\\\\":\\\\\\\"o-1\\\\\\\"}\\\",\\\"signature\\\":\\\"c2ln\\\"}\"}");
 		pRow.DoBuy(pPack);
+		// The paid receipt is kept on the device until the server has answered.
+		Assert.True(RunUntil(() => RenrenorDirect.Store.HasUnvalidatedPurchases() || lResults.Count > 0, 2000, 5));
+		Assert.True(RenrenorDirect.Store.HasUnvalidatedPurchases());
 		Assert.True(RunUntil(() => lResults.Count > 0, 2000, 5));
 
 		Assert.Equal(new[] { UIViewShopingItem.PURCHASE_FAILED }, lResults);
