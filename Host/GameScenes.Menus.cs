@@ -151,7 +151,7 @@ public static partial class GameScenes
 
 	/// <summary>
 	/// A collectable's card in the list (title, description, lock icon; the icon's button opens its
-	/// card when unlocked), and the info card's title.
+	/// card when unlocked), the list's two tabs, and the info card's title.
 	/// </summary>
 	private static void RegisterCollectables()
 	{
@@ -160,6 +160,9 @@ public static partial class GameScenes
 		UIViewCollectable pCard = LoadMenuItem<UIViewCollectable>();
 		WireMenuButton(GetField(pCard, "m_pButton"), pCard, "OnClickIcon", null);
 		SetMenuPoolPrefab(GetField(pList, "m_pCollectablePool"), pCard);
+		// The tabs: the pictures and the wallpapers.
+		((UIRenrenorButton)GetField(pList, "m_pArtsButton")).onClick.Add(new EventDelegate(pList, "OnArtsButtonClicked"));
+		((UIRenrenorButton)GetField(pList, "m_pWallpapersButton")).onClick.Add(new EventDelegate(pList, "OnWallpapersButtonClicked"));
 	}
 
 	#endregion

@@ -195,13 +195,17 @@ public class MenuJobsTests : HostJobsTest
 		File.WriteAllBytes(Path.Combine(Directory.CreateDirectory(Path.Combine(Device("A"), "server", "images")).FullName, "P01.png"), GameServer.PlaceholderImage.Create("P01", true));
 
 		string[] vScreens = Play("A", "wait 10s\ntap MainMenuWindow.OnClickCollectables\nwait 1s\nscreen\n" +
-			"tap UIViewCollectable.m_pButton Morning Track\nwait 2s\nscreen\nquit\n");
+			"tap UIViewCollectable.m_pButton Morning Track\nwait 2s\nscreen\ntap CollectableInfoPopup.m_buttonClose\nwait 1s\n" +
+			"tap CollectablesListPopup.m_pWallpapersButton\nwait 1s\nscreen\ntap CollectablesListPopup.m_pArtsButton\nwait 1s\nscreen\nquit\n");
 
 		Assert.Equal(3, Items(vScreens[0], "UIViewCollectable").Length);
 		Assert.StartsWith("Morning Track | ", Items(vScreens[0], "UIViewCollectable")[0]);
 		Assert.Equal("popup CollectableInfoPopup", Top(vScreens[1]));
 		Assert.Contains("m_pTitleLabel: Morning Track", vScreens[1]);
 		Assert.Contains("image m_pImage: 36x64", vScreens[1]);
+		// The tabs: the wallpapers, then the pictures again.
+		Assert.Equal(new[] { "Forest Wallpaper", "Beach Wallpaper", "Stadium Wallpaper" }, Items(vScreens[2], "UIViewCollectable").Select(s => s.Split(" | ")[0]));
+		Assert.StartsWith("Morning Track | ", Items(vScreens[3], "UIViewCollectable")[0]);
 	}
 
 	#endregion
