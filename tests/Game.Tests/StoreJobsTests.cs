@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Xml.Linq;
 using Xunit;
 
@@ -18,8 +19,9 @@ public class StoreJobsTests : HostJobsTest
 	public void TheStoreSellsUpgradesAndBoostsForCoinsOrGemsAndOffersGemsForMissingCoinsThenTheShop()
 	{
 		// A new player has 500 coins and 10 gems.
-		string[] vScreens = Play("A", TO_MAIN_MENU + OPEN_STORE + "screen\n" +
-			"tap UIViewShopingItem.m_buttonAction Magnet\nwait 1s\nscreen\n" +
+		const string ACHIEVEMENTS = "tap MainMenuWindow.OnClickGameCenterAchievements\n";
+		string[] vScreens = Play("A", TO_MAIN_MENU + ACHIEVEMENTS + OPEN_STORE + "screen\n" +
+			"tap UIViewShopingItem.m_buttonAction Magnet\nwait 1s\nscreen\n" + ACHIEVEMENTS +
 			"tap StorePopup.m_tabManager Boosts\nwait 1s\ntap UIViewShopingItem.m_buttonAction Super Start\nwait 1s\nscreen\n" +
 			"tap GenericPopup.m_buttonConfirm\nwait 1s\ntap UIViewShopingItem.m_buttonAction Bike Ride\nwait 1s\nscreen\n" +
 			"tap StorePopup.m_tabManager Upgrades\nwait 1s\ntap UIViewShopingItem.m_buttonAction Magnet\nwait 1s\nscreen\n" +
@@ -53,8 +55,11 @@ public class StoreJobsTests : HostJobsTest
 		Assert.Equal(750, Wallet("A", "SoftCurrency", "Spent"));
 		Assert.Equal(5, Wallet("A", "HardCurrency", "Available"));
 		Assert.Equal(5, Wallet("A", "HardCurrency", "Spent"));
-		// The game service hears the coins each purchase cost.
+		// The game service hears the coins each purchase cost, and the Magnet upgrade reports two
+		// achievements more: the first purchase's and the magnet's level.
 		Assert.Contains("event_soft_currency_spent +500 = 500\n", Log("A").Replace("\r", ""));
+		int[] vReported = Regex.Matches(Log("A"), @"^Social: ShowAchievementsUI \((\d+) achievements\)", RegexOptions.Multiline).Select(m => int.Parse(m.Groups[1].Value)).ToArray();
+		Assert.Equal(2, vReported[1] - vReported[0]);
 	}
 
 	[Fact]
