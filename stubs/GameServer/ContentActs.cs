@@ -17,11 +17,6 @@ namespace GameServer
 		private const string REWARDS_FILE = "rewards.json";
 		private const string IMAGES_FOLDER = "images";
 
-		/// <summary>
-		/// Never sent: a message may not make the client run code.
-		/// </summary>
-		private const string FORBIDDEN_ACTION = "Eval";
-
 		private readonly WebServer m_pServer;
 		private JsonArray m_pDefaultNotifications;
 		private JsonArray m_pDefaultRewards;
@@ -147,8 +142,7 @@ namespace GameServer
 			foreach (JsonNode pItem in ReadList(NOTIFICATIONS_FILE, m_pDefaultNotifications))
 			{
 				JsonObject pMessage = pItem as JsonObject;
-				JsonValue pAction = pMessage != null ? pMessage["action"] as JsonValue : null;
-				if (pMessage == null || (pAction != null && pAction.ToString() == FORBIDDEN_ACTION))
+				if (pMessage == null)
 				{
 					continue;
 				}

@@ -91,9 +91,21 @@ public class MenuJobsTests : HostJobsTest
 		// The message's action opens the reward center over the messages.
 		Assert.Equal("popup RewardCenterPopup", Top(vScreens[3]));
 
-		// The deleted message stays deleted.
-		vScreens = Play("A", "wait 10s\ntap MainMenuWindow.OnClickNotificationCenter\nwait 1s\nscreen\nquit\n");
-		Assert.StartsWith("A gift is waiting", Items(vScreens[0], "UIViewNotificationItem").Single());
+		// The deleted message stays deleted. A new message's Eval action runs its command: coins.
+		string sMessages = Path.Combine(Device("A"), "server", "notifications.json");
+		JsonArray pMessages = (JsonArray)JsonNode.Parse(File.ReadAllText(sMessages));
+		pMessages.Add(new JsonObject
+		{
+			["id"] = 3, ["date"] = pMessages[0]["date"].DeepClone(), ["title"] = "Coins from us", ["description"] = "Take these coins.",
+			["short_description"] = "Coins for you.", ["action"] = "Eval", ["action_param"] = "Wallet.AddSoft(100, Wallet.CurrencyOrigin.Reward)",
+			["action_text"] = "Take", ["read"] = false,
+		});
+		File.WriteAllText(sMessages, pMessages.ToJsonString());
+		int iCoins = SoftCoins("A");
+		vScreens = Play("A", "wait 10s\ntap MainMenuWindow.OnClickNotificationCenter\nwait 1s\nscreen\n" +
+			"tap UIViewNotificationItem.m_buttonAction Coins from us\nwait 1s\nquit\n");
+		Assert.Equal(new[] { "A gift is waiting", "Coins from us" }, Items(vScreens[0], "UIViewNotificationItem").Select(s => s.Split(" | ")[0]));
+		Assert.Equal(iCoins + 100, SoftCoins("A"));
 	}
 
 	#endregion
