@@ -103,6 +103,22 @@ public static partial class GameScenes
 		pRow.gameObject.AddComponent<UIWidget>();
 		AddCountryName(GetField(pRow, "m_pCountryDataView"));
 		SetMenuPoolPrefab(GetField(pRanking, "m_poolProfileData"), pRow);
+		AddFriendDistanceBar(pRow);
+	}
+
+	/// <summary>
+	/// The HUD's friends bar: the friends' rows, as the ranking shows them, placed along a bar by
+	/// their best runs around the runner's pivot; its content hides while there are none.
+	/// </summary>
+	private static void AddFriendDistanceBar(UIViewProfileData pRow)
+	{
+		GameplayHUDWindow pHud = LoadPanelPlaceholder<GameplayHUDWindow>(UIWindowManager.RESOURCE_PATH);
+		UIFriendDistanceCompare pBar = AddChild(pHud.gameObject, "friends").AddComponent<UIFriendDistanceCompare>();
+		GameObject goContainer = AddChild(pBar.gameObject, "m_pContainer");
+		SetField(pBar, "m_pContainer", goContainer.AddComponent<UIWidget>());
+		SetField(pBar, "m_tFriendsParent", AddChild(goContainer, "m_tFriendsParent").transform);
+		FillMenuView(pBar);
+		SetMenuPoolPrefab(GetField(pBar, "m_poolProfileDataView"), pRow);
 	}
 
 	#endregion

@@ -7,9 +7,10 @@ using System.Xml.Linq;
 using Xunit;
 
 // The menu's jobs as a player does them, through the Host program (HostJobsTest): the reward and
-// notification centers fed by the server stand-in, the rankings, a collectable's card, the
-// settings, the exit prompt, more games and the cheat detection. What they did is read from the
-// printed screens, the game's log, the device's files and the server stand-in's saved state.
+// notification centers fed by the server stand-in, the rankings (and the friends on a run's HUD),
+// a collectable's card and the list's tabs, the settings, the exit prompt, more games and the cheat
+// detection. What they did is read from the printed screens, the game's log, the device's files and
+// the server stand-in's saved state.
 public class MenuJobsTests : HostJobsTest
 {
 	private const string OK = "tap GenericPopup.m_buttonConfirm\nwait 1s\n";
@@ -175,7 +176,8 @@ public class MenuJobsTests : HostJobsTest
 		});
 
 		string[] vScreens = Play("A", "wait 10s\nscreen\ntap UIViewRanking.m_tabManager global\nwait 1s\nscreen\n" +
-			"tap UIViewRanking.OnVisibleItemBottom true\nwait 1s\nscreen\ntap UIViewRanking.OnClickFindMe\nwait 1s\nscreen\nquit\n");
+			"tap UIViewRanking.OnVisibleItemBottom true\nwait 1s\nscreen\ntap UIViewRanking.OnClickFindMe\nwait 1s\nscreen\n" +
+			"tap MainMenuWindow.OnClickPlayGame\nwait 1s\ntap ConsumablePowerPopup.OnClickClose\nwait 1s\nscreen\nquit\n");
 
 		Assert.Equal(new[] { "Rival 5 | 500 | #1 | France", "Rival 2 | 200 | #2 | France", "Runner | 0 | #3 | Brazil" }, Items(vScreens[0], "UIViewProfileData"));
 		// The global board's first page (15), then the next ten.
@@ -190,6 +192,9 @@ public class MenuJobsTests : HostJobsTest
 		Assert.Equal(12, vAround.Length);
 		Assert.Equal("Rival 12 | 1,200 | #20 | France", vAround[0]);
 		Assert.Equal("Runner | 0 | #31 | Brazil", vAround[11]);
+		// A run's HUD shows the friends along its bar by their best runs.
+		Assert.Equal("window GameplayHUDWindow", Top(vScreens[4]));
+		Assert.Equal(new[] { "Rival 2 | 200 | #2 | France", "Rival 5 | 500 | #1 | France" }, Items(vScreens[4], "UIViewProfileData"));
 	}
 
 	#endregion
