@@ -103,6 +103,22 @@ public static partial class GameScenes
 		pRow.gameObject.AddComponent<UIWidget>();
 		AddCountryName(GetField(pRow, "m_pCountryDataView"));
 		SetMenuPoolPrefab(GetField(pRanking, "m_poolProfileData"), pRow);
+		AddFriendDistanceBar(pRow);
+	}
+
+	/// <summary>
+	/// The HUD's friends bar: the friends' rows, as the ranking shows them, placed along a bar by
+	/// their best runs around the runner's pivot; its content hides while there are none.
+	/// </summary>
+	private static void AddFriendDistanceBar(UIViewProfileData pRow)
+	{
+		GameplayHUDWindow pHud = LoadPanelPlaceholder<GameplayHUDWindow>(UIWindowManager.RESOURCE_PATH);
+		UIFriendDistanceCompare pBar = AddChild(pHud.gameObject, "friends").AddComponent<UIFriendDistanceCompare>();
+		GameObject goContainer = AddChild(pBar.gameObject, "m_pContainer");
+		SetField(pBar, "m_pContainer", goContainer.AddComponent<UIWidget>());
+		SetField(pBar, "m_tFriendsParent", AddChild(goContainer, "m_tFriendsParent").transform);
+		FillMenuView(pBar);
+		SetMenuPoolPrefab(GetField(pBar, "m_poolProfileDataView"), pRow);
 	}
 
 	#endregion
@@ -151,7 +167,7 @@ public static partial class GameScenes
 
 	/// <summary>
 	/// A collectable's card in the list (title, description, lock icon; the icon's button opens its
-	/// card when unlocked), and the info card's title.
+	/// card when unlocked), the list's two tabs, and the info card's title.
 	/// </summary>
 	private static void RegisterCollectables()
 	{
@@ -160,6 +176,9 @@ public static partial class GameScenes
 		UIViewCollectable pCard = LoadMenuItem<UIViewCollectable>();
 		WireMenuButton(GetField(pCard, "m_pButton"), pCard, "OnClickIcon", null);
 		SetMenuPoolPrefab(GetField(pList, "m_pCollectablePool"), pCard);
+		// The tabs: the pictures and the wallpapers.
+		((UIRenrenorButton)GetField(pList, "m_pArtsButton")).onClick.Add(new EventDelegate(pList, "OnArtsButtonClicked"));
+		((UIRenrenorButton)GetField(pList, "m_pWallpapersButton")).onClick.Add(new EventDelegate(pList, "OnWallpapersButtonClicked"));
 	}
 
 	#endregion

@@ -7,9 +7,10 @@ using System.Xml.Linq;
 using Xunit;
 
 // The menu's jobs as a player does them, through the Host program (HostJobsTest): the reward and
-// notification centers fed by the server stand-in, the rankings, a collectable's card, the
-// settings, the exit prompt, more games and the cheat detection. What they did is read from the
-// printed screens, the game's log, the device's files and the server stand-in's saved state.
+// notification centers fed by the server stand-in, the rankings (and the friends on a run's HUD),
+// a collectable's card and the list's tabs, the settings, the exit prompt, more games and the cheat
+// detection. What they did is read from the printed screens, the game's log, the device's files and
+// the server stand-in's saved state.
 public class MenuJobsTests : HostJobsTest
 {
 	private const string OK = "tap GenericPopup.m_buttonConfirm\nwait 1s\n";
@@ -91,9 +92,21 @@ public class MenuJobsTests : HostJobsTest
 		// The message's action opens the reward center over the messages.
 		Assert.Equal("popup RewardCenterPopup", Top(vScreens[3]));
 
-		// The deleted message stays deleted.
-		vScreens = Play("A", "wait 10s\ntap MainMenuWindow.OnClickNotificationCenter\nwait 1s\nscreen\nquit\n");
-		Assert.StartsWith("A gift is waiting", Items(vScreens[0], "UIViewNotificationItem").Single());
+		// The deleted message stays deleted. A new message's Eval action runs its command: coins.
+		string sMessages = Path.Combine(Device("A"), "server", "notifications.json");
+		JsonArray pMessages = (JsonArray)JsonNode.Parse(File.ReadAllText(sMessages));
+		pMessages.Add(new JsonObject
+		{
+			["id"] = 3, ["date"] = pMessages[0]["date"].DeepClone(), ["title"] = "Coins from us", ["description"] = "Take these coins.",
+			["short_description"] = "Coins for you.", ["action"] = "Eval", ["action_param"] = "Wallet.AddSoft(100, Wallet.CurrencyOrigin.Reward)",
+			["action_text"] = "Take", ["read"] = false,
+		});
+		File.WriteAllText(sMessages, pMessages.ToJsonString());
+		int iCoins = SoftCoins("A");
+		vScreens = Play("A", "wait 10s\ntap MainMenuWindow.OnClickNotificationCenter\nwait 1s\nscreen\n" +
+			"tap UIViewNotificationItem.m_buttonAction Coins from us\nwait 1s\nquit\n");
+		Assert.Equal(new[] { "A gift is waiting", "Coins from us" }, Items(vScreens[0], "UIViewNotificationItem").Select(s => s.Split(" | ")[0]));
+		Assert.Equal(iCoins + 100, SoftCoins("A"));
 	}
 
 	#endregion
@@ -163,7 +176,8 @@ public class MenuJobsTests : HostJobsTest
 		});
 
 		string[] vScreens = Play("A", "wait 10s\nscreen\ntap UIViewRanking.m_tabManager global\nwait 1s\nscreen\n" +
-			"tap UIViewRanking.OnVisibleItemBottom true\nwait 1s\nscreen\ntap UIViewRanking.OnClickFindMe\nwait 1s\nscreen\nquit\n");
+			"tap UIViewRanking.OnVisibleItemBottom true\nwait 1s\nscreen\ntap UIViewRanking.OnClickFindMe\nwait 1s\nscreen\n" +
+			"tap MainMenuWindow.OnClickPlayGame\nwait 1s\ntap ConsumablePowerPopup.OnClickClose\nwait 1s\nscreen\nquit\n");
 
 		Assert.Equal(new[] { "Rival 5 | 500 | #1 | France", "Rival 2 | 200 | #2 | France", "Runner | 0 | #3 | Brazil" }, Items(vScreens[0], "UIViewProfileData"));
 		// The global board's first page (15), then the next ten.
@@ -178,6 +192,9 @@ public class MenuJobsTests : HostJobsTest
 		Assert.Equal(12, vAround.Length);
 		Assert.Equal("Rival 12 | 1,200 | #20 | France", vAround[0]);
 		Assert.Equal("Runner | 0 | #31 | Brazil", vAround[11]);
+		// A run's HUD shows the friends along its bar by their best runs.
+		Assert.Equal("window GameplayHUDWindow", Top(vScreens[4]));
+		Assert.Equal(new[] { "Rival 2 | 200 | #2 | France", "Rival 5 | 500 | #1 | France" }, Items(vScreens[4], "UIViewProfileData"));
 	}
 
 	#endregion
@@ -195,13 +212,17 @@ public class MenuJobsTests : HostJobsTest
 		File.WriteAllBytes(Path.Combine(Directory.CreateDirectory(Path.Combine(Device("A"), "server", "images")).FullName, "P01.png"), GameServer.PlaceholderImage.Create("P01", true));
 
 		string[] vScreens = Play("A", "wait 10s\ntap MainMenuWindow.OnClickCollectables\nwait 1s\nscreen\n" +
-			"tap UIViewCollectable.m_pButton Morning Track\nwait 2s\nscreen\nquit\n");
+			"tap UIViewCollectable.m_pButton Morning Track\nwait 2s\nscreen\ntap CollectableInfoPopup.m_buttonClose\nwait 1s\n" +
+			"tap CollectablesListPopup.m_pWallpapersButton\nwait 1s\nscreen\ntap CollectablesListPopup.m_pArtsButton\nwait 1s\nscreen\nquit\n");
 
 		Assert.Equal(3, Items(vScreens[0], "UIViewCollectable").Length);
 		Assert.StartsWith("Morning Track | ", Items(vScreens[0], "UIViewCollectable")[0]);
 		Assert.Equal("popup CollectableInfoPopup", Top(vScreens[1]));
 		Assert.Contains("m_pTitleLabel: Morning Track", vScreens[1]);
 		Assert.Contains("image m_pImage: 36x64", vScreens[1]);
+		// The tabs: the wallpapers, then the pictures again.
+		Assert.Equal(new[] { "Forest Wallpaper", "Beach Wallpaper", "Stadium Wallpaper" }, Items(vScreens[2], "UIViewCollectable").Select(s => s.Split(" | ")[0]));
+		Assert.StartsWith("Morning Track | ", Items(vScreens[3], "UIViewCollectable")[0]);
 	}
 
 	#endregion
