@@ -1,13 +1,14 @@
 // The Host's device: runs frames and carries out typed commands, one a line.
 //   wait N | wait 2.5s        run N frames, or that many simulated seconds
-//   screen                    print the open window, popups and frames (ScreenPrinter)
+//   screen                    print the open window, popups and frames, or the older screen (ScreenPrinter)
 //   tap Type.Method [ARG]     call the public OnClick method of the open component of that type
 //                             (ARG for a method with one argument: a value, or the name or label
 //                             text of a list item under the component, e.g. a country view)
 //   tap Type.field            click the button that field of the open component points at
 //   tap Type.member ARG       ARG names which one: of a list item type (a store row), the one named or
-//                             labelled ARG on the open panels; of a panel's field, the button or
-//                             toggle under it named or labelled ARG (a tab)
+//                             labelled ARG on the open panels (or the older screen); of a panel's
+//                             field, the button or toggle under it named or labelled ARG (a tab; also
+//                             an older screen's button: tap MenuContentManager.store Upgrades)
 //   type Type.field TEXT      type TEXT into that UIInput (value, then its onChange and onSubmit),
 //                             or drag that slider to TEXT (a value from 0 to 1)
 //   key KeyCode N             hold a key for N frames
@@ -385,7 +386,8 @@ public class CommandInterpreter
 	}
 
 	/// <summary>
-	/// The list item of that type named or labelled sName on the open panels, top one first.
+	/// The list item of that type named or labelled sName on the open panels, top one first, or on
+	/// the older scenes' current screen.
 	/// </summary>
 	private static Component FindItem(string sType, string sName)
 	{
@@ -400,9 +402,9 @@ public class CommandInterpreter
 	private static Component FindItemOrNull(string sType, string sName)
 	{
 		Type[] vTypes = FindTypes(sType).ToArray();
-		foreach (UIRenrenorPanel pPanel in ScreenPrinter.GetOpenPanels())
+		foreach (Transform tRoot in ScreenPrinter.GetOpenRoots())
 		{
-			Component pItem = FindNamed(pPanel.transform, sName, c => vTypes.Any(t => t.IsInstanceOfType(c)));
+			Component pItem = FindNamed(tRoot, sName, c => vTypes.Any(t => t.IsInstanceOfType(c)));
 			if (pItem != null)
 			{
 				return pItem;

@@ -1,6 +1,6 @@
-// The start: `dotnet run --project Host [--data DIR] [--script FILE] [--log FILE] [--download]`.
+// The start: `dotnet run --project Host [--data DIR] [--script FILE] [--log FILE] [--download] [--scene NAME]`.
 // Plays the Unity player's part: sets up the scenes and the game server stand-in (GameScenes),
-// loads the boot scene and runs frames, reading the device's commands (CommandInterpreter) from
+// loads the boot scene (or --scene SplashScene|RunnerTemplate) and runs frames, reading the device's commands (CommandInterpreter) from
 // standard input or from a script. The game's log goes to standard error, or to --log FILE.
 // --download: the settings files come from the game server stand-in (and are kept on the device).
 using System;
@@ -9,13 +9,14 @@ using UnityEngine;
 
 public static class Program
 {
-	private const string USAGE = "usage: Host [--data DIR] [--script FILE] [--log FILE] [--download]";
+	private const string USAGE = "usage: Host [--data DIR] [--script FILE] [--log FILE] [--download] [--scene SplashScene|RunnerTemplate]";
 
 	public static int Main(string[] vArgs)
 	{
 		string sDataFolder = Path.Combine(Directory.GetCurrentDirectory(), "PersistentData");
 		string sScript = null;
 		string sLog = null;
+		string sScene = null;
 		for (int i = 0; i < vArgs.Length; i++)
 		{
 			if (vArgs[i] == "--download")
@@ -34,6 +35,9 @@ public static class Program
 					break;
 				case "--log":
 					sLog = sValue;
+					break;
+				case "--scene":
+					sScene = sValue;
 					break;
 				default:
 					Console.Error.WriteLine(USAGE);
@@ -58,7 +62,11 @@ public static class Program
 		Console.Out.WriteLine("game server at " + pServer.BaseUrl + ", data in " + EngineHost.PersistentDataPath);
 		try
 		{
-			GameScenes.LoadBoot();
+			if (!GameScenes.LoadStart(sScene))
+			{
+				Console.Error.WriteLine(USAGE);
+				return 2;
+			}
 			CommandInterpreter.RunFrame();
 
 			CommandInterpreter pInterpreter = new CommandInterpreter(Console.Out);

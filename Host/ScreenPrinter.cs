@@ -2,7 +2,9 @@
 // labels that show something (named by the panel's serialized field that points at the label, else
 // by the object's name), its progress bars, the sprites it shows (their image names, e.g. the HUD's
 // hearts), the images it shows (their size), text inputs and buttons, and the public OnClick methods
-// that can be tapped.
+// that can be tapped. The older scenes' content manager's current screen the same way (its manager
+// names the labels; every button shown, a list item's after it), and with nothing else to show, the
+// scene's own sprites (the splash pictures as they fade).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -14,6 +16,7 @@ using UnityEngine;
 public static class ScreenPrinter
 {
 	private const BindingFlags FIELD_FLAGS = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+	private static readonly FieldInfo CURRENT_SCREEN = typeof(ContentManager).GetField("currentActiveScreen", BindingFlags.Instance | BindingFlags.NonPublic);
 
 	/// <summary>
 	/// The open panels, top first: popups (last opened on top), frames, then the window.
@@ -47,18 +50,59 @@ public static class ScreenPrinter
 		return lPanels;
 	}
 
+	/// <summary>
+	/// The older scenes' current screen: the "camera" object their content manager last switched to,
+	/// with that manager; null when none is shown.
+	/// </summary>
+	public static GameObject GetOlderScreen(out ContentManager pManager)
+	{
+		foreach (ContentManager pCandidate in UnityEngine.Object.FindObjectsOfType<ContentManager>())
+		{
+			GameObject goScreen = CURRENT_SCREEN.GetValue(pCandidate) as GameObject;
+			if (goScreen != null)
+			{
+				pManager = pCandidate;
+				return goScreen;
+			}
+		}
+		pManager = null;
+		return null;
+	}
+
+	/// <summary>
+	/// Where what is shown hangs: the open panels, top first, then the older scenes' current screen.
+	/// </summary>
+	public static List<Transform> GetOpenRoots()
+	{
+		List<Transform> lRoots = GetOpenPanels().Select(p => p.transform).ToList();
+		ContentManager pManager;
+		GameObject goScreen = GetOlderScreen(out pManager);
+		if (goScreen != null)
+		{
+			lRoots.Add(goScreen.transform);
+		}
+		return lRoots;
+	}
+
 	public static string Print()
 	{
 		StringBuilder pText = new StringBuilder();
 		pText.AppendFormat("-- frame {0}, {1:0.00}s --", Time.frameCount, Time.time).AppendLine();
 		List<UIRenrenorPanel> lPanels = GetOpenPanels();
-		if (lPanels.Count == 0)
+		ContentManager pManager;
+		GameObject goOlder = GetOlderScreen(out pManager);
+		if (lPanels.Count == 0 && goOlder == null)
 		{
 			pText.AppendLine("(no window, popup or frame open)");
+			PrintSceneSprites(pText);
 		}
 		foreach (UIRenrenorPanel pPanel in lPanels)
 		{
 			PrintPanel(pPanel, pText);
+		}
+		if (goOlder != null)
+		{
+			PrintOlderScreen(pManager, goOlder, pText);
 		}
 		if (UIRenrenorCamera.HasInstance() && UIRenrenorCamera.GetInstance().IsInputLocked())
 		{
@@ -71,7 +115,56 @@ public static class ScreenPrinter
 	{
 		string sKind = pPanel is UIPopup ? "popup" : (pPanel is UIFrame ? "frame" : "window");
 		pText.AppendFormat("{0} {1}{2}", sKind, pPanel.GetType().Name, pPanel.IsAnimating() ? " (animating)" : "").AppendLine();
+		PrintContent(pPanel, pText, false);
 
+		List<string> lTaps = GetTapMethods(pPanel.GetType())
+			.Select(m => m.GetParameters().Length == 1 && !m.GetParameters()[0].IsOptional ? m.Name + " <" + m.GetParameters()[0].ParameterType.Name + ">" : m.Name)
+			.ToList();
+		if (lTaps.Count > 0)
+		{
+			pText.Append("  tap: ").AppendLine(string.Join(", ", lTaps));
+		}
+	}
+
+	/// <summary>
+	/// "screen Manager.field: its shown parts", then its content: the labels named by the screen's
+	/// own manager (the behaviour on the camera object beside its switcher and stack), and all its
+	/// buttons by name (tap Manager.field NAME).
+	/// </summary>
+	private static void PrintOlderScreen(ContentManager pManager, GameObject goScreen, StringBuilder pText)
+	{
+		FieldInfo pField = pManager.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public).FirstOrDefault(f => f.GetValue(pManager) as GameObject == goScreen);
+		string sParts = string.Join(", ", goScreen.GetComponentsInChildren<ContentController>(false).Select(c => c.name));
+		pText.AppendFormat("screen {0}.{1}: {2}", pManager.GetType().Name, pField != null ? pField.Name : goScreen.name, sParts).AppendLine();
+		Component pOwner = goScreen.GetComponents<MonoBehaviour>().FirstOrDefault(c => !(c is ContentSwitcher) && !(c is ContentStack));
+		PrintContent(pOwner ?? goScreen.transform, pText, true);
+	}
+
+	/// <summary>
+	/// The scene's own active sprites, outside the UI root, with how opaque each is.
+	/// </summary>
+	private static void PrintSceneSprites(StringBuilder pText)
+	{
+		List<string> lSprites = new List<string>();
+		foreach (UISprite pSprite in UnityEngine.Object.FindObjectsOfType<UISprite>())
+		{
+			if (pSprite.enabled && !string.IsNullOrEmpty(pSprite.spriteName) && pSprite.GetComponentInParent<UIRoot>() == null)
+			{
+				lSprites.Add(string.Format(CultureInfo.InvariantCulture, "{0}: {1} (alpha {2:0.00})", pSprite.name, pSprite.spriteName, pSprite.alpha));
+			}
+		}
+		if (lSprites.Count > 0)
+		{
+			pText.Append("  sprites: ").AppendLine(string.Join("; ", lSprites));
+		}
+	}
+
+	/// <summary>
+	/// What the owner's object shows; bAllButtons: every button and toggle with listeners by its name
+	/// (a list item's after the item, in brackets), else only those the owner's fields name.
+	/// </summary>
+	private static void PrintContent(Component pPanel, StringBuilder pText, bool bAllButtons)
+	{
 		Dictionary<Component, string> dNames = SerializedReferences(pPanel);
 		Dictionary<Component, MonoBehaviour> dItems = ItemLabels(pPanel, dNames);
 		List<MonoBehaviour> lItems = new List<MonoBehaviour>();
@@ -98,7 +191,8 @@ public static class ScreenPrinter
 		// A list item (a view of its own that holds the labels) on one line.
 		foreach (MonoBehaviour pItem in lItems)
 		{
-			pText.AppendFormat("  item {0}: {1}", pItem.GetType().Name, string.Join(" | ", dItemTexts[pItem])).AppendLine();
+			string sButtons = bAllButtons ? string.Join(", ", ItemButtons(pItem)) : "";
+			pText.AppendFormat("  item {0}: {1}{2}", pItem.GetType().Name, string.Join(" | ", dItemTexts[pItem]), sButtons.Length > 0 ? " [" + sButtons + "]" : "").AppendLine();
 		}
 
 		foreach (UIProgressBar pBar in pPanel.GetComponentsInChildren<UIProgressBar>(false))
@@ -132,18 +226,43 @@ public static class ScreenPrinter
 			{
 				lButtons.Add(dNames[pButton] + (pButton.isEnabled ? "" : " (disabled)"));
 			}
+			else if (bAllButtons && !lItems.Any(i => pButton.transform.IsChildOf(i.transform)))
+			{
+				lButtons.Add(pButton.name + (pButton.isEnabled ? "" : " (disabled)"));
+			}
+		}
+		if (bAllButtons)
+		{
+			foreach (UIToggle pToggle in pPanel.GetComponentsInChildren<UIToggle>(false))
+			{
+				if (EventDelegate.IsValid(pToggle.onChange))
+				{
+					lButtons.Add(pToggle.name + (pToggle.value ? " (on)" : ""));
+				}
+			}
 		}
 		if (lButtons.Count > 0)
 		{
 			pText.Append("  buttons: ").AppendLine(string.Join(", ", lButtons));
 		}
+	}
 
-		List<string> lTaps = GetTapMethods(pPanel.GetType())
-			.Select(m => m.GetParameters().Length == 1 && !m.GetParameters()[0].IsOptional ? m.Name + " <" + m.GetParameters()[0].ParameterType.Name + ">" : m.Name)
-			.ToList();
-		if (lTaps.Count > 0)
+	/// <summary>
+	/// The item's fields that point at an object with an active button (tap ItemType.field LABEL).
+	/// </summary>
+	private static IEnumerable<string> ItemButtons(MonoBehaviour pItem)
+	{
+		for (Type pType = pItem.GetType(); pType != null && pType != typeof(MonoBehaviour); pType = pType.BaseType)
 		{
-			pText.Append("  tap: ").AppendLine(string.Join(", ", lTaps));
+			foreach (FieldInfo pField in pType.GetFields(FIELD_FLAGS))
+			{
+				object pValue = pField.GetValue(pItem);
+				GameObject goValue = pValue is Component ? ((Component)pValue).gameObject : pValue as GameObject;
+				if (goValue != null && goValue.activeInHierarchy && goValue.GetComponent<UIButton>() != null)
+				{
+					yield return pField.Name;
+				}
+			}
 		}
 	}
 
@@ -152,7 +271,7 @@ public static class ScreenPrinter
 	/// field, such as the HUD's hearts, as a whole) else by their object's name, with a count of each
 	/// image: "health: sprite-life-active x2, sprite-life-loser".
 	/// </summary>
-	private static string PrintSprites(UIRenrenorPanel pPanel, Dictionary<Component, string> dNames)
+	private static string PrintSprites(Component pPanel, Dictionary<Component, string> dNames)
 	{
 		Dictionary<Component, string> dArrays = ArrayReferences(pPanel);
 		List<string> lOwners = new List<string>();
@@ -254,7 +373,7 @@ public static class ScreenPrinter
 	/// at, that point at labels. A label goes to the outermost such view above it (a row's price view
 	/// is part of the row), else to the view that points at it. The panel's own references are left out.
 	/// </summary>
-	private static Dictionary<Component, MonoBehaviour> ItemLabels(UIRenrenorPanel pPanel, Dictionary<Component, string> dPanelNames)
+	private static Dictionary<Component, MonoBehaviour> ItemLabels(Component pPanel, Dictionary<Component, string> dPanelNames)
 	{
 		Dictionary<Component, MonoBehaviour> dItems = new Dictionary<Component, MonoBehaviour>();
 		HashSet<MonoBehaviour> hViews = new HashSet<MonoBehaviour>();

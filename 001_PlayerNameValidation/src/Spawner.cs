@@ -5,7 +5,8 @@ using Solmevio.Spawnpool;
 /// <summary>
 /// Spawns prefabs through spawn pools, one pool per prefab made on first use and registered in the
 /// PoolManager, and takes objects back: a pooled object returns to its pool, anything else is
-/// destroyed.
+/// destroyed. The pools are managed: a spawned object stays its user's, shown or hidden (the older
+/// screens hide their new rows), until it is taken back.
 /// </summary>
 public static class Spawner
 {
@@ -63,7 +64,7 @@ public static class Spawner
 		{
 			sName += "_" + pPrefab.GetInstanceID();
 		}
-		pPool = SpawnPool.Create(pPrefab, sName, false, 0);
+		pPool = SpawnPool.Create<ManagedSpawnPool>(pPrefab, sName, false, 0);
 		s_dPools[pPrefab] = pPool;
 		return pPool;
 	}

@@ -1,6 +1,7 @@
 // Stand-in for the NGUI plug-in: a checkbox or radio button. Setting its value runs onChange
 // (with UIToggle.current set to it); turning one of a group (group != 0) on turns the others of
-// that group off. Before it starts, the value only sets the starting state.
+// that group off. Before it starts, the value only sets the starting state; starting, it takes that
+// state as a change (its listeners hear it, as NGUI's first calls).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -49,8 +50,9 @@ public class UIToggle : MonoBehaviour
 		{
 			return;
 		}
-		mIsActive = startsActive;
+		mIsActive = !startsActive;
 		mStarted = true;
+		Set(startsActive, true);
 	}
 
 	void OnClick()
@@ -63,6 +65,12 @@ public class UIToggle : MonoBehaviour
 
 	void Set(bool state, bool notify)
 	{
+		if (!mStarted)
+		{
+			mIsActive = state;
+			startsActive = state;
+			return;
+		}
 		if (mIsActive == state)
 		{
 			return;
