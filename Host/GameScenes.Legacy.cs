@@ -36,6 +36,22 @@ public static partial class GameScenes
 		EngineHost.RegisterScene(SCENE_LEGACY_GAME, BuildLegacyGameScene);
 		EngineHost.RegisterScene(SCENE_LEGACY_SPLASH, BuildLegacySplashScene);
 		EngineHost.RegisterScene(SCENE_RUNNER_TEMPLATE, BuildRunnerTemplateScene);
+		// A store row's buy button calls its row's Buy (a notes pack is bought from its price); a
+		// fact's row opens it.
+		AddRowButton<StoreUpgradeItemInfo>("buyButton", "Buy");
+		AddRowButton<StoreConsumableItemInfo>("buyButton", "Buy");
+		AddRowButton<StoreCoinsItemInfo>("price", "Buy");
+		AddRowButton<FactCollectableInfo>(null, "Open");
+	}
+
+	/// <summary>
+	/// The row prefab's button: its object sButton (the row itself for null) calls the row's sHandler.
+	/// </summary>
+	private static void AddRowButton<T>(string sButton, string sHandler) where T : MonoBehaviour
+	{
+		T pRow = LoadLegacyPrefab<T>().GetComponent<T>();
+		GameObject goButton = sButton != null ? (GameObject)GetField(pRow, sButton) : pRow.gameObject;
+		goButton.AddComponent<UIButton>().onClick.Add(new EventDelegate(pRow, sHandler));
 	}
 
 	/// <summary>
@@ -422,8 +438,8 @@ public static partial class GameScenes
 	/// <summary>
 	/// The store screen: the tabs (each shows its screen and tells the store), Back (sBack of the
 	/// content manager, the tabs' first checkbox put back as on Escape), the tab and notes labels; a
-	/// row factory per tab (its grid under the tab's screen, a row's buy button opening the item's
-	/// popup); the item popup (the stack's first screen) with Buy and Close.
+	/// row factory per tab (its grid under the tab's screen); the item popup (the stack's first
+	/// screen) with Buy and Close.
 	/// </summary>
 	private static void BuildLegacyStore(GameObject goStore, ContentManager pManager, string sBack)
 	{
@@ -437,9 +453,9 @@ public static partial class GameScenes
 			AddLegacyButton(goBar, pStack.screens[i + 1].name, new EventDelegate(pStack, vShow[i]), new EventDelegate(pStore, vShow[i]));
 		}
 		AddLegacyButton(goBar, "Back", new EventDelegate(pManager, sBack), new EventDelegate(pStore, "ResetCheckbox"));
-		pStore.upgradableItemFactory = CreateStoreFactory<StoreUpgradeItemInfo>(pStack.screens[1], "buyButton");
-		pStore.consumableItemFactory = CreateStoreFactory<StoreConsumableItemInfo>(pStack.screens[2], "buyButton");
-		pStore.coinsItemFactory = CreateStoreFactory<StoreCoinsItemInfo>(pStack.screens[3], "price");
+		pStore.upgradableItemFactory = CreateStoreFactory<StoreUpgradeItemInfo>(pStack.screens[1]);
+		pStore.consumableItemFactory = CreateStoreFactory<StoreConsumableItemInfo>(pStack.screens[2]);
+		pStore.coinsItemFactory = CreateStoreFactory<StoreCoinsItemInfo>(pStack.screens[3]);
 		pStore.tabLabel = AddChild(goBar, "Tab").AddComponent<UILabel>();
 		pStore.coinsLabel = AddChild(goBar, "Notes").AddComponent<UILabel>();
 		pStore.checkbox = AddChild(goBar, "FirstTab").AddComponent<UIToggle>();
@@ -455,11 +471,7 @@ public static partial class GameScenes
 		AddLegacyButton(goPopup, "Close", new EventDelegate(pStack, "Back"), new EventDelegate(pStore, "Back"));
 	}
 
-	/// <summary>
-	/// A tab's rows: the row prefab's buy button (its object sButton: a pack has its price) calls its
-	/// row's Buy.
-	/// </summary>
-	private static UIStoreManager.StoreItemFactory CreateStoreFactory<T>(ContentController pTab, string sButton) where T : MonoBehaviour
+	private static UIStoreManager.StoreItemFactory CreateStoreFactory<T>(ContentController pTab) where T : Component
 	{
 		UIStoreManager.StoreItemFactory pFactory = new UIStoreManager.StoreItemFactory();
 		GameObject goGrid = AddChild(pTab.gameObject, "Grid");
@@ -467,19 +479,13 @@ public static partial class GameScenes
 		pFactory.panel = goGrid.AddComponent<UIScrollView>();
 		pFactory.grid = goGrid.AddComponent<UIGrid>();
 		pFactory.evenPrefab = pFactory.oddPrefab = LoadLegacyPrefab<T>();
-		T pRow = pFactory.evenPrefab.GetComponent<T>();
-		GameObject goBuy = (GameObject)GetField(pRow, sButton);
-		if (goBuy.GetComponent<UIButton>() == null)
-		{
-			goBuy.AddComponent<UIButton>().onClick.Add(new EventDelegate(pRow, "Buy"));
-		}
 		return pFactory;
 	}
 
 	/// <summary>
 	/// The collectables screen: the tabs (each shows its screen and tells the manager), Back, a
-	/// factory per kind (acquired and available rows alike; a fact's row opens it in the popup), the
-	/// tab label, checkbox and the popup (the stack's first screen) with Close.
+	/// factory per kind (acquired and available rows alike), the tab label, checkbox and the popup
+	/// (the stack's first screen, where a fact opens) with Close.
 	/// </summary>
 	private static void BuildLegacyCollectables(GameObject goCollectables, ContentManager pManager, string sBack)
 	{
@@ -503,7 +509,7 @@ public static partial class GameScenes
 		AddLegacyButton(goPopup, "Close", new EventDelegate(pStack, "Back"));
 	}
 
-	private static UICollectableManager.ItemFactory CreateCollectableFactory<T>(ContentController pTab) where T : CollectableInfo
+	private static UICollectableManager.ItemFactory CreateCollectableFactory<T>(ContentController pTab) where T : Component
 	{
 		UICollectableManager.ItemFactory pFactory = new UICollectableManager.ItemFactory();
 		GameObject goGrid = AddChild(pTab.gameObject, "Grid");
@@ -511,11 +517,6 @@ public static partial class GameScenes
 		pFactory.panel = goGrid.AddComponent<UIScrollView>();
 		pFactory.grid = goGrid.AddComponent<UIGrid>();
 		pFactory.acquiredPrefab = pFactory.availablePrefab = LoadLegacyPrefab<T>();
-		T pRow = pFactory.acquiredPrefab.GetComponent<T>();
-		if (pRow is FactCollectableInfo && pRow.GetComponent<UIButton>() == null)
-		{
-			pRow.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(pRow, "Open"));
-		}
 		return pFactory;
 	}
 
