@@ -54,7 +54,7 @@ public static class ScreenPrinter
 	/// The older scenes' current screen: the "camera" object their content manager last switched to,
 	/// with that manager; null when none is shown.
 	/// </summary>
-	public static GameObject GetOlderScreen(out ContentManager pManager)
+	private static GameObject GetOlderScreen(out ContentManager pManager)
 	{
 		foreach (ContentManager pCandidate in UnityEngine.Object.FindObjectsOfType<ContentManager>())
 		{
