@@ -1,7 +1,8 @@
 // The start: `dotnet run --project Host [--data DIR] [--script FILE] [--log FILE] [--download] [--scene NAME]`.
 // Plays the Unity player's part: sets up the scenes and the game server stand-in (GameScenes),
-// loads the boot scene (or --scene SplashScene|RunnerTemplate) and runs frames, reading the device's commands (CommandInterpreter) from
-// standard input or from a script. The game's log goes to standard error, or to --log FILE.
+// loads the boot scene (or --scene SplashScene|RunnerTemplate) and runs frames, reading the
+// device's commands (CommandInterpreter) from standard input or from a script. The game's log goes
+// to standard error, or to --log FILE.
 // --download: the settings files come from the game server stand-in (and are kept on the device).
 using System;
 using System.IO;
