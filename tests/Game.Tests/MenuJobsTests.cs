@@ -175,8 +175,8 @@ public class MenuJobsTests : HostJobsTest
 			pState["NextPlayerId"] = 32;
 		});
 
-		string[] vScreens = Play("A", "wait 10s\nscreen\ntap UIViewRanking.m_tabManager global\nwait 1s\nscreen\n" +
-			"tap UIViewRanking.OnVisibleItemBottom true\nwait 1s\nscreen\ntap UIViewRanking.OnClickFindMe\nwait 1s\nscreen\n" +
+		string[] vScreens = Play("A", "wait 10s\nscreen\ntap UIViewRanking.m_tabManager global\nwait 3s\nscreen\n" +
+			"tap UIViewRanking.OnVisibleItemBottom true\nwait 3s\nscreen\ntap UIViewRanking.OnClickFindMe\nwait 3s\nscreen\n" +
 			"tap MainMenuWindow.OnClickPlayGame\nwait 1s\ntap ConsumablePowerPopup.OnClickClose\nwait 1s\nscreen\nquit\n");
 
 		Assert.Equal(new[] { "Rival 5 | 500 | #1 | France", "Rival 2 | 200 | #2 | France", "Runner | 0 | #3 | Brazil" }, Items(vScreens[0], "UIViewProfileData"));
