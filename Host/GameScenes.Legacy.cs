@@ -161,7 +161,7 @@ public static partial class GameScenes
 	/// </summary>
 	private static void BuildLegacySplashScene()
 	{
-		BuildLegacyDevice();
+		BuildLegacyDevice(true);
 		SplashManager pSplash = new GameObject("SplashManager").AddComponent<SplashManager>();
 		pSplash.individualSplashTime = 1.5f;
 		pSplash.nextScene = SCENE_LEGACY_MENU;
@@ -185,7 +185,7 @@ public static partial class GameScenes
 	/// </summary>
 	private static void BuildRunnerTemplateScene()
 	{
-		BuildLegacyDevice();
+		BuildLegacyDevice(false);
 		BuildGameplayScene();
 		Object.DestroyImmediate(GameObject.Find("SceneGame"));
 		GameObject goDebug = new GameObject("RunnerTemplate");
@@ -197,12 +197,13 @@ public static partial class GameScenes
 	}
 
 	/// <summary>
-	/// The device's data and the UI root, kept across the scenes by the scene's initializer.
+	/// The device's data and the UI root, kept across the scenes by the scene's initializer; the UI
+	/// camera NGUI's own under the older screens (bOlderScreens).
 	/// </summary>
-	private static void BuildLegacyDevice()
+	private static void BuildLegacyDevice(bool bOlderScreens)
 	{
 		GameObject goPersistent = new GameObject("Persistent");
-		BuildDevice(goPersistent);
+		BuildDevice(goPersistent, bOlderScreens);
 		SetField(new GameObject("SceneInitializer").AddComponent<SceneInitializer>(), "m_pDontDestroyOnLoad", goPersistent);
 	}
 
