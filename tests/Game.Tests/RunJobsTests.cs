@@ -135,10 +135,16 @@ public class RunJobsTests : HostJobsTest
 	[Fact]
 	public void ARunStartsFromTheMenuItsJumpsClearTheRunwaysEndAndThePausePopupResumesRetriesAndLeaves()
 	{
+		// A player who has saved up 3,000 coins (a first start, then its wallet's coins).
+		Play("A", TO_MAIN_MENU + "quit\n");
+		XDocument pWallet = XDocument.Load(Path.Combine(Device("A"), "RenrenorWalletData.xml"));
+		pWallet.Root.Element("SoftCurrency").Element("Available").Value = "3000";
+		pWallet.Save(Path.Combine(Device("A"), "RenrenorWalletData.xml"));
 		int iDistance;
+		int iDoubleTap;
 		using (Session pHost = new Session(Device("A")))
 		{
-			pHost.Run(TO_MAIN_MENU);
+			pHost.Run("wait 10s\n");
 
 			// Play: the boost offer opens over the run, which starts at once.
 			string sStart = pHost.Run("tap MainMenuWindow.OnClickPlayGame\nwait 1s\nscreen\n");
@@ -183,12 +189,22 @@ public class RunJobsTests : HostJobsTest
 			Assert.Equal("window GameplayHUDWindow", Top(sHeld));
 			Assert.True(Number(sHeld, "distance") > 80, sHeld);
 
-			// Retried from the pause popup (once confirmed): a tap, then a tap in the air, is the
-			// double jump, which clears the gap too.
+			// Retried from the pause popup (once confirmed): a tap, then a tap in the air, is one
+			// short jump without the Double Jump upgrade; the runner falls out.
 			pHost.Run("tap GameplayHUDWindow.OnClickPause\nwait 1s\ntap PausePopup.OnClickRetry\nwait 1s\n" + OK);
 			pHost.WaitFor("popup ConsumablePowerPopup", 5f);
 			pHost.Run(CLOSE_BOOSTS);
 			Assert.True(Number(pHost.WaitFor("window GameplayHUDWindow", 1f), "distance") < JUMP_AT);
+			RunTo(pHost, JUMP_AT);
+			Assert.Equal(0, Lives(Look(pHost, "key Space 2\nwait 10\nkey Space 2\n", 14)));
+			iDoubleTap = Number(ToResults(pHost), "m_labelDistanceCurrent");
+
+			// The upgrade bought in the store from the results (its tip tapped away): retried, the
+			// tap in the air is the double jump, which clears the gap too.
+			pHost.Run("tap ResultsNormalPopup.OnClickStore\nwait 1s\n" + TIP + "wait 1s\ntap UIViewShopingItem.m_buttonAction Double Jump\nwait 1s\n" +
+				"tap StorePopup.OnClickClose\nwait 1s\n");
+			Retry(pHost);
+			pHost.Run(CLOSE_BOOSTS);
 			RunTo(pHost, JUMP_AT);
 			string sDouble = Look(pHost, "key Space 2\nwait 10\nkey Space 2\n", 14);
 			Assert.Equal("window GameplayHUDWindow", Top(sDouble));
@@ -198,8 +214,9 @@ public class RunJobsTests : HostJobsTest
 			pHost.Run("tap GameplayHUDWindow.OnClickPause\nwait 1s\ntap PausePopup.OnClickHome\nwait 1s\n" + OK);
 			pHost.WaitFor("window MainMenuWindow", 5f);
 		}
-		// The run that fell out was saved; the ones left from the pause popup were not finished.
-		Assert.Equal(iDistance, (int)Profile("A").Element("LatestDistances").Elements().Single());
+		// The runs that fell out were saved (the latest first); the ones left from the pause popup were
+		// not finished.
+		Assert.Equal(new[] { iDoubleTap, iDistance }, Profile("A").Element("LatestDistances").Elements().Select(e => (int)e));
 	}
 
 	[Fact]
