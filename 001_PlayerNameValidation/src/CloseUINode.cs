@@ -76,7 +76,7 @@ public class CloseUINode : BaseCoroutineNode
                         break;
                     }
                 }
-                yield return new WaitForSeconds(0.01f);
+                yield return new WaitForSecondsRealtime(0.01f);
             }
         }
     }
@@ -101,7 +101,7 @@ public class CloseUINode : BaseCoroutineNode
                         break;
                     }
                 }
-                yield return new WaitForSeconds(0.01f);
+                yield return new WaitForSecondsRealtime(0.01f);
             }
         }
     }
@@ -119,7 +119,7 @@ public class CloseUINode : BaseCoroutineNode
             // that here.
             while (pLastOpenWindow.IsAnimating())
             {
-                yield return new WaitForSeconds(0.01f);
+                yield return new WaitForSecondsRealtime(0.01f);
             }
         }
         else if (m_bCloseCurrentWindow)
@@ -129,7 +129,7 @@ public class CloseUINode : BaseCoroutineNode
 
             while (pCurrentWindow.IsAnimating())
             {
-                yield return new WaitForSeconds(0.01f);
+                yield return new WaitForSecondsRealtime(0.01f);
             }
         }
     }

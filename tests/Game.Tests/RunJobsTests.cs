@@ -333,7 +333,15 @@ public class RunJobsTests : HostJobsTest
 			}
 			Assert.True(iCoins > 0);
 			Assert.True(iGems > 0);
-			pHost.Run("tap ResultsNormalPopup.OnClickHome\n");
+
+			// Retried, the new run's HUD counts from none: the last run's coins and gems are gone.
+			// Left from the pause popup, that run is not counted.
+			Retry(pHost);
+			string sHud = pHost.Run(CLOSE_BOOSTS + "screen\n");
+			Assert.Equal("window GameplayHUDWindow", Top(Last(sHud)));
+			Assert.Equal(0, Number(sHud, "coins"));
+			Assert.Equal(0, Number(sHud, "gems"));
+			pHost.Run("tap GameplayHUDWindow.OnClickPause\nwait 1s\ntap PausePopup.OnClickHome\nwait 1s\n" + OK);
 			// The menu's ranking row shows the best run once the server has answered.
 			sMenu = pHost.WaitFor("item UIViewProfileData: Runner | " + (int)Profile("A").Element("BestRun") + " | ", 10f);
 		}
@@ -425,7 +433,7 @@ public class RunJobsTests : HostJobsTest
 		// breaks on the obstacle at 234 m instead of a life (and losing it leaves the runner
 		// invulnerable for 2 s, past the next one).
 		vRun = Track(Play("A", "wait 10s\ntap MainMenuWindow.OnClickPlayGame\nwait 1s\ntap UIViewPowerupItem.m_buttonAction Bike Ride\nwait 0.5s\n" +
-			string.Concat(Enumerable.Repeat(sLook, 265)), "--download"));
+			string.Concat(Enumerable.Repeat(sLook, 270)), "--download"));
 		Assert.Equal(new[] { 3, 2 }, Changes(vRun.Select(r => r.Lives).ToArray()));
 		Assert.True(vRun.First(r => r.Lives < 3).Distance > 250);
 		Assert.Equal(7, Wallet("A", "HardCurrency", "Available"));
