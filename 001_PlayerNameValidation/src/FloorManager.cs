@@ -25,6 +25,7 @@ public static class FloorManager
 	static FloorManager()
 	{
 		GameCycle.OnGameInit += OnGameInit;
+		GameCycle.OnGameReset += OnGameReset;
 		PlatformTransitorTrigger.OnTransitorEnter += OnTransitorEnter;
 	}
 
@@ -118,6 +119,33 @@ public static class FloorManager
 		Platform.Floor eFloor = SPECIAL_FLOORS[s_iNextSpecialFloor];
 		s_iNextSpecialFloor = (s_iNextSpecialFloor + 1) % SPECIAL_FLOORS.Length;
 		FloorTransition.StartTransition(eFloor);
+	}
+
+	/// <summary>
+	/// A reset (a retry, or a new run after one was left) keeps nothing of a special floor: its judge
+	/// stops and its reward is forgotten, a transition on the way ends where it is, giving the control
+	/// back, and the floor's motor no longer blocks the jump (the theme manager's reset puts the
+	/// track back on the first theme floor).
+	/// </summary>
+	private static void OnGameReset()
+	{
+		RunnerPlayer pPlayer = GameManager.Player;
+		if (pPlayer == null)
+		{
+			return;
+		}
+		GameModeJudge pJudge = GameManager.LastSpecialGameJudge;
+		if (pJudge != null)
+		{
+			pJudge.PauseJudge();
+			GameManager.LastSpecialGameJudge = null;
+		}
+		if (FloorTransition.Instance != null && !IsIdle())
+		{
+			FloorTransition.Instance.StopAllCoroutines();
+			FloorTransition.Instance.FinishTransition();
+		}
+		pPlayer.MovementMotor.BlockJump = false;
 	}
 
 	/// <summary>

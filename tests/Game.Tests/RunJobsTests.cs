@@ -117,6 +117,30 @@ public class RunJobsTests : HostJobsTest
 		Assert.Fail("no boost offer after the retry");
 	}
 
+	// A retry from the pause popup, once confirmed: the boost offer shows.
+	private static void RetryFromPause(Session pHost)
+	{
+		pHost.Run("tap GameplayHUDWindow.OnClickPause\nwait 1s\ntap PausePopup.OnClickRetry\nwait 1s\n" + OK);
+		pHost.WaitFor("popup ConsumablePowerPopup", 5f);
+	}
+
+	// On the dash floor, a tap on the jump key every 0.4 s until the medal shows on the way back:
+	// the screen just before it (sBefore if none) and the screen with it.
+	private static (string, string) TapToMedal(Session pHost, string sBefore)
+	{
+		for (int i = 0; i < 30; i++)
+		{
+			string sScreen = Last(pHost.Run("key Space 1\nwait 0.4s\nscreen\n"));
+			if (sScreen.Contains("Medal:"))
+			{
+				return (sBefore, sScreen);
+			}
+			sBefore = sScreen;
+		}
+		Assert.Fail("no medal on the screen:" + sBefore);
+		return (null, null);
+	}
+
 	// The HUD's distance, coins and lives on each screen of a run.
 	private static (int Distance, int Coins, int Lives)[] Track(string[] vScreens)
 	{
@@ -191,8 +215,7 @@ public class RunJobsTests : HostJobsTest
 
 			// Retried from the pause popup (once confirmed): a tap, then a tap in the air, is one
 			// short jump without the Double Jump upgrade; the runner falls out.
-			pHost.Run("tap GameplayHUDWindow.OnClickPause\nwait 1s\ntap PausePopup.OnClickRetry\nwait 1s\n" + OK);
-			pHost.WaitFor("popup ConsumablePowerPopup", 5f);
+			RetryFromPause(pHost);
 			pHost.Run(CLOSE_BOOSTS);
 			Assert.True(Number(pHost.WaitFor("window GameplayHUDWindow", 1f), "distance") < JUMP_AT);
 			RunTo(pHost, JUMP_AT);
@@ -361,41 +384,53 @@ public class RunJobsTests : HostJobsTest
 	[Fact]
 	public void APortalLeadsToTheDashFloorWhoseGoldMedalGivesAThreeHundredMetreDashBackOnTheTrack()
 	{
-		// A device past its first start (the 500 coins of a new player pay for a Super Start): the
-		// boost carries the runner into a portal and onto the special floor, the 100 m dash, where
-		// the taps on the jump key fill an energy bar while the HUD's number counts the seconds down.
+		// A device past its first start (the 500 coins of a new player and the welcome gift's 500 pay
+		// for the Super Starts): the boost carries the runner into a portal and onto the special
+		// floor, the 100 m dash, where the taps on the jump key fill an energy bar while the HUD's
+		// number counts the seconds down.
 		using (Session pHost = new Session(Device("A")))
 		{
 			pHost.Run(TO_MAIN_MENU);
 		}
 		using (Session pHost = new Session(Device("A")))
 		{
-			string sBoosted = Last(pHost.Run("wait 10s\ntap MainMenuWindow.OnClickPlayGame\nwait 1s\ntap UIViewPowerupItem.m_buttonAction Super Start\nwait 6s\nscreen\n"));
+			pHost.Run("wait 10s\ntap MainMenuWindow.OnClickRewardCenter\nwait 1s\ntap UIViewGameRewardData.OnClickCollect Welcome gift\nwait 1s\n" +
+				"tap RewardCenterPopup.OnClickClose\nwait 1s\n");
+			string sBoosted = Last(pHost.Run("tap MainMenuWindow.OnClickPlayGame\nwait 1s\ntap UIViewPowerupItem.m_buttonAction Super Start\nwait 6s\nscreen\n"));
 			string sFloor = Last(pHost.Run("wait 3s\nscreen\n"));
 			Assert.Contains("\n  energy: ", sFloor);
 			Assert.True(Number(sFloor, "distance") < Number(sBoosted, "distance"), sFloor);
 
 			// Tapped fast enough the dash is won: a gold medal, whose reward, back on the track, is a
 			// dash of 300 m on top of the distance run before the portal.
-			string sBefore = sFloor;
-			string sMedal = null;
-			for (int i = 0; i < 30 && sMedal == null; i++)
-			{
-				string sScreen = Last(pHost.Run("key Space 1\nwait 0.4s\nscreen\n"));
-				if (sScreen.Contains("Medal:"))
-				{
-					sMedal = sScreen;
-				}
-				else
-				{
-					sBefore = sScreen;
-				}
-			}
-			Assert.NotNull(sMedal);
+			(string sBefore, string sMedal) = TapToMedal(pHost, sFloor);
 			Assert.Contains("\n  item UITransitionManager: Rewards: / Medal: Gold / Dash: 300\n", sMedal);
 			int iAfter = Number(Last(pHost.Run("wait 1s\nscreen\n")), "distance");
 			Assert.True(iAfter > Number(sBefore, "distance") + 200, sBefore + sMedal + iAfter);
 			Assert.True(iAfter > Number(sBoosted, "distance"), sBoosted + iAfter);
+
+			// Retried from the pause popup while the medal shows, the next run has neither the medal
+			// nor its dash: the runner runs at its own speed.
+			RetryFromPause(pHost);
+			pHost.Run("tap UIViewPowerupItem.m_buttonAction Super Start\nwait 9s\n");
+			TapToMedal(pHost, "");
+			RetryFromPause(pHost);
+			string sRun = pHost.Run(CLOSE_BOOSTS + "screen\nwait 1s\nscreen\n");
+			Assert.DoesNotContain("Medal:", sRun);
+			Assert.InRange(Number(Last(sRun), "distance") - Number(sRun, "distance"), 5, 15);
+
+			// Left for the menu from the pause popup on the dash floor, the next run counts its metres
+			// (not the floor's seconds) and its jumps clear the runway's end again.
+			RetryFromPause(pHost);
+			Assert.Contains("\n  energy: ", pHost.Run("tap UIViewPowerupItem.m_buttonAction Super Start\nwait 9s\nscreen\n"));
+			pHost.Run("tap GameplayHUDWindow.OnClickPause\nwait 1s\ntap PausePopup.OnClickHome\nwait 1s\n" + OK);
+			pHost.WaitFor("window MainMenuWindow", 5f);
+			sRun = pHost.Run("tap MainMenuWindow.OnClickPlayGame\nwait 1s\n" + CLOSE_BOOSTS + "wait 1s\nscreen\nwait 1s\nscreen\n");
+			Assert.InRange(Number(Last(sRun), "distance") - Number(sRun, "distance"), 5, 15);
+			RunTo(pHost, JUMP_AT);
+			string sHeld = Look(pHost, "key Space 20\n", 20);
+			Assert.Equal("window GameplayHUDWindow", Top(sHeld));
+			Assert.True(Number(sHeld, "distance") > 80, sHeld);
 		}
 	}
 
