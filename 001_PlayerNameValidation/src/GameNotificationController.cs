@@ -29,6 +29,11 @@ public class GameNotificationController : SingletonComponent<GameNotificationCon
 	}
 
 	// Mono Methods ////////////////////////////////////////////////////////////////
+	protected override void Awake() {
+		base.Awake();
+		RenrenorTriggerManager.AddEvent( NOTIFICATION_EVENT.OnItemChangedRead, OnItemChangedRead);
+	}
+
 	protected void OnDestroy() {
 		SingletonClass<NotificationManager>.GetInstance().Clear();
 		RenrenorTriggerManager.RemoveEvent( this);
@@ -51,5 +56,10 @@ public class GameNotificationController : SingletonComponent<GameNotificationCon
 			GameNotificationItem[]	vEmpty = null;
 			SingletonClass<NotificationManager>.GetInstance().SetNotifications( vEmpty);
 		}
+	}
+
+	protected void OnItemChangedRead( RenrenorTriggerEvent pEvent) {
+		NotificationItem	pItem = pEvent.GetParam<NotificationItem>();
+		if ( pItem.IsRead()) GameWebService.GetInstance().CallProcessMarkMessageAsOpened( pItem.GetId());
 	}
 }

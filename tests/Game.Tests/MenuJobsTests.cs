@@ -81,9 +81,10 @@ public class MenuJobsTests : HostJobsTest
 		Assert.StartsWith("Welcome! | Thanks for playing!", vMessages[0]);
 		Assert.StartsWith("A gift is waiting | A gift is waiting for you.", vMessages[1]);
 		Assert.EndsWith("| Open", vMessages[1]);
-		// Shown for more than two seconds: both are read.
+		// Shown for more than two seconds: both are read, on the device and on the server.
 		Assert.Equal("1", Prefs("A")["NotificationCenter.Read.1"]);
 		Assert.Equal("1", Prefs("A")["NotificationCenter.Read.2"]);
+		Assert.Equal(new[] { 1, 2 }, ServerPlayers("A").EnumerateObject().Single().Value.GetProperty("ReadNotifications").EnumerateArray().Select(e => e.GetInt32()));
 
 		Assert.Equal("popup GenericPopup", Top(vScreens[1]));
 		Assert.Contains("m_labelDescription: Delete this message?", vScreens[1]);

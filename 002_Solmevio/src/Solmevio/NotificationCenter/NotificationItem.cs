@@ -55,6 +55,11 @@ namespace Solmevio.NotificationCenter
 
 		#region Accessors
 
+		public int GetId()
+		{
+			return m_iId;
+		}
+
 		public DateTime GetDate()
 		{
 			return m_stDate;
