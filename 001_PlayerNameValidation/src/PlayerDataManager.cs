@@ -674,7 +674,11 @@ public class PlayerDataManager : SingletonClass<PlayerDataManager>
 				// Any difference triggers an asset update, including -1 when the result field is
 				// missing.
 				if(iCurrentSeason != iNewSeason)
+				{
+					Profile.GetInstance().ProfileData.Season = iNewSeason;
+					SavePlayerProgress();
 					GameUtility.DoUpdateAssets();
+				}
 			}
         }
     }

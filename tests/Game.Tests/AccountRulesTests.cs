@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using System.Xml.Linq;
 using PlayerNameValidation;
 using Solmevio.CoroutineTrees;
 using Solmevio.CoroutineTrees.Nodes;
@@ -193,7 +194,7 @@ public class AccountRulesTests : EngineTest
 	#region Account sync
 
 	[Fact]
-	public void BootGivesANewDeviceAServerIdAndTheNextStartKeepsItAndSavesOnTheServer()
+	public void BootGivesANewDeviceAServerIdAndTheNextStartKeepsItAndSavesOnTheServerAndASeasonCheckKeepsTheSeason()
 	{
 		StartServer();
 		StartDevice(false);
@@ -204,6 +205,13 @@ public class AccountRulesTests : EngineTest
 		Assert.True(iId > 0);
 		Assert.Single(m_pServer.State.Players);
 		Assert.Equal(iId, PlayerPrefs.GetInt("LoggedPlayerId"));
+
+		// A season check (on a resume in a new hour) takes up the server's season, 1, for the update
+		// it starts: the profile keeps it and is saved, and a check in that season updates nothing.
+		PlayerDataManager.GetInstance().RequestSeason();
+		Assert.True(RunWeb(() => !Loading.IsShowLoading(PlayerDataManager.INPUT_LOCK_KEY_SEASON)));
+		Assert.Equal(1, Profile.GetInstance().ProfileData.Season);
+		Assert.Equal("1", XDocument.Load(Path.Combine(EngineHost.PersistentDataPath, ProfileData.FileName + ".xml")).Root.Element("Season").Value);
 
 		Profile.GetInstance().SetPlayerName("Ana Runner");
 		PlayerDataManager.GetInstance().SavePlayerProgress();
