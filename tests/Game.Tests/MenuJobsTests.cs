@@ -106,22 +106,36 @@ public class MenuJobsTests : HostJobsTest
 		// A new player's first run past 500 m, long enough for the active sprint mission (300 or
 		// 500 m): the player's coins pay for a Super Start, which carries the runner 300 m into a
 		// portal to the 100 m dash; tapped fast, the dash is won and its gold medal's dash of 300 m
-		// carries the runner on. Then the runner falls out (the first time, a tip shows).
+		// carries the runner on. Then the runner falls out (the first time, a tip shows). A mission
+		// done shows its notice over the run for its animation, in, held and out (1.6 s): on three
+		// looks half a second apart or more.
 		string sResults;
+		int iNoticeLooks = 0;
 		using (Session pHost = new Session(Device("A")))
 		{
+			string Look(string sCommands)
+			{
+				string sScreen = pHost.Run(sCommands + "screen\n");
+				iNoticeLooks += sScreen.Contains("\nframe MissionAccomplishedFrame\n") ? 1 : 0;
+				return sScreen;
+			}
 			pHost.Run(TO_MAIN_MENU + "tap MainMenuWindow.OnClickPlayGame\nwait 1s\ntap UIViewPowerupItem.m_buttonAction Super Start\n");
-			pHost.WaitFor("\n  energy: ", 15f);
-			for (int i = 0; i < 40 && !pHost.Run("key Space 1\nwait 0.4s\nscreen\n").Contains("Medal: Gold"); i++)
+			for (int i = 0; i < 30 && !Look("wait 0.5s\n").Contains("\n  energy: "); i++)
 			{
 			}
-			pHost.WaitFor("Ouch, you ran out of lives!", 90f);
+			for (int i = 0; i < 40 && !Look("key Space 1\nwait 0.4s\n").Contains("Medal: Gold"); i++)
+			{
+			}
+			for (int i = 0; i < 180 && !Look("wait 0.5s\n").Contains("Ouch, you ran out of lives!"); i++)
+			{
+			}
 			pHost.Run("wait 1s\ntap TutorialPopup.OnClickBackground\n");
 			pHost.WaitFor("popup ResultsNormalPopup", 10f);
 			sResults = pHost.Run("wait 5s\nscreen\n");
 		}
 		string[] vDone = Items(sResults, "UIViewMission").Where(s => s.StartsWith("Collect | ", StringComparison.Ordinal)).ToArray();
 		Assert.NotEmpty(vDone);
+		Assert.True(iNoticeLooks >= 3, "the mission's notice was on " + iNoticeLooks + " looks");
 		string[] vMission = vDone[0].Split(" | ");
 		string sTitle = vMission[1];
 		int iReward = int.Parse(vMission[vMission.Length - 1]);
