@@ -142,10 +142,11 @@ public static partial class GameScenes
 	/// </summary>
 	private static PlatformPosition CreateSpecialStart(SpecialTrack pTrack)
 	{
-		InitModPlatformPosition pStart = CreateSpecialPlatform<InitModPlatformPosition>(pTrack.Name + "Start", pTrack.Floor, pTrack.StartWidth);
+		InitModPlatformPosition pStart = CreatePlatform<InitModPlatformPosition>(pTrack.Name + "Start", Platform.Size.Normal, pTrack.StartWidth, new[] { pTrack.Floor });
+		AddGround(pStart.gameObject, 0f, pTrack.StartWidth, 0f, 1f);
 		pStart.PlayerPositionGO = AddChild(pStart.gameObject, "PlayerPosition");
 		pStart.PlayerPositionGO.transform.localPosition = new Vector3(2f, 0.05f, 0f);
-		AddTriggerLine(pStart.gameObject, "StartLine", pTrack.StartLine, START_LINE_MESSAGE);
+		AddTriggerLine(pStart.gameObject, "StartLine", pTrack.StartLine).AddComponent<TriggerMessage>().m_sMessage = START_LINE_MESSAGE;
 		return pStart;
 	}
 
@@ -154,7 +155,8 @@ public static partial class GameScenes
 	/// </summary>
 	private static PlatformPosition CreateSpecialLoop(SpecialTrack pTrack)
 	{
-		PlatformPosition pLoop = CreateSpecialPlatform<PlatformPosition>(pTrack.Name + "Loop", pTrack.Floor, pTrack.LoopWidth);
+		PlatformPosition pLoop = CreatePlatform<PlatformPosition>(pTrack.Name + "Loop", Platform.Size.Normal, pTrack.LoopWidth, new[] { pTrack.Floor });
+		AddGround(pLoop.gameObject, 0f, pTrack.LoopWidth, 0f, 1f);
 		if (pTrack.LoopCoin)
 		{
 			AddScoreOnTrigger(pLoop.gameObject, "Coin", pTrack.LoopWidth / 2f, ITEM_TYPE.SoftCurrency);
@@ -167,53 +169,24 @@ public static partial class GameScenes
 	/// </summary>
 	private static PlatformPosition CreateSpecialFinish(SpecialTrack pTrack)
 	{
-		FinishModPlatformPosition pFinish = CreateSpecialPlatform<FinishModPlatformPosition>(pTrack.Name + "Finish", pTrack.Floor, pTrack.FinishWidth);
-		AddTriggerLine(pFinish.gameObject, "FinishLine", pTrack.FinishLine, FINISH_LINE_MESSAGE);
+		FinishModPlatformPosition pFinish = CreatePlatform<FinishModPlatformPosition>(pTrack.Name + "Finish", Platform.Size.Normal, pTrack.FinishWidth, new[] { pTrack.Floor });
+		AddGround(pFinish.gameObject, 0f, pTrack.FinishWidth, 0f, 1f);
+		AddTriggerLine(pFinish.gameObject, "FinishLine", pTrack.FinishLine).AddComponent<TriggerMessage>().m_sMessage = FINISH_LINE_MESSAGE;
 		AddScoreOnTrigger(pFinish.gameObject, "Gem", pTrack.FinishLine + 2f, ITEM_TYPE.HardCurrency);
 		return pFinish;
 	}
 
 	/// <summary>
-	/// A flat platform on one special floor: begin and end marks, the ground, and the floor child
-	/// with the interaction that places what PlatformPickup.xml lists for it.
+	/// A trigger line across the track at fX, for the component that acts when the runner crosses it.
 	/// </summary>
-	private static T CreateSpecialPlatform<T>(string sName, Platform.Floor eFloor, float fWidth) where T : PlatformPosition
-	{
-		GameObject goPlatform = EngineHost.CreatePrefab(sName);
-		Transform pBegin = AddChild(goPlatform, "Begin").transform;
-		Transform pEnd = AddChild(goPlatform, "End").transform;
-		pEnd.localPosition = new Vector3(fWidth, 0f, 0f);
-		AddGround(goPlatform, 0f, fWidth, 0f, 1f);
-		T pPlatform = goPlatform.AddComponent<T>();
-		pPlatform.PlatformName = sName;
-		pPlatform.CurrentSize = Platform.Size.Normal;
-		pPlatform.begin = pBegin;
-		pPlatform.end = pEnd;
-
-		GameObject goFloor = AddChild(goPlatform, eFloor.ToString());
-		PlatformInteraction pInteraction = goFloor.AddComponent<PlatformInteraction>();
-		pInteraction.platformPosition = pPlatform;
-		PlatformFloor pFloor = goFloor.AddComponent<PlatformFloor>();
-		pFloor.parent = goPlatform;
-		pFloor.floor = eFloor;
-		pFloor.platformInteraction = pInteraction;
-		SetField(pFloor, "platformPosition", pPlatform);
-		SetField(pFloor, "m_CachedGameObject", goFloor);
-		pPlatform.PlatformFloors = new[] { pFloor };
-		return pPlatform;
-	}
-
-	/// <summary>
-	/// A line across the track that tells the platform (by message) when the runner crosses it.
-	/// </summary>
-	private static void AddTriggerLine(GameObject goPlatform, string sName, float fX, string sMessage)
+	private static GameObject AddTriggerLine(GameObject goPlatform, string sName, float fX)
 	{
 		GameObject goLine = AddChild(goPlatform, sName);
 		goLine.transform.localPosition = new Vector3(fX, 3f, 0f);
 		BoxCollider pCollider = goLine.AddComponent<BoxCollider>();
 		pCollider.isTrigger = true;
 		pCollider.size = new Vector3(0.5f, 6f, 2f);
-		goLine.AddComponent<TriggerMessage>().m_sMessage = sMessage;
+		return goLine;
 	}
 
 	private static void AddScoreOnTrigger(GameObject goPlatform, string sName, float fX, ITEM_TYPE eType)

@@ -41,12 +41,7 @@ public static partial class GameScenes
 
 	private static void AddTutorialTrigger(GameObject goPlatform, float fX, string sTutorial)
 	{
-		GameObject goTrigger = AddChild(goPlatform, sTutorial);
-		goTrigger.transform.localPosition = new Vector3(fX, 3f, 0f);
-		BoxCollider pCollider = goTrigger.AddComponent<BoxCollider>();
-		pCollider.isTrigger = true;
-		pCollider.size = new Vector3(0.5f, 6f, 2f);
-		goTrigger.AddComponent<PlatformTriggerTutorial>().m_sTutorialParam = sTutorial;
+		AddTriggerLine(goPlatform, sTutorial, fX).AddComponent<PlatformTriggerTutorial>().m_sTutorialParam = sTutorial;
 	}
 
 	#endregion
