@@ -67,5 +67,34 @@ public class SpriteStyleManager : MonoBehaviour
 		return null;
 	}
 
+	/// <summary>
+	/// Gives the widget the named style's look: its NORMAL colour and, for a sprite, its sprite name
+	/// (when the style has one). An empty or unknown name leaves the look as it is.
+	/// </summary>
+	public static void ApplyStyle(UIWidget pWidget, string sName)
+	{
+		if (string.IsNullOrEmpty(sName))
+		{
+			return;
+		}
+
+		SpriteStyle pStyle = GetInstance().GetStyle(sName);
+		if (pStyle == null)
+		{
+			return;
+		}
+
+		UISprite pSprite = pWidget as UISprite;
+		if (pSprite != null && !string.IsNullOrEmpty(pStyle.m_sSpriteName))
+		{
+			pSprite.spriteName = pStyle.m_sSpriteName;
+		}
+
+		if (pStyle.HasColor((int)ESpriteState.NORMAL))
+		{
+			pWidget.color = pStyle.GetColor((int)ESpriteState.NORMAL);
+		}
+	}
+
 	#endregion
 }

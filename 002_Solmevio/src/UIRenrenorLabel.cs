@@ -39,7 +39,7 @@ public class UIRenrenorLabel : UILabel, ILokakiText, IStyledSprite
 		// shown again.
 		RenrenorTriggerManager.AddEvent(GAME_TRIGGER.OnLanguageChange, OnLanguageChange);
 		UpdateText();
-		ApplyStyle();
+		SpriteStyleManager.ApplyStyle(this, m_sStyleName);
 	}
 
 	protected void OnDestroy()
@@ -119,21 +119,7 @@ public class UIRenrenorLabel : UILabel, ILokakiText, IStyledSprite
 	public void SetStyle(string sName)
 	{
 		m_sStyleName = sName ?? "";
-		ApplyStyle();
-	}
-
-	protected void ApplyStyle()
-	{
-		if (string.IsNullOrEmpty(m_sStyleName))
-		{
-			return;
-		}
-
-		SpriteStyle pStyle = SpriteStyleManager.GetInstance().GetStyle(m_sStyleName);
-		if (pStyle != null && pStyle.HasColor((int)ESpriteState.NORMAL))
-		{
-			color = pStyle.GetColor((int)ESpriteState.NORMAL);
-		}
+		SpriteStyleManager.ApplyStyle(this, m_sStyleName);
 	}
 
 	#endregion

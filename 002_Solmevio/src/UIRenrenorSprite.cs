@@ -18,7 +18,7 @@ public class UIRenrenorSprite : UISprite, IStyledSprite
 	protected override void Awake()
 	{
 		base.Awake();
-		ApplyStyle();
+		SpriteStyleManager.ApplyStyle(this, m_sStyleName);
 	}
 
 	#endregion
@@ -35,31 +35,7 @@ public class UIRenrenorSprite : UISprite, IStyledSprite
 	public void SetStyle(string sName)
 	{
 		m_sStyleName = sName ?? "";
-		ApplyStyle();
-	}
-
-	protected void ApplyStyle()
-	{
-		if (string.IsNullOrEmpty(m_sStyleName))
-		{
-			return;
-		}
-
-		SpriteStyle pStyle = SpriteStyleManager.GetInstance().GetStyle(m_sStyleName);
-		if (pStyle == null)
-		{
-			return;
-		}
-
-		if (!string.IsNullOrEmpty(pStyle.m_sSpriteName))
-		{
-			spriteName = pStyle.m_sSpriteName;
-		}
-
-		if (pStyle.HasColor((int)ESpriteState.NORMAL))
-		{
-			color = pStyle.GetColor((int)ESpriteState.NORMAL);
-		}
+		SpriteStyleManager.ApplyStyle(this, m_sStyleName);
 	}
 
 	#endregion
