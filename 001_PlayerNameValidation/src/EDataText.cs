@@ -1,4 +1,6 @@
-// Ids of the notification center's texts (Lokakit 331-335); the member name is also the text's key.
+/// <summary>
+/// Ids of the notification center's texts (Lokakit 331-335); the member name is also the text's key.
+/// </summary>
 public enum EDataText
 {
 	TXT_NOTIFICATION_EXPAND = 331,

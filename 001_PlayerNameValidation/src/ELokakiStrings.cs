@@ -1,4 +1,6 @@
-// Ids of the game's common texts (Lokakit 301-325); the member name is also the text's key.
+/// <summary>
+/// Ids of the game's common texts (Lokakit 301-325); the member name is also the text's key.
+/// </summary>
 public enum ELokakiStrings
 {
 	DURATION_DAYS = 301,

@@ -1,4 +1,6 @@
-// Ids of the Facebook buttons' texts (Lokakit 341-349); the member name is also the text's key.
+/// <summary>
+/// Ids of the Facebook buttons' texts (Lokakit 341-349); the member name is also the text's key.
+/// </summary>
 public enum ID
 {
 	ID_UI_BUTTON_OK = 341,

@@ -4,8 +4,10 @@ using UnityEngine;
 
 using Solmevio.XML;
 
-// Reads the tutorial data files: the steps of TutorialSettings into TutorialSettingsFactory, and the
-// starting triggers of TutorialTriggers for TutorialTriggerer (formats at the top of each file).
+/// <summary>
+/// Reads the tutorial data files: the steps of TutorialSettings into TutorialSettingsFactory, and the
+/// starting triggers of TutorialTriggers for TutorialTriggerer (formats at the top of each file).
+/// </summary>
 public static class TutorialLoader
 {
 	#region Load

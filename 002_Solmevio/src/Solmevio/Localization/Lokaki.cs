@@ -1,20 +1,3 @@
-// Lokaki text database format (SetLanguageDatabase; the packaged copy is the TextAsset
-// Resources/GameSettings/Lokakit). Plain UTF-8 text, one entry a line, fields separated by TABs:
-//
-//   #languages<TAB>English<TAB>Portuguese<TAB>Spanish
-//   25<TAB>LOADING<TAB>Loading<TAB>Carregando<TAB>Cargando
-//   <TAB>YES<TAB>Yes<TAB>Sim<TAB>Sí
-//
-// - The "#languages" line names the text columns (Lokaki.LANGUAGES member names) of the lines
-//   that follow it; it comes before the first text and may be repeated to change the columns.
-// - A text line is: numeric id (may be empty), key (may be empty), then one text per column.
-//   An empty text means "not translated": that language falls back to English.
-// - Empty lines and lines starting with "//" are skipped.
-// - In a text, \n is a line break, \t a tab and \\ a backslash.
-// - A text may hold dynamic tags {#id} or {#KEY}; ReplaceDynamicTags (and GetText, unless told
-//   not to) replaces each with that text.
-// - The display names of the languages are the texts 900-909 (LokakiID on Lokaki.LANGUAGES).
-// A missing text reads "#id" for an id and the key itself for a key.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -65,9 +48,9 @@ namespace Solmevio.Localization
 		#region Database
 
 		/// <summary>
-		/// Loads texts in the format described at the top of this file. With bAppend false the
-		/// texts loaded before are dropped first; with true the new texts are added over them.
-		/// Empty data changes nothing.
+		/// Loads texts in the format described at the top of Resources/GameSettings/Lokakit.txt. With
+		/// bAppend false the texts loaded before are dropped first; with true the new texts are added
+		/// over them. Empty data changes nothing.
 		/// </summary>
 		public static void SetLanguageDatabase(string sData, bool bAppend)
 		{
