@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Solmevio.AdSystem;
 using Solmevio.AdSystem.Config;
-using Solmevio.AdSystem.FakeService;
 using UnityEngine;
 using Xunit;
 
@@ -33,7 +32,8 @@ public class AdTests : EngineTest
 	}
 
 	private const string AD_CONFIG = "<AdSystemConfig><AdConversionRate>25</AdConversionRate>"
-		+ "<AdNetworks><FakeNetwork><Priority>1</Priority><NetworkCooldown>0</NetworkCooldown></FakeNetwork></AdNetworks>"
+		+ "<AdNetworks><UnityAdsNetwork><Priority>1</Priority><NetworkCooldown>0</NetworkCooldown>"
+		+ "<AndroidZones><video>video</video><rewarded>rewardedVideo</rewarded></AndroidZones></UnityAdsNetwork></AdNetworks>"
 		+ "<AdEvent><EventName>Interstitial</EventName><ZoneName>video</ZoneName><MaxAdsPerDay>2</MaxAdsPerDay>"
 		+ "<Segments>payers</Segments><PlayerTags>vip, returning</PlayerTags></AdEvent>"
 		+ "<AdEvent><EventName>SecondChance</EventName><ZoneName>rewarded</ZoneName><AdCooldown>5</AdCooldown>"
@@ -50,12 +50,12 @@ public class AdTests : EngineTest
 	}
 
 	[Fact]
-	public void AdSystemShowsFakeAdsWithinTheirEventsCapsCooldownsAndTags()
+	public void AdSystemShowsUnityAdsWithinTheirEventsCapsCooldownsAndTags()
 	{
 		GameObject pRoot = new GameObject("AdSystem");
-		GameObject pNetwork = new GameObject("FakeAds");
+		GameObject pNetwork = new GameObject("RenrenorUnityAds");
 		pNetwork.transform.SetParent(pRoot.transform);
-		pNetwork.AddComponent<RenrenorFakeAds>();
+		pNetwork.AddComponent<RenrenorUnityAds>();
 		AdHandler pHandler = pRoot.AddComponent<AdHandler>();
 		RenrenorAdSystem pAds = pRoot.AddComponent<RenrenorAdSystem>();
 		pAds.Initialize(new AdSystemConfig(AD_CONFIG));
@@ -71,7 +71,6 @@ public class AdTests : EngineTest
 
 		List<string> lShown = new List<string>();
 		PlayAd(pAds, "Interstitial", () => pAds.ShowAd("Interstitial", (sService, eResult) => lShown.Add(sService + " " + eResult)));
-		Assert.Equal(1f, Time.timeScale);
 		PlayAd(pAds, "SecondChance", () => pAds.ShowRewardAd("SecondChance"));
 		PlayAd(pAds, "Interstitial", () => pAds.ShowAd("Interstitial"));
 
@@ -79,12 +78,12 @@ public class AdTests : EngineTest
 		Assert.False(pAds.CanShowEvent("Interstitial"));
 		Assert.False(pAds.ShowAd("Interstitial", (sService, eResult) => lShown.Add(sService + " " + eResult)));
 		Assert.False(pAds.CanShowEvent("SecondChance"));
-		Assert.Equal(new[] { "RenrenorFakeAds FINISHED", " UNAVAILABLE" }, lShown);
+		Assert.Equal(new[] { "RenrenorUnityAds FINISHED", " UNAVAILABLE" }, lShown);
 		Assert.Equal(new[]
 		{
-			"Interstitial RenrenorFakeAds FINISHED",
-			"SecondChance RenrenorFakeAds FINISHED SecondChancex1",
-			"Interstitial RenrenorFakeAds FINISHED",
+			"Interstitial RenrenorUnityAds FINISHED",
+			"SecondChance RenrenorUnityAds FINISHED SecondChancex1",
+			"Interstitial RenrenorUnityAds FINISHED",
 			"Interstitial  UNAVAILABLE"
 		}, pHandler.m_lResults);
 

@@ -13,26 +13,7 @@ namespace Solmevio.AdSystem {
     /// blacklisted, not in cooldown and has an ad ready.
     /// </summary>
     public class RenrenorAdSystem: MonoBehaviour {
-        /// <summary>
-        /// ERROR is a failed show, apart from ABORTED (skipped by the player) and UNAVAILABLE (no ad
-        /// to show). The other names are the spellings the networks and the game use.
-        /// </summary>
-        public enum AdResult
-        {
-            FINISHED,
-            ABORTED,
-            UNAVAILABLE,
-            ERROR,
-
-            COMPLETE = FINISHED,
-            Finished = FINISHED,
-            SUCCESS = FINISHED,
-            Success = FINISHED,
-            ABORT = ABORTED,
-            NOT_AVAILABLE = UNAVAILABLE,
-            NotAvailable = UNAVAILABLE,
-            Failed = ERROR
-        };
+        public enum AdResult { FINISHED, ABORTED, UNAVAILABLE, ERROR, COMPLETE = FINISHED, Finished = FINISHED, SUCCESS = FINISHED, Success = FINISHED, ABORT = ABORTED, NOT_AVAILABLE = UNAVAILABLE, NotAvailable = UNAVAILABLE, Failed = ERROR };
 
         protected List<IRenrenorAdvertisement> m_lAdSystems;
         protected List<IRenrenorBanner> m_lBannerSystems;

@@ -185,8 +185,7 @@ namespace Solmevio.AdSystem.FakeService
         /// </summary>
         public bool AreAdsAvailable(AdEvent pAdEvent)
         {
-            return !IsPlayingAd() && IsAdInitialized()
-                && (m_bIsAdAvailable || m_fPreloadAdTime == 0);
+            return false;
         }
 
         /// <summary>
@@ -194,7 +193,7 @@ namespace Solmevio.AdSystem.FakeService
         /// </summary>
         public void InitializeAd(AdSystemConfig pConfiguration)
         {
-            m_bIsAdInitialized = true;
+            m_bIsAdInitialized = false;
         }
 
         /// <summary>
@@ -271,7 +270,7 @@ namespace Solmevio.AdSystem.FakeService
         /// </summary>
         public void InitializeBanner(AdSystemConfig pConfiguration)
         {
-            m_bIsBannerInitialized = true;
+            m_bIsBannerInitialized = false;      
         }
 
         /// <summary>
@@ -367,39 +366,9 @@ namespace Solmevio.AdSystem.FakeService
             m_bIsPlayingBanner = false;
         }
 
-        protected void Awake()
+        protected void OnEnable()
         {
-            m_pAdDisplay = gameObject.AddComponent<RenrenorFakeAdsUI>();
-            m_pAdDisplay.FakeAdsProvider = this;
-            m_pBannerDisplay = gameObject.AddComponent<RenrenorFakeBannersUI>();
-        }
-
-        /// <summary>
-        /// Counts the playing ad down in real time, since the game is paused while it shows.
-        /// </summary>
-        protected void Update()
-        {
-            if (!m_bIsPlayingAd)
-            {
-                return;
-            }
-
-            m_fCurrentAdTime -= Time.unscaledDeltaTime;
-            m_pAdDisplay.AdRemainingTime = m_fCurrentAdTime;
-            if (m_fCurrentAdTime > 0 && !m_bShouldForceFinishAd)
-            {
-                return;
-            }
-
-            bool bAborted = m_bShouldForceFinishAd;
-            m_bShouldForceFinishAd = false;
-            m_bIsPlayingAd = false;
-            m_pAdDisplay.Stop();
-            Time.timeScale = m_fTimeScaleCache;
-            if (m_dOnAdFinished != null)
-            {
-                m_dOnAdFinished(bAborted ? RenrenorAdSystem.AdResult.ABORTED : RenrenorAdSystem.AdResult.FINISHED);
-            }
+            gameObject.SetActive(false);
         }
     }
 }
