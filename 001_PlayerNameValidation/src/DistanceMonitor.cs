@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Distance is the whole-unit x offset from initialPosition; the GameManager is told only when that
-/// value changes, and only while no distance judge measures the run.
+/// value changes.
 /// </summary>
 public class DistanceMonitor : MonoBehaviour
 {
@@ -47,7 +47,7 @@ public class DistanceMonitor : MonoBehaviour
 		// The cast truncates toward zero, so 3.9 counts as 3 and -0.5 as 0.
 		distance = (int) (cachedTransform.position.x - initialPosition.position.x);
 
-		if (lastDistance != distance && GameManager.GameJudge == null)
+		if (lastDistance != distance)
 			GameManager.PlayerDistance(distance);
 	}
 
