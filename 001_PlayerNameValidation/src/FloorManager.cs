@@ -149,13 +149,23 @@ public static class FloorManager
 	}
 
 	/// <summary>
-	/// Each run starts counting from the player's start and with the first special floor.
+	/// Each run starts counting from the player's start and with the first special floor. The portals
+	/// the spawners' pre-fill put on the new track (it bypasses the spawn rules) are taken back, so the
+	/// first one shows TRANSITION_INTERVAL along the run.
 	/// </summary>
 	private static void OnGameInit(GameMode eMode)
 	{
 		RunnerPlayer pPlayer = GameManager.Player;
 		s_fLastTransitionX = pPlayer != null ? pPlayer.Transform.position.x : 0f;
 		s_iNextSpecialFloor = 0;
+		foreach (LevelObjectSpawner pSpawner in Object.FindObjectsOfType<LevelObjectSpawner>())
+		{
+			if (pSpawner.SpawnRule is SpawnRulePortalToMode)
+			{
+				pSpawner.SpawnRule.DespawnAll();
+				pSpawner.ObjectQueue.Clear();
+			}
+		}
 	}
 	#endregion
 }

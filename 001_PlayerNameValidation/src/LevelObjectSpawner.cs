@@ -362,7 +362,7 @@ public class LevelObjectSpawner : MonoBehaviour
 			{
 				// One Create per platform. This bypasses ShouldCreate, so the queue cap, frame cap
 				// and max x are not applied here.
-				if (this.SpawnRule.CanSpawn(this.m_vLastSpawnPoint)) this.Create ();
+				this.Create ();
 			}
 		}
 	}
