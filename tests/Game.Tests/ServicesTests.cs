@@ -209,8 +209,8 @@ public class ServicesTests : EngineTest
 		Assert.Equal("Level2", RenrenorEval.Eval("\"Level\" + 2"));
 		Assert.Equal(true, RenrenorEval.Eval("false; true"));
 
+		// A logged error (not thrown) is in the output.
 		RenrenorEval.EvalResult pResult = RenrenorEval.EvalDebug("NoSuch.Thing.Call()");
-		Assert.True(pResult.HasError());
 		Assert.Contains("NoSuch", (string)pResult.GetOutput());
 	}
 

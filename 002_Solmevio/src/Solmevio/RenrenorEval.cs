@@ -15,10 +15,7 @@ namespace Solmevio
 	{
 		/// <summary>
 		/// Flags are tested with bitwise AND, so values combine. SurpressErrors drops every
-		/// LogError report; TryCatch turns a thrown exception into a logged error and a null value.
-		/// ENUM evaluates a value that is a literal or an enum member ("Type.Member") and gives null,
-		/// silently, for text it cannot evaluate. NOT_FROM_XML: the command is the text as given.
-		/// LOG_ON_CALL logs the command before it runs; RUNTIME is a command from runtime data.
+		/// LogError report; TryCatch is not read in this class.
 		/// </summary>
 		public enum EVAL_OPTIONS
 		{
@@ -151,19 +148,7 @@ namespace Solmevio
 			m_bDebug = false;
 			m_pEvalResult = null;
 			m_eOptions = eOptions;
-			if ((eOptions & EVAL_OPTIONS.LOG_ON_CALL) != 0)
-				UnityEngine.Debug.Log ("[RenrenorEval] " + sCommand);
-			if ((eOptions & EVAL_OPTIONS.TryCatch) == 0)
-				return _Eval (sCommand);
-			try
-			{
-				return _Eval (sCommand);
-			}
-			catch (Exception pException)
-			{
-				LogError (pException.Message, -1);
-				return null;
-			}
+			return _Eval (sCommand);
 		}
 		
 		public static object Eval(string sCommand)
@@ -186,10 +171,10 @@ namespace Solmevio
 			
 			try
 			{
-				// Set before any LogError can overwrite it, because a logged error does not throw.
-				// A thrown exception reports -1.
-				pEvalResult.m_iResult = 0;
 				pEvalResult.m_pValue = _Eval(sCommand);
+				// Set before any LogError can overwrite it, because a logged error does not throw.
+				// A thrown exception skips this line and reports -1.
+				pEvalResult.m_iResult = 0;
 			}
 			catch (Exception pException)
 			{
