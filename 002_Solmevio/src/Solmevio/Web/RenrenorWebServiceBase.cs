@@ -47,11 +47,6 @@ namespace Solmevio.Web
         /// A table of key->value of callbacks.
         /// </summary>
         protected Dictionary<string, RenrenorWebRequestCallback> m_lCallbacks = new Dictionary<string, RenrenorWebRequestCallback>();
-
-        /// <summary>
-        /// Requests sent to the network and not yet seen completed, so they can be stopped.
-        /// </summary>
-        protected List<RenrenorWebRequest> m_lActiveRequests = new List<RenrenorWebRequest>();
       
         public RenrenorWebServiceBase()
         {
@@ -496,12 +491,6 @@ namespace Solmevio.Web
 
                 yield return new WaitForSecondsRealTime(1f);
 
-                // A stopped request no longer times out.
-                if (!m_lActiveRequests.Contains(pRequest))
-                {
-                    yield break;
-                }
-
                 if(fElapsedTime > pRequest.RequestData.fTimeOut)
                 {
                     // Stops the wait routine so it cannot process the same request a second time
@@ -642,9 +631,6 @@ namespace Solmevio.Web
             pRequest.SetRequestRoutine(routine);
             
             StartCoroutine(routine);
-
-            m_lActiveRequests.RemoveAll(p => p.RequestResponse.Completed());
-            m_lActiveRequests.Add(pRequest);
             
 			return pRequest;
         }
@@ -656,19 +642,14 @@ namespace Solmevio.Web
         public void StopAllRequests()
         {
             StopAllCoroutines();
-            m_lActiveRequests.Clear();
         }
 
         /// <summary>
-        /// Stops waiting for the pending requests of this action; their callbacks never fire.
+        /// Not called: the service keeps no list of its requests to stop one action's.
         /// </summary>
         public void StopRequest(string sAct)
         {
-            foreach (RenrenorWebRequest pRequest in m_lActiveRequests.FindAll(p => p.RequestData.sAct == sAct))
-            {
-                StopCoroutine(pRequest.GetRequestRoutine());
-                m_lActiveRequests.Remove(pRequest);
-            }
+            throw new NotSupportedException();
         }
 
         public void ClearServers()
