@@ -17,7 +17,7 @@ namespace Solmevio.CoroutineTrees
 		public String CoroutineTreeResourcesPath;
 
 		[Tooltip("Reference to the conditional parser that will be used by the trees.")]
-		public IConditionalParser Parser = new ConditionalParser();
+		public IConditionalParser Parser;
 
 		[Tooltip("Defines if the Nodes Notification messages should be printed.")]
 		public Boolean PrintNotificationLogs;
