@@ -4,7 +4,7 @@ using System;
 using UnityEngine;
 
 
-public class GameSettingsData : Solmevio.GameSettings.BaseSettingsData
+public class GameSettingsData : BaseSettingsData
 {
     
     public GameSettingsData(): base()
