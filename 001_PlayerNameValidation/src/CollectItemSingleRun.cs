@@ -4,6 +4,7 @@ using Solmevio.Localization;
 using Solmevio.Trigger;
 using Solmevio.Utils;
 using Solmevio.Utils.Extensions;
+using static Solmevio.Utils.Extensions.EnumerationExtensions;
 using UnityEngine;
 
 
