@@ -292,7 +292,7 @@ public class GameManager : MonoBehaviour
         RenrenorTriggerManager.AddEvent( GAME_TRIGGER.OnPowerupEnabled, this.OnPowerupEnabled );
         RenrenorTriggerManager.AddEvent( GAME_TRIGGER.OnPowerupAcquired, this.OnPowerupAcquired );
         RenrenorTriggerManager.AddEvent( GAME_TRIGGER.OnPowerupSelect, this.OnPowerupSelect );
-        RenrenorTriggerManager.AddEvent( "Collected_Coins_Event", pEvent => { if( pEvent.GetParam<ITEM_TYPE>( 1 ) == ITEM_TYPE.HardCurrency ) AddHardToScore( pEvent.GetParam<int>( 0 ) ); else AddSoftToScore( pEvent.GetParam<int>( 0 ) ); } );
+        RenrenorTriggerManager.AddEvent( "Collected_Coins_Event", this.OnCollectedCoins );
     }
 
     /// <summary>
@@ -706,6 +706,18 @@ public class GameManager : MonoBehaviour
                 m_pBestRunData.AddPowerup( powerUp, iDistance );
             }
         }
+    }
+
+    /// <summary>
+    /// ScoreOnTrigger's amount (param 0) goes to the hard currency for that item type (param 1),
+    /// else to the soft one.
+    /// </summary>
+    private void OnCollectedCoins( RenrenorTriggerEvent pEvent )
+    {
+        if( pEvent.GetParam<ITEM_TYPE>( 1 ) == ITEM_TYPE.HardCurrency )
+            AddHardToScore( pEvent.GetParam<int>( 0 ) );
+        else
+            AddSoftToScore( pEvent.GetParam<int>( 0 ) );
     }
 
     void Clean()
