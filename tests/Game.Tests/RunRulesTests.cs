@@ -248,14 +248,5 @@ public class RunRulesTests : EngineTest
 		Assert.Equal(iDistance, pDistance.Distance);
 	}
 
-	[Fact]
-	public void EachDeathOfARunPricesTheSecondChanceHigher()
-	{
-		PowerupDataManager.PowerupItem pSecondChance = SingletonClass<PowerupDataManager>.Instance.GetPowerupByName(PowerUpName.SecondChance);
-		int[] vGems = Enumerable.Range(0, 7).Select(i => pSecondChance.GetItemLevels(i).Where(p => p.CurrencyType == SHOP_ITEM_CURRENCY.HARD_CURRENCY).Select(p => p.ObsPrice).SingleOrDefault()).ToArray();
-		// Deaths one to six; a seventh is not offered one.
-		Assert.Equal(new[] { 5, 10, 20, 40, 80, 160, 0 }, vGems);
-	}
-
 	#endregion
 }

@@ -145,6 +145,10 @@ public class StoreJobsTests : HostJobsTest
 			string sAd = pHost.Run("tap UIViewPowerupItem.m_buttonAction Free\nwait 1s\nscreen\nwait 3s\nscreen\n");
 			Assert.Contains("popup ConsumablePowerPopup", sAd.Split("-- frame ")[1]);
 			Assert.Equal("window GameplayHUDWindow", Top(sAd.Split("-- frame ")[2]));
+
+			// The death after it offers the next level only: 20 gems, no ad.
+			string sThird = pHost.WaitFor("Owned: 0 | 20 | Gems", 120f);
+			Assert.DoesNotContain("| Free", sThird);
 			pHost.WaitFor("popup ResultsNormalPopup", 120f);
 		}
 
