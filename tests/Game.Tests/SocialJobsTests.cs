@@ -55,7 +55,7 @@ public class SocialJobsTests : HostJobsTest
 			"friend=5002|Bia|https://pics.example/bia.png\nfriend=5003|Caio|https://pics.example/caio.png\ninvitable=5004|Duda|https://pics.example/duda.png\n");
 
 		string[] vScreens = Play("A", TO_MAIN_MENU + "screen\n" + CONNECT + "screen\n" + OK +
-			"tap UIFacebookInviteButton.m_pRenrenorButton\nwait 1s\nscreen\n" + OK +
+			"tap UIFacebookInviteButton.m_pRenrenorButton\nwait 1s\nscreen\nanalytics\n" + OK +
 			"tap MainMenuWindow.OnClickSettings\nwait 1s\nscreen\ntap SettingsPopup.OnClickClose\nwait 1s\n" +
 			RUN + "tap ResultsNormalPopup.OnClickShare\nwait 1s\nscreen\n" + OK +
 			"tap ResultsNormalPopup.OnClickHome\nwait 5s\n" + CONNECT + "screen\nquit\n");
@@ -67,9 +67,10 @@ public class SocialJobsTests : HostJobsTest
 		Assert.Contains("item UIRenrenorButton: Disconnect", vScreens[1]);
 		Assert.Contains("item UIViewProfileData: Ana Runner ", vScreens[1]);
 		Assert.Contains("image m_textureImage: 2x3", vScreens[1]);
-		// The invite goes to the friends who do not play yet.
+		// The invite goes to the friends who do not play yet; analytics hear of it.
 		Assert.Contains("m_labelTitle: Invitation sent", vScreens[2]);
 		Assert.Contains("Facebook: app invite ", Log("A"));
+		Assert.Contains("SocialFlow:FriendInvite:", vScreens[2]);
 		Assert.Contains("m_labelPlayerName: Ana Runner", vScreens[3]);
 		XElement pProfile = Profile("A");
 		Assert.Equal("5001", (string)pProfile.Element("FbId"));
@@ -192,6 +193,9 @@ public class SocialJobsTests : HostJobsTest
 		using JsonDocument pScheduled = JsonDocument.Parse(Prefs("A")["PNManager.Scheduled"]);
 		Assert.Equal(new[] { "Your runner misses you. Come back for a run!", "New missions are waiting for you!" },
 			pScheduled.RootElement.EnumerateArray().Select(p => p.GetProperty("message").GetString()));
+		// For a day and three days after the app last left the screen.
+		Assert.Equal(new[] { 24.0, 72.0 }, pScheduled.RootElement.EnumerateArray()
+			.Select(p => Math.Round((p.GetProperty("time").GetDateTime().ToUniversalTime() - DateTime.UtcNow).TotalHours, 1)));
 		Assert.Equal(4, CountLines(Log("A"), "[PNManager]: Local notification "));
 	}
 
