@@ -6,7 +6,6 @@ using System.Xml.Linq;
 using PlayerNameValidation;
 using Solmevio.CoroutineTrees;
 using Solmevio.CoroutineTrees.Nodes;
-using Solmevio.Localization;
 using Solmevio.Utils.Parsers.Conditional;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -16,9 +15,6 @@ using Xunit;
 // game server, and the settings files read from the build or downloaded from the server.
 public class AccountRulesTests : EngineTest
 {
-	private static readonly string s_sResources = FindResources();
-	private GameServer.WebServer m_pServer;
-
 	public AccountRulesTests()
 	{
 		EngineHost.ResourceFolders.Add(s_sResources);
@@ -26,70 +22,25 @@ public class AccountRulesTests : EngineTest
 
 	public override void Dispose()
 	{
-		if (m_pServer != null)
-		{
-			m_pServer.Stop();
-		}
 		base.Dispose();
 		EngineHost.ResourceFolders.Remove(s_sResources);
-		ResetGameStatics();
 	}
 
 	#region Setup
 
-	private static void SetStatic(Type pType, string sField, object pValue)
-	{
-		pType.GetField(sField, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, pValue);
-	}
-
-	// The game's static state that a new process would not have.
-	private static void ResetGameStatics()
-	{
-		GameDataDownloader.Clear();
-		SetStatic(typeof(GameDataDownloader), "m_bIsDownloadFromServer", null);
-		SetStatic(typeof(BlackList), "m_sBadWordsList", null);
-		GameDataReaderUtility.ClearCache();
-		PlayerDataManager.ClearInstance();
-	}
-
-	private void StartServer(string sConfigFolder = null)
-	{
-		m_pServer = new GameServer.WebServer { ConfigFolder = sConfigFolder ?? Path.Combine(s_sResources, "GameSettings"), Secret = "" };
-		m_pServer.Start();
-	}
-
-	// A device start: a fresh engine over the device's saved data, holding the boot scene's
-	// persistent objects (Profile loads its save, as the scene sets it) and, with a server, the web
-	// service pointed at it.
+	// A device start (in its own folder under the test's): the boot scene's persistent objects, the
+	// downloader's object when the settings are downloaded, and, with a server, the web service.
 	private void StartDevice(bool bDownloadSettings, string sDevice = "")
 	{
-		EngineHost.Reset();
-		EngineHost.PersistentDataPath = Directory.CreateDirectory(Path.Combine(m_sDataPath, sDevice)).FullName;
-		ResetGameStatics();
-		Lokaki.SetLanguageDatabase(File.ReadAllText(Path.Combine(s_sResources, "GameSettings", "Lokakit.txt")), false);
-		Lokaki.SetCurrentLanguage(Lokaki.LANGUAGES.English);
+		GameObject goData = StartDevice(Directory.CreateDirectory(Path.Combine(m_sDataPath, sDevice)).FullName);
 		if (bDownloadSettings)
 		{
 			UnityEngine.Object.DontDestroyOnLoad(new GameObject("GameDataDownloader"));
 		}
-
-		GameObject goData = new GameObject("PersistentData");
-		goData.SetActive(false);
-		goData.AddComponent<Profile>().load = true;
-		goData.AddComponent<Wallet>();
-		goData.AddComponent<CollectableManager>();
-		goData.AddComponent<MissionManager>();
-		goData.AddComponent<ResourceLogManager>();
-		goData.AddComponent<DeviceDataManager>();
-		UnityEngine.Object.DontDestroyOnLoad(goData);
 		goData.SetActive(true);
-
 		if (m_pServer != null)
 		{
-			GameWebService pService = new GameObject("GameWebService").AddComponent<GameWebService>();
-			pService.m_sServerListUrl = m_pServer.ServerListUrl;
-			UnityEngine.Object.DontDestroyOnLoad(pService.gameObject);
-			Assert.True(RunWeb(() => pService.IsReady()));
+			ConnectWebService();
 		}
 	}
 

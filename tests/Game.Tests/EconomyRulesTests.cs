@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Reflection;
 using Solmevio.Localization;
 using Solmevio.Patterns;
@@ -15,9 +14,6 @@ using Xunit;
 // in-app purchase whose receipt the game server refuses.
 public class EconomyRulesTests : EngineTest
 {
-	private static readonly string s_sResources = FindResources();
-	private GameServer.WebServer m_pServer;
-
 	public EconomyRulesTests()
 	{
 		EngineHost.ResourceFolders.Add(s_sResources);
@@ -26,19 +22,15 @@ public class EconomyRulesTests : EngineTest
 
 	public override void Dispose()
 	{
-		if (m_pServer != null)
-		{
-			m_pServer.Stop();
-		}
-		ResetGameStatics();
+		ResetPopupsAndPowerups();
 		base.Dispose();
 		EngineHost.ResourceFolders.Remove(s_sResources);
 	}
 
 	#region Setup
 
-	// The game's static state that a new process would not have.
-	private static void ResetGameStatics()
+	// The popups' and power-ups' static state that a new process would not have.
+	private static void ResetPopupsAndPowerups()
 	{
 		// A pool leaves the PoolManager only in its OnDestroy, which the engine reset does not send.
 		Component pPool = (Component)typeof(GenericPopup).GetField("m_GenericPopupPool", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
@@ -52,9 +44,6 @@ public class EconomyRulesTests : EngineTest
 		FieldInfo pPowerups = typeof(SingletonClass<PowerupDataManager>).GetField("m_pInstance", BindingFlags.Static | BindingFlags.NonPublic);
 		RenrenorTriggerManager.RemoveEvent(pPowerups.GetValue(null));
 		pPowerups.SetValue(null, null);
-		GameDataDownloader.Clear();
-		GameDataReaderUtility.ClearCache();
-		PlayerDataManager.ClearInstance();
 		UIPopupManager.ClearInstance();
 		UIRoot.list.Clear();
 	}
@@ -63,25 +52,12 @@ public class EconomyRulesTests : EngineTest
 	// preload scene loads them, under a UI root for the popups.
 	private void StartDevice()
 	{
-		ResetGameStatics();
-		EngineHost.Reset();
-		EngineHost.PersistentDataPath = m_sDataPath;
-		Lokaki.SetLanguageDatabase(File.ReadAllText(Path.Combine(s_sResources, "GameSettings", "Lokakit.txt")), false);
-		Lokaki.SetCurrentLanguage(Lokaki.LANGUAGES.English);
+		ResetPopupsAndPowerups();
+		GameObject goData = StartDevice(m_sDataPath);
 		new GameObject("UIRoot").AddComponent<UIRoot>();
 		GameObject goCamera = new GameObject("UICamera");
 		goCamera.AddComponent<Camera>();
 		goCamera.AddComponent<UIRenrenorCamera>();
-
-		GameObject goData = new GameObject("PersistentData");
-		goData.SetActive(false);
-		goData.AddComponent<Profile>();
-		goData.AddComponent<Wallet>();
-		goData.AddComponent<CollectableManager>();
-		goData.AddComponent<MissionManager>();
-		goData.AddComponent<ResourceLogManager>();
-		goData.AddComponent<DeviceDataManager>();
-		UnityEngine.Object.DontDestroyOnLoad(goData);
 		goData.SetActive(true);
 		SaveDataManager.LoadSerializedData();
 		EngineHost.RunFrame();
@@ -289,11 +265,8 @@ public class EconomyRulesTests : EngineTest
 	[Fact]
 	public void APaidGemPackWhoseReceiptTheServerRefusesGrantsNothingAndReportsTheFailure()
 	{
-		m_pServer = new GameServer.WebServer { ConfigFolder = Path.Combine(s_sResources, "GameSettings"), Secret = "" };
-		m_pServer.Start();
-		GameWebService pService = new GameObject("GameWebService").AddComponent<GameWebService>();
-		pService.m_sServerListUrl = m_pServer.ServerListUrl;
-		Assert.True(RunUntil(() => pService.IsReady(), 2000, 5));
+		StartServer();
+		ConnectWebService();
 
 		// The boot scene's services as the program builds them: the file system, and the store with
 		// its billing and validator.

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using Solmevio.Social.GameCenter;
 using Solmevio.Spawnpool;
 using Solmevio.Trigger;
@@ -15,49 +13,24 @@ using Xunit;
 // their triggers; on the game's data files and its own save files.
 public class ProgressRulesTests : EngineTest
 {
-	private static readonly string s_sResources = FindResources();
 	private Transform m_tRunner;
 
 	public ProgressRulesTests()
 	{
 		EngineHost.ResourceFolders.Add(s_sResources);
-		ResetGameStatics();
 	}
 
 	public override void Dispose()
 	{
 		base.Dispose();
 		EngineHost.ResourceFolders.Remove(s_sResources);
-		ResetGameStatics();
 	}
 
 	#region Setup
 
-	// Found above this source file, wherever the test binaries are built.
-	private static string FindResources([CallerFilePath] string sSourceFile = "")
-	{
-		for (DirectoryInfo pDir = new DirectoryInfo(Path.GetDirectoryName(sSourceFile)); pDir != null; pDir = pDir.Parent)
-		{
-			string sPath = Path.Combine(pDir.FullName, "001_PlayerNameValidation", "Resources");
-			if (Directory.Exists(sPath))
-			{
-				return sPath;
-			}
-		}
-		throw new DirectoryNotFoundException("001_PlayerNameValidation/Resources");
-	}
-
 	private static void SetField(object pTarget, string sField, object pValue)
 	{
 		pTarget.GetType().GetField(sField, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(pTarget, pValue);
-	}
-
-	private static void ResetGameStatics()
-	{
-		GameDataDownloader.Clear();
-		typeof(GameDataDownloader).GetField("m_bIsDownloadFromServer", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-		GameDataReaderUtility.ClearCache();
-		PlayerDataManager.ClearInstance();
 	}
 
 	private static SpawnPool Pool(params Type[] vComponents)
@@ -75,27 +48,18 @@ public class ProgressRulesTests : EngineTest
 	// saved progress.
 	private void StartDevice()
 	{
-		EngineHost.Reset();
-		EngineHost.PersistentDataPath = m_sDataPath;
-		ResetGameStatics();
+		GameObject goData = StartDevice(m_sDataPath);
 		PlayerDataManager.GetInstance();
-
-		GameObject goData = new GameObject("PersistentData");
-		goData.SetActive(false);
-		goData.AddComponent<Profile>().load = true;
-		goData.AddComponent<Wallet>();
-		goData.AddComponent<ResourceLogManager>();
-		CollectableManager pCollectables = goData.AddComponent<CollectableManager>();
+		CollectableManager pCollectables = goData.GetComponent<CollectableManager>();
 		SetField(pCollectables, "m_pWallpaperCollectablePool", Pool(typeof(WallpaperCollectable), typeof(ProfessionalRunner)));
 		SetField(pCollectables, "m_pPictureCollectablePool", Pool(typeof(PictureCollectable), typeof(ProfessionalRunner)));
-		MissionManager pMissions = goData.AddComponent<MissionManager>();
+		MissionManager pMissions = goData.GetComponent<MissionManager>();
 		SetField(pMissions, "m_pPickPowerupPool", Pool(typeof(PickPowerupMission)));
 		SetField(pMissions, "m_pPickPowerupSingleRunPool", Pool(typeof(PickPowerupSingleRunMission)));
 		SetField(pMissions, "m_pSprintPool", Pool(typeof(Sprint)));
 		SetField(pMissions, "m_pCollectItemsPool", Pool(typeof(CollectItemSingleRun)));
 		SetField(pMissions, "m_pProfessionalRunnerPool", Pool(typeof(ProfessionalRunner)));
 		SetField(pMissions, "m_pObstacleNemesisPool", Pool(typeof(ObstacleNemesisMission)));
-		UnityEngine.Object.DontDestroyOnLoad(goData);
 		new GameObject("GameCycle").AddComponent<GameCycle>();
 		goData.SetActive(true);
 		EngineHost.RunFrame();

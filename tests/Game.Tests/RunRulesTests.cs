@@ -11,8 +11,6 @@ using Xunit;
 // what costs a life or ends a run. Random draws start from a fixed seed.
 public class RunRulesTests : EngineTest
 {
-	private static readonly string s_sResources = GameScenes.FindResourcesFolder();
-
 	public RunRulesTests()
 	{
 		EngineHost.ResourceFolders.Add(s_sResources);

@@ -21,9 +21,7 @@ using Xunit;
 // tree join them: Facebook, the game service, analytics, push messages, the crash log and permissions.
 public class SocialServicesTests : EngineTest
 {
-	private static readonly string s_sResources = FindResources();
 	private readonly List<string> m_lLog = new List<string>();
-	private GameServer.WebServer m_pServer;
 	private bool m_bPopups;
 
 	public SocialServicesTests()
@@ -34,10 +32,6 @@ public class SocialServicesTests : EngineTest
 
 	public override void Dispose()
 	{
-		if (m_pServer != null)
-		{
-			m_pServer.Stop();
-		}
 		if (m_bPopups)
 		{
 			// A pool leaves the PoolManager only in its OnDestroy, which the engine reset does not send.
@@ -47,41 +41,19 @@ public class SocialServicesTests : EngineTest
 		GenericPopup.Clear();
 		base.Dispose();
 		EngineHost.ResourceFolders.Remove(s_sResources);
-		ResetGameStatics();
 		PluginServices.Reset();
 	}
 
 	#region Setup
 
-	private static void ResetGameStatics()
-	{
-		GameDataDownloader.Clear();
-		typeof(GameDataDownloader).GetField("m_bIsDownloadFromServer", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-		GameDataReaderUtility.ClearCache();
-		PlayerDataManager.ClearInstance();
-	}
-
 	// A device start over the saved data: SDK stand-ins as on a new device, the persistent data
 	// objects and RenrenorDirect with the children it looks for (game service, GameAnalytics).
 	private void StartDevice()
 	{
-		EngineHost.Reset();
-		EngineHost.PersistentDataPath = m_sDataPath;
 		PluginServices.Reset();
-		ResetGameStatics();
 		GenericPopup.Clear();
+		GameObject goData = StartDevice(m_sDataPath);
 		Application.logMessageReceived += (sCondition, sStack, eType) => m_lLog.Add(sCondition);
-		Lokaki.SetLanguageDatabase(File.ReadAllText(Path.Combine(s_sResources, "GameSettings", "Lokakit.txt")), false);
-		Lokaki.SetCurrentLanguage(Lokaki.LANGUAGES.English);
-
-		GameObject goData = new GameObject("PersistentData");
-		goData.SetActive(false);
-		goData.AddComponent<Profile>().load = true;
-		goData.AddComponent<Wallet>();
-		goData.AddComponent<CollectableManager>();
-		goData.AddComponent<MissionManager>();
-		goData.AddComponent<ResourceLogManager>();
-		goData.AddComponent<DeviceDataManager>();
 		goData.SetActive(true);
 
 		GameObject goDirect = new GameObject("RenrenorDirect");
@@ -119,11 +91,8 @@ public class SocialServicesTests : EngineTest
 	{
 		File.WriteAllText(Path.Combine(m_sDataPath, "FacebookLocalAccount.txt"), "id=5001\nname=Ana Runner\npicture=https://pics.example/ana.png\n"
 			+ "friend=5002|Bia|https://pics.example/bia.png\nfriend=5003|Caio|https://pics.example/caio.png\ninvitable=5004|Duda|https://pics.example/duda.png\n");
-		m_pServer = new GameServer.WebServer { ConfigFolder = Path.Combine(s_sResources, "GameSettings"), Secret = "" };
-		m_pServer.Start();
-		GameWebService pService = new GameObject("GameWebService").AddComponent<GameWebService>();
-		pService.m_sServerListUrl = m_pServer.ServerListUrl;
-		Assert.True(RunUntil(() => pService.IsReady(), 2000, 5));
+		StartServer();
+		ConnectWebService();
 
 		// The boot scene's UI root, for the game's popups; the managers keep statics.
 		m_bPopups = true;
