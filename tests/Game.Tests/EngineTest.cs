@@ -95,6 +95,7 @@ public abstract class EngineTest : IDisposable
 		PlayerDataManager.ClearInstance();
 	}
 
+	// The game's texts, in English.
 	protected static void LoadTexts()
 	{
 		Lokaki.SetLanguageDatabase(File.ReadAllText(Path.Combine(s_sResources, "GameSettings", "Lokakit.txt")), false);
@@ -131,12 +132,11 @@ public abstract class EngineTest : IDisposable
 	}
 
 	// The boot scene's web service, pointed at the server and ready.
-	protected GameWebService ConnectWebService()
+	protected void ConnectWebService()
 	{
 		GameWebService pService = new GameObject("GameWebService").AddComponent<GameWebService>();
 		pService.m_sServerListUrl = m_pServer.ServerListUrl;
 		UnityEngine.Object.DontDestroyOnLoad(pService.gameObject);
 		Assert.True(RunUntil(() => pService.IsReady(), 2000, 5));
-		return pService;
 	}
 }
