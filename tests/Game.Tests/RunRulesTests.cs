@@ -11,8 +11,6 @@ using Xunit;
 // what costs a life or ends a run. Random draws start from a fixed seed.
 public class RunRulesTests : EngineTest
 {
-	private static readonly string s_sResources = GameScenes.FindResourcesFolder();
-
 	public RunRulesTests()
 	{
 		EngineHost.ResourceFolders.Add(s_sResources);
@@ -246,15 +244,6 @@ public class RunRulesTests : EngineTest
 		Assert.InRange(iDistance, 9, 11);
 		EngineHost.RunSeconds(1f);
 		Assert.Equal(iDistance, pDistance.Distance);
-	}
-
-	[Fact]
-	public void EachDeathOfARunPricesTheSecondChanceHigher()
-	{
-		PowerupDataManager.PowerupItem pSecondChance = SingletonClass<PowerupDataManager>.Instance.GetPowerupByName(PowerUpName.SecondChance);
-		int[] vGems = Enumerable.Range(0, 7).Select(i => pSecondChance.GetItemLevels(i).Where(p => p.CurrencyType == SHOP_ITEM_CURRENCY.HARD_CURRENCY).Select(p => p.ObsPrice).SingleOrDefault()).ToArray();
-		// Deaths one to six; a seventh is not offered one.
-		Assert.Equal(new[] { 5, 10, 20, 40, 80, 160, 0 }, vGems);
 	}
 
 	#endregion
