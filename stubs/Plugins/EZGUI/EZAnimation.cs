@@ -26,29 +26,7 @@ public abstract class EZAnimation
 
 	public enum EASING_TYPE
 	{
-		Default,
-		Linear,
-		QuadraticIn,
-		QuadraticOut,
-		QuadraticInOut,
-		CubicIn,
-		CubicOut,
-		CubicInOut,
-		SinusoidalIn,
-		SinusoidalOut,
-		SinusoidalInOut,
-		ExponentialIn,
-		ExponentialOut,
-		ExponentialInOut,
-		BackIn,
-		BackOut,
-		BackInOut,
-		ElasticIn,
-		ElasticOut,
-		ElasticInOut,
-		BounceIn,
-		BounceOut,
-		BounceInOut
+		Default
 	}
 
 	public delegate float Interpolator(float time, float start, float delta, float duration);
@@ -164,17 +142,6 @@ public abstract class EZAnimation
 		StartCommon();
 	}
 
-	// Jumps to the end value and finishes, calling the completion delegate.
-	public void End()
-	{
-		if (!m_bRunning)
-		{
-			return;
-		}
-		timeElapsed = interval;
-		_end();
-	}
-
 	// Stops where it is, without the completion delegate.
 	public void Stop()
 	{
@@ -284,33 +251,10 @@ public abstract class EZAnimation
 	}
 
 	#region Easing
+	// Transitions (AnimParams) leave their easing at Default, which eases linearly.
 	public static Interpolator GetInterpolator(EASING_TYPE type)
 	{
-		switch (type)
-		{
-			case EASING_TYPE.QuadraticIn: return quadraticIn;
-			case EASING_TYPE.QuadraticOut: return quadraticOut;
-			case EASING_TYPE.QuadraticInOut: return quadraticInOut;
-			case EASING_TYPE.CubicIn: return cubicIn;
-			case EASING_TYPE.CubicOut: return cubicOut;
-			case EASING_TYPE.CubicInOut: return cubicInOut;
-			case EASING_TYPE.SinusoidalIn: return sinusIn;
-			case EASING_TYPE.SinusoidalOut: return sinusOut;
-			case EASING_TYPE.SinusoidalInOut: return sinusInOut;
-			case EASING_TYPE.ExponentialIn: return expoIn;
-			case EASING_TYPE.ExponentialOut: return expoOut;
-			case EASING_TYPE.ExponentialInOut: return expoInOut;
-			case EASING_TYPE.BackIn: return backIn;
-			case EASING_TYPE.BackOut: return backOut;
-			case EASING_TYPE.BackInOut: return backInOut;
-			case EASING_TYPE.ElasticIn: return elasticIn;
-			case EASING_TYPE.ElasticOut: return elasticOut;
-			case EASING_TYPE.ElasticInOut: return elasticInOut;
-			case EASING_TYPE.BounceIn: return bounceIn;
-			case EASING_TYPE.BounceOut: return bounceOut;
-			case EASING_TYPE.BounceInOut: return bounceInOut;
-			default: return linear;
-		}
+		return linear;
 	}
 
 	// Each easing maps time t in [0, d] to a value from b (at 0) to b + c (at d).
@@ -318,91 +262,6 @@ public abstract class EZAnimation
 	{
 		if (d <= 0f) return b + c;
 		return c * t / d + b;
-	}
-
-	public static float quadraticIn(float t, float b, float c, float d)
-	{
-		if (d <= 0f) return b + c;
-		t /= d;
-		return c * t * t + b;
-	}
-
-	public static float quadraticOut(float t, float b, float c, float d)
-	{
-		if (d <= 0f) return b + c;
-		t /= d;
-		return -c * t * (t - 2f) + b;
-	}
-
-	public static float quadraticInOut(float t, float b, float c, float d)
-	{
-		if (d <= 0f) return b + c;
-		t /= d * 0.5f;
-		if (t < 1f) return c * 0.5f * t * t + b;
-		--t;
-		return -c * 0.5f * (t * (t - 2f) - 1f) + b;
-	}
-
-	public static float cubicIn(float t, float b, float c, float d)
-	{
-		if (d <= 0f) return b + c;
-		t /= d;
-		return c * t * t * t + b;
-	}
-
-	public static float cubicOut(float t, float b, float c, float d)
-	{
-		if (d <= 0f) return b + c;
-		t = t / d - 1f;
-		return c * (t * t * t + 1f) + b;
-	}
-
-	public static float cubicInOut(float t, float b, float c, float d)
-	{
-		if (d <= 0f) return b + c;
-		t /= d * 0.5f;
-		if (t < 1f) return c * 0.5f * t * t * t + b;
-		t -= 2f;
-		return c * 0.5f * (t * t * t + 2f) + b;
-	}
-
-	public static float sinusIn(float t, float b, float c, float d)
-	{
-		if (d <= 0f) return b + c;
-		return -c * Mathf.Cos(t / d * (Mathf.PI * 0.5f)) + c + b;
-	}
-
-	public static float sinusOut(float t, float b, float c, float d)
-	{
-		if (d <= 0f) return b + c;
-		return c * Mathf.Sin(t / d * (Mathf.PI * 0.5f)) + b;
-	}
-
-	public static float sinusInOut(float t, float b, float c, float d)
-	{
-		if (d <= 0f) return b + c;
-		return -c * 0.5f * (Mathf.Cos(Mathf.PI * t / d) - 1f) + b;
-	}
-
-	public static float expoIn(float t, float b, float c, float d)
-	{
-		if (d <= 0f || t >= d) return b + c;
-		return t <= 0f ? b : c * Mathf.Pow(2f, 10f * (t / d - 1f)) + b;
-	}
-
-	public static float expoOut(float t, float b, float c, float d)
-	{
-		if (d <= 0f || t >= d) return b + c;
-		return c * (1f - Mathf.Pow(2f, -10f * t / d)) + b;
-	}
-
-	public static float expoInOut(float t, float b, float c, float d)
-	{
-		if (d <= 0f || t >= d) return b + c;
-		if (t <= 0f) return b;
-		t /= d * 0.5f;
-		if (t < 1f) return c * 0.5f * Mathf.Pow(2f, 10f * (t - 1f)) + b;
-		return c * 0.5f * (2f - Mathf.Pow(2f, -10f * (t - 1f))) + b;
 	}
 
 	// Back easings overshoot by the classic 10% (s = 1.70158).
@@ -420,72 +279,6 @@ public abstract class EZAnimation
 		const float s = 1.70158f;
 		t = t / d - 1f;
 		return c * (t * t * ((s + 1f) * t + s) + 1f) + b;
-	}
-
-	public static float backInOut(float t, float b, float c, float d)
-	{
-		if (d <= 0f) return b + c;
-		const float s = 1.70158f * 1.525f;
-		t /= d * 0.5f;
-		if (t < 1f) return c * 0.5f * (t * t * ((s + 1f) * t - s)) + b;
-		t -= 2f;
-		return c * 0.5f * (t * t * ((s + 1f) * t + s) + 2f) + b;
-	}
-
-	public static float elasticIn(float t, float b, float c, float d)
-	{
-		if (d <= 0f || t >= d) return b + c;
-		if (t <= 0f) return b;
-		float p = d * 0.3f;
-		float s = p / 4f;
-		t = t / d - 1f;
-		return -(c * Mathf.Pow(2f, 10f * t) * Mathf.Sin((t * d - s) * (2f * Mathf.PI) / p)) + b;
-	}
-
-	public static float elasticOut(float t, float b, float c, float d)
-	{
-		if (d <= 0f || t >= d) return b + c;
-		if (t <= 0f) return b;
-		float p = d * 0.3f;
-		float s = p / 4f;
-		t /= d;
-		return c * Mathf.Pow(2f, -10f * t) * Mathf.Sin((t * d - s) * (2f * Mathf.PI) / p) + c + b;
-	}
-
-	public static float elasticInOut(float t, float b, float c, float d)
-	{
-		if (t < d * 0.5f) return elasticIn(t * 2f, b, c * 0.5f, d);
-		return elasticOut(t * 2f - d, b + c * 0.5f, c * 0.5f, d);
-	}
-
-	public static float bounceOut(float t, float b, float c, float d)
-	{
-		if (d <= 0f) return b + c;
-		t /= d;
-		if (t < 1f / 2.75f) return c * (7.5625f * t * t) + b;
-		if (t < 2f / 2.75f)
-		{
-			t -= 1.5f / 2.75f;
-			return c * (7.5625f * t * t + 0.75f) + b;
-		}
-		if (t < 2.5f / 2.75f)
-		{
-			t -= 2.25f / 2.75f;
-			return c * (7.5625f * t * t + 0.9375f) + b;
-		}
-		t -= 2.625f / 2.75f;
-		return c * (7.5625f * t * t + 0.984375f) + b;
-	}
-
-	public static float bounceIn(float t, float b, float c, float d)
-	{
-		return c - bounceOut(d - t, 0f, c, d) + b;
-	}
-
-	public static float bounceInOut(float t, float b, float c, float d)
-	{
-		if (t < d * 0.5f) return bounceIn(t * 2f, 0f, c, d) * 0.5f + b;
-		return bounceOut(t * 2f - d, 0f, c, d) * 0.5f + c * 0.5f + b;
 	}
 	#endregion
 }
