@@ -12,6 +12,5 @@ namespace GameServer
 		public int PlayerId;
 		public string Status;
 		public long Created;
-		public int UsedBy;
 	}
 }

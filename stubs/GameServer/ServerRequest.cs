@@ -22,7 +22,6 @@ namespace GameServer
 		private readonly Dictionary<string, string> m_dFields = new Dictionary<string, string>();
 
 		public string m_sAct;
-		public string m_sMethod;
 		public string m_sSignature;
 		public readonly Stopwatch m_pClock = Stopwatch.StartNew();
 
@@ -32,7 +31,6 @@ namespace GameServer
 		public ServerRequest(string sAct, HttpListenerRequest pRequest)
 		{
 			m_sAct = sAct;
-			m_sMethod = pRequest.HttpMethod;
 			m_sSignature = pRequest.Headers["sig"];
 
 			foreach (string sKey in pRequest.QueryString.AllKeys)

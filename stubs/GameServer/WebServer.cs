@@ -90,12 +90,6 @@ namespace GameServer
 			get { return m_pState; }
 		}
 
-		public int Season
-		{
-			get { lock (m_pLock) { return m_pState.Season; } }
-			set { lock (m_pLock) { m_pState.Season = value; m_pState.Save(m_sStateFile); } }
-		}
-
 		/// <summary>
 		/// Starts listening on a free loopback port and returns the base URL. With a data folder the
 		/// state is read from it and written back after every change.

@@ -3,7 +3,6 @@
 [System.Serializable]
 public class EZTransition
 {
-	public string name;
 	public int endedCount;
 
 	public void OnAnimEnd(EZAnimation anim)

@@ -26,12 +26,6 @@ namespace FyberPlugin
 				AdAvailable(pAd);
 		}
 
-		internal static void OnAdNotAvailable(AdFormat eFormat)
-		{
-			if (AdNotAvailable != null)
-				AdNotAvailable(eFormat);
-		}
-
 		internal static void OnAdFinished(AdResult pResult)
 		{
 			if (AdFinished != null)

@@ -55,16 +55,6 @@ public class EventDelegate
 		Set(target, methodName);
 	}
 
-	public MonoBehaviour target
-	{
-		get { return mTarget; }
-	}
-
-	public string methodName
-	{
-		get { return mMethodName; }
-	}
-
 	// The method's arguments, one a parameter of the method.
 	public Parameter[] parameters
 	{
@@ -82,20 +72,6 @@ public class EventDelegate
 	public bool isValid
 	{
 		get { return mCachedCallback != null || (mTarget != null && !string.IsNullOrEmpty(mMethodName)); }
-	}
-
-	// False while the target behaviour is disabled.
-	public bool isEnabled
-	{
-		get
-		{
-			if (mCachedCallback != null)
-			{
-				MonoBehaviour mb = mCachedCallback.Target as MonoBehaviour;
-				return mb == null || mb.enabled;
-			}
-			return mTarget == null || mTarget.enabled;
-		}
 	}
 
 	void Set(Callback call)
@@ -317,11 +293,6 @@ public class EventDelegate
 	public static bool Remove(List<EventDelegate> list, Callback callback)
 	{
 		return RemoveMatch(list, callback);
-	}
-
-	public static bool Remove(List<EventDelegate> list, EventDelegate ev)
-	{
-		return RemoveMatch(list, ev);
 	}
 
 	// Removes the first entry that Equals the callback or delegate.

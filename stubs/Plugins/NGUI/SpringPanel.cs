@@ -7,8 +7,6 @@ public class SpringPanel : MonoBehaviour
 {
 	public delegate void OnFinished();
 
-	public static SpringPanel current;
-
 	public Vector3 target = Vector3.zero;
 	public float strength = 10f;
 	public OnFinished onFinished;
@@ -37,9 +35,7 @@ public class SpringPanel : MonoBehaviour
 		}
 		if (bDone && onFinished != null)
 		{
-			current = this;
 			onFinished();
-			current = null;
 		}
 	}
 

@@ -26,9 +26,4 @@ public class TweenPosition : TweenValue<Vector3>
 	{
 		value = from * (1f - factor) + to * factor;
 	}
-
-	public static TweenPosition Begin(GameObject go, float duration, Vector3 pos)
-	{
-		return Begin<TweenPosition>(go, duration, pos);
-	}
 }

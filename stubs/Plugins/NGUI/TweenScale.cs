@@ -19,9 +19,4 @@ public class TweenScale : TweenValue<Vector3>
 	{
 		value = from * (1f - factor) + to * factor;
 	}
-
-	public static TweenScale Begin(GameObject go, float duration, Vector3 scale)
-	{
-		return Begin<TweenScale>(go, duration, scale);
-	}
 }

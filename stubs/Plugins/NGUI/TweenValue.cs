@@ -24,11 +24,6 @@ public abstract class TweenValue<T> : UITweener
 		return comp;
 	}
 
-	public override void SetStartToCurrentValue()
-	{
-		from = value;
-	}
-
 	public override void SetEndToCurrentValue()
 	{
 		to = value;

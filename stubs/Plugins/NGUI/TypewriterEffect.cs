@@ -1,15 +1,13 @@
 // Stand-in for the NGUI plug-in: reveals the text of the UILabel on its object a character at a
 // time (charsPerSecond, by real time; NGUI encoding tags are shown whole), with extra pauses after
-// sentence ends and new lines, then runs onFinished (TypewriterEffect.current set to it). It starts
-// when enabled and again on ResetToBeginning; Finish shows the whole text at once.
+// sentence ends and new lines, then runs onFinished. It starts when enabled and again on
+// ResetToBeginning; Finish shows the whole text at once.
 using System.Collections.Generic;
 using UnityEngine;
 
 [RequireComponent(typeof(UILabel))]
 public class TypewriterEffect : MonoBehaviour
 {
-	public static TypewriterEffect current;
-
 	public int charsPerSecond = 20;
 	public float delayOnPeriod = 0f;
 	public float delayOnNewLine = 0f;
@@ -49,15 +47,7 @@ public class TypewriterEffect : MonoBehaviour
 			mCurrentOffset = mFullText.Length;
 			mLabel.text = mFullText;
 		}
-		current = this;
-		try
-		{
-			EventDelegate.Execute(onFinished);
-		}
-		finally
-		{
-			current = null;
-		}
+		EventDelegate.Execute(onFinished);
 	}
 
 	void OnEnable()

@@ -9,8 +9,7 @@ public abstract class UIBasicSprite : UIWidget
 		Simple,
 		Sliced,
 		Tiled,
-		Filled,
-		Advanced
+		Filled
 	}
 
 	[SerializeField] protected Type mType = Type.Simple;

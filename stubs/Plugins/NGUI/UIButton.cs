@@ -6,25 +6,9 @@ using UnityEngine;
 
 public class UIButton : MonoBehaviour
 {
-	public enum State
-	{
-		Normal,
-		Hover,
-		Pressed,
-		Disabled
-	}
-
 	public static UIButton current;
 
 	public List<EventDelegate> onClick = new List<EventDelegate>();
-
-	protected State mState = State.Normal;
-
-	public State state
-	{
-		get { return mState; }
-		set { mState = value; }
-	}
 
 	public virtual bool isEnabled
 	{
@@ -52,7 +36,6 @@ public class UIButton : MonoBehaviour
 			{
 				enabled = value;
 			}
-			mState = value ? State.Normal : State.Disabled;
 		}
 	}
 

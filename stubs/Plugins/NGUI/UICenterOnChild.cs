@@ -7,13 +7,6 @@ public class UICenterOnChild : MonoBehaviour
 	public float springStrength = 8f;
 	public SpringPanel.OnFinished onFinished;
 
-	protected GameObject mCenteredObject;
-
-	public GameObject centeredObject
-	{
-		get { return mCenteredObject; }
-	}
-
 	public void CenterOn(Transform target)
 	{
 		UIScrollView scrollView = NGUITools.FindInParents<UIScrollView>(gameObject);
@@ -23,7 +16,6 @@ public class UICenterOnChild : MonoBehaviour
 		}
 		UIPanel panel = scrollView.panel;
 		Transform panelTrans = panel.cachedTransform;
-		mCenteredObject = target.gameObject;
 
 		Vector4 clip = panel.finalClipRegion;
 		Vector3 cp = panelTrans.InverseTransformPoint(target.position);

@@ -1,5 +1,5 @@
-// Stand-in for the NGUI plug-in: put on an item of a scroll view, it passes the presses and drags
-// it receives (NGUI's OnPress/OnDrag messages) to the scroll view above it.
+// Stand-in for the NGUI plug-in: put on an item of a scroll view, it finds the scroll view above it
+// (nothing here sends it NGUI's OnPress/OnDrag messages, so it passes none on).
 using UnityEngine;
 
 public class UIDragScrollView : MonoBehaviour
@@ -11,22 +11,6 @@ public class UIDragScrollView : MonoBehaviour
 		if (scrollView == null)
 		{
 			scrollView = NGUITools.FindInParents<UIScrollView>(gameObject);
-		}
-	}
-
-	void OnPress(bool pressed)
-	{
-		if (scrollView != null && enabled && gameObject.activeInHierarchy)
-		{
-			scrollView.Press(pressed);
-		}
-	}
-
-	void OnDrag(Vector2 delta)
-	{
-		if (scrollView != null && enabled && gameObject.activeInHierarchy)
-		{
-			scrollView.Drag(delta);
 		}
 	}
 }

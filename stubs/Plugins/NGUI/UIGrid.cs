@@ -6,13 +6,6 @@ using UnityEngine;
 
 public class UIGrid : UIChildLayout
 {
-	public enum Arrangement
-	{
-		Horizontal,
-		Vertical
-	}
-
-	public Arrangement arrangement = Arrangement.Horizontal;
 	public int maxPerLine = 0;
 	public float cellWidth = 200f;
 	public float cellHeight = 200f;
@@ -25,9 +18,7 @@ public class UIGrid : UIChildLayout
 		{
 			Transform t = list[i];
 			float fDepth = t.localPosition.z;
-			t.localPosition = arrangement == Arrangement.Horizontal
-				? new Vector3(cellWidth * x, -cellHeight * y, fDepth)
-				: new Vector3(cellWidth * y, -cellHeight * x, fDepth);
+			t.localPosition = new Vector3(cellWidth * x, -cellHeight * y, fDepth);
 			if (++x >= maxPerLine && maxPerLine > 0)
 			{
 				x = 0;

@@ -1,5 +1,5 @@
 // Stand-in for the NGUI plug-in: plays the tweeners of one tween group on a target (and its
-// children when includeChildren), on its trigger (a click, a press, or enabling the object) or
+// children when includeChildren), on its trigger (a click or enabling the object) or
 // when Play is called. When all of them have finished it runs onFinished and, if asked, disables
 // the target. IsRunning tells whether any of them is still playing.
 using System.Collections.Generic;
@@ -52,14 +52,6 @@ public class UIPlayTween : MonoBehaviour
 		if (enabled && trigger == Trigger.OnClick)
 		{
 			Play(true);
-		}
-	}
-
-	void OnPress(bool isPressed)
-	{
-		if (enabled && (trigger == Trigger.OnPress || (trigger == Trigger.OnPressTrue && isPressed) || (trigger == Trigger.OnPressFalse && !isPressed)))
-		{
-			Play(isPressed);
 		}
 	}
 

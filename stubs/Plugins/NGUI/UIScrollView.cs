@@ -1,8 +1,8 @@
 // Stand-in for the NGUI plug-in: a scrollable view over a clipping UIPanel on the same object.
 // Scrolling moves the panel's transform and shifts its clip offset the other way, so the
-// content's place in the view changes while the clip region stays on screen. Drags come from
-// UIDragScrollView (OnPress/OnDrag), the wheel from Scroll; momentum and the wheel play out in
-// LateUpdate over real time. Bounds are those of the widgets inside.
+// content's place in the view changes while the clip region stays on screen. Nothing presses or
+// drags it here (isDragging stays false); the wheel comes from Scroll, and momentum and the wheel
+// play out in LateUpdate over real time. Bounds are those of the widgets inside.
 using UnityEngine;
 
 [RequireComponent(typeof(UIPanel))]
@@ -17,15 +17,12 @@ public class UIScrollView : MonoBehaviour
 
 	public Movement movement = Movement.Horizontal;
 	public float scrollWheelFactor = 0.25f;
-	public float momentumAmount = 35f;
 	public float dampenStrength = 9f;
 
 	protected UIPanel mPanel;
 	protected Transform mTrans;
 	protected Vector3 mMomentum = Vector3.zero;
 	protected float mScroll = 0f;
-	protected bool mPressed = false;
-	protected bool mDragStarted = false;
 
 	public UIPanel panel
 	{
@@ -53,13 +50,7 @@ public class UIScrollView : MonoBehaviour
 
 	public bool isDragging
 	{
-		get { return mPressed && mDragStarted; }
-	}
-
-	public Vector3 currentMomentum
-	{
-		get { return mMomentum; }
-		set { mMomentum = value; }
+		get { return false; }
 	}
 
 	public bool canMoveHorizontally
@@ -181,39 +172,9 @@ public class UIScrollView : MonoBehaviour
 		}
 	}
 
-	public void Press(bool pressed)
-	{
-		mPressed = pressed;
-		if (pressed)
-		{
-			mMomentum = Vector3.zero;
-			mScroll = 0f;
-			mDragStarted = false;
-			DisableSpring();
-		}
-	}
-
-	// A drag by a local offset; the content follows and keeps some momentum.
-	public void Drag(Vector2 delta)
-	{
-		if (!mPressed)
-		{
-			return;
-		}
-		mDragStarted = true;
-		Vector3 offset = new Vector3(canMoveHorizontally ? delta.x : 0f, canMoveVertically ? delta.y : 0f, 0f);
-		MoveRelative(offset);
-		mMomentum = Vector3.Lerp(mMomentum, mMomentum + cachedTransform.TransformVector(offset) * (0.01f * momentumAmount), 0.67f);
-	}
-
 	protected virtual void LateUpdate()
 	{
 		float delta = RealTime.deltaTime;
-		if (mPressed)
-		{
-			NGUIMath.SpringDampen(ref mMomentum, 9f, delta);
-			return;
-		}
 		if (mScroll != 0f)
 		{
 			Vector3 wheel = movement == Movement.Horizontal ? new Vector3(mScroll * 0.05f, 0f, 0f) : new Vector3(0f, mScroll * 0.05f, 0f);

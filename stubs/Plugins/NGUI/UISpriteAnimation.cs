@@ -18,39 +18,10 @@ public class UISpriteAnimation : MonoBehaviour
 	protected bool mActive = true;
 	protected List<string> mSpriteNames = new List<string>();
 
-	public int frames
-	{
-		get { return mSpriteNames.Count; }
-	}
-
 	public int framesPerSecond
 	{
 		get { return mFPS; }
 		set { mFPS = value; }
-	}
-
-	public string namePrefix
-	{
-		get { return mPrefix; }
-		set
-		{
-			if (mPrefix != value)
-			{
-				mPrefix = value;
-				RebuildSpriteList();
-			}
-		}
-	}
-
-	public bool loop
-	{
-		get { return mLoop; }
-		set { mLoop = value; }
-	}
-
-	public bool isPlaying
-	{
-		get { return mActive; }
 	}
 
 	public UISprite GetSprite()
@@ -102,24 +73,6 @@ public class UISpriteAnimation : MonoBehaviour
 				mSpriteNames.Add(names[i]);
 			}
 		}
-	}
-
-	public void Play()
-	{
-		mActive = true;
-	}
-
-	public void Pause()
-	{
-		mActive = false;
-	}
-
-	public void ResetToBeginning()
-	{
-		mActive = true;
-		mIndex = 0;
-		mDelta = 0f;
-		ShowFrame();
 	}
 
 	// Shows frame iFrame (wrapped into the frame count) and goes on from there.

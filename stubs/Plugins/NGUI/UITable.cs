@@ -1,19 +1,12 @@
 // Stand-in for the NGUI plug-in: lays its children out like a table, each cell as big as the
 // widgets inside the child (plus padding): left to right, columns per line (0 = one line), lines
-// going down (or up). Order and repositionNow as in UIChildLayout.
+// going down. Order and repositionNow as in UIChildLayout.
 using System.Collections.Generic;
 using UnityEngine;
 
 public class UITable : UIChildLayout
 {
-	public enum Direction
-	{
-		Down,
-		Up
-	}
-
 	public int columns = 0;
-	public Direction direction = Direction.Down;
 	public Vector2 padding = Vector2.zero;
 
 	protected override void Arrange(List<Transform> children)
@@ -51,14 +44,7 @@ public class UITable : UIChildLayout
 				Bounds b = cells[i];
 				Vector3 pos = t.localPosition;
 				pos.x = fX + padding.x + b.extents.x - b.center.x;
-				if (direction == Direction.Down)
-				{
-					pos.y = -fY - padding.y - b.extents.y - b.center.y;
-				}
-				else
-				{
-					pos.y = fY + padding.y + b.extents.y - b.center.y;
-				}
+				pos.y = -fY - padding.y - b.extents.y - b.center.y;
 				t.localPosition = pos;
 				fX += colWidth[col] + padding.x * 2f;
 			}

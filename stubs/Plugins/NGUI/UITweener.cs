@@ -157,11 +157,6 @@ public abstract class UITweener : MonoBehaviour
 		}
 	}
 
-	public void SetOnFinished(EventDelegate.Callback del)
-	{
-		EventDelegate.Set(onFinished, del);
-	}
-
 	public void AddOnFinished(EventDelegate.Callback del)
 	{
 		EventDelegate.Add(onFinished, del);
@@ -214,16 +209,6 @@ public abstract class UITweener : MonoBehaviour
 	public void Play()
 	{
 		Play(true);
-	}
-
-	public void PlayForward()
-	{
-		Play(true);
-	}
-
-	public void PlayReverse()
-	{
-		Play(false);
 	}
 
 	public void Play(bool forward)

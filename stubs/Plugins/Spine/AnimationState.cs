@@ -1,7 +1,7 @@
 // Stand-in for the Spine runtime: Spine.AnimationState, the animations playing on a skeleton's tracks. Without
-// skeleton data an animation is its name, its length and its timeline of events; Update advances every track by
-// the time given and fires the events passed, in order, wrapping a looping animation and holding a finished one on
-// its last frame.
+// skeleton data an animation is its length and its timeline of events; Update advances every track by the time
+// given and fires the events passed, in order, wrapping a looping animation and holding a finished one on its last
+// frame.
 using System.Collections.Generic;
 
 namespace Spine
@@ -14,7 +14,6 @@ namespace Spine
 
 		private sealed class Track
 		{
-			public string m_sAnimation;
 			public bool m_bLoop;
 			public float m_fDuration;
 			public float m_fTime;
@@ -27,7 +26,6 @@ namespace Spine
 		public void SetAnimation(int trackIndex, string animationName, bool loop, float duration, Spine.Event[] timeline)
 		{
 			Track pTrack = new Track();
-			pTrack.m_sAnimation = animationName;
 			pTrack.m_bLoop = loop;
 			pTrack.m_fDuration = duration;
 			pTrack.m_aTimeline = timeline ?? new Spine.Event[0];
