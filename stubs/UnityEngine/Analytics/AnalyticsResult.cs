@@ -4,12 +4,7 @@ namespace UnityEngine.Analytics
 	public enum AnalyticsResult
 	{
 		Ok,
-		NotInitialized,
-		AnalyticsDisabled,
 		TooManyItems,
-		SizeLimitReached,
-		TooManyRequests,
-		InvalidData,
-		UnsupportedPlatform
+		InvalidData
 	}
 }

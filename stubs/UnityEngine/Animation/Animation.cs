@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine: UnityEngine.Animation (legacy). Keeps its clips and their play states
-// (see AnimationState); moves nothing. The Host gives it clips with AddClip.
+// (see AnimationState); moves nothing. Nothing gives it clips in this build, so a clip asked for by
+// name is not there.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -21,34 +22,6 @@ namespace UnityEngine
 				}
 				return null;
 			}
-		}
-
-		public bool isPlaying
-		{
-			get
-			{
-				foreach (AnimationClip pClip in m_Animations)
-				{
-					if (pClip != null && State(pClip).enabled)
-						return true;
-				}
-				return false;
-			}
-		}
-
-		// A clip added under another name is a copy named newName, as in Unity.
-		public void AddClip(AnimationClip clip, string newName)
-		{
-			AnimationClip pClip = clip;
-			if (clip.name != newName)
-			{
-				pClip = new AnimationClip();
-				pClip.name = newName;
-				pClip.length = clip.length;
-			}
-			m_Animations.RemoveAll(pOld => pOld != null && pOld.name == newName);
-			States.Remove(newName);
-			m_Animations.Add(pClip);
 		}
 
 		public AnimationClip GetClip(string name)
@@ -83,15 +56,6 @@ namespace UnityEngine
 		public void CrossFade(string animation, float fadeLength = 0.3f, PlayMode mode = PlayMode.StopSameLayer)
 		{
 			Play(animation, mode);
-		}
-
-		public void Stop()
-		{
-			foreach (AnimationClip pClip in m_Animations)
-			{
-				if (pClip != null)
-					Stop(pClip.name);
-			}
 		}
 
 		public void Stop(string name)

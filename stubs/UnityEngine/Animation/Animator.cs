@@ -1,8 +1,8 @@
-// Stand-in for the Unity engine: UnityEngine.Animator without a controller asset. It keeps its parameters
-// (floats, ints, bools, triggers) and its state; it moves nothing. Play enters a state. A set trigger is
-// taken, while the Animator is enabled and active and no triggered clip plays, by a transition into the state
-// named like the trigger, which the Animator leaves when its clip (CLIP_LENGTH of game time) ends; until then
-// a trigger stays set, and ResetTrigger clears it. The Host may attach StateMachineBehaviours with
+// Stand-in for the Unity engine: UnityEngine.Animator without a controller asset. It keeps its triggers and its
+// state; it moves nothing. Float and bool parameters are set but read by nothing, so they are not kept. A set
+// trigger is taken, while the Animator is enabled and active and no triggered clip plays, by a transition into
+// the state named like the trigger, which the Animator leaves when its clip (CLIP_LENGTH of game time) ends;
+// until then a trigger stays set, and ResetTrigger clears it. The Host may attach StateMachineBehaviours with
 // AddBehaviour (Unity takes them from the controller asset): entering and leaving a state calls their
 // OnStateEnter/OnStateExit, and while the Animator is enabled and active they get OnStateUpdate every frame.
 using System.Collections.Generic;
@@ -19,17 +19,12 @@ namespace UnityEngine
 		private static readonly Dictionary<int, string> s_dNames = new Dictionary<int, string>();
 		private static bool s_bTicking;
 
-		private Dictionary<int, float> m_pFloats;
-		private Dictionary<int, int> m_pInts;
-		private Dictionary<int, bool> m_pBools;
 		[SerializeField]
 		private List<StateMachineBehaviour> m_Behaviours = new List<StateMachineBehaviour>();
 		private readonly List<int> m_lTriggers = new List<int>();
 		private string m_sState;
 		// Game time at which the clip of the state a trigger entered ends; negative while none plays.
 		private float m_fClipEnd = -1f;
-
-		public float speed { get; set; } = 1f;
 
 		// Also remembers the name, so that a trigger set by its hash finds the state of that name.
 		public static int StringToHash(string name)
@@ -53,23 +48,12 @@ namespace UnityEngine
 
 		#region Parameters
 
-		public void SetFloat(string name, float value) { SetFloat(StringToHash(name), value); }
-		public void SetFloat(int id, float value) { Floats[id] = value; }
-		public float GetFloat(string name) { return GetFloat(StringToHash(name)); }
-		public float GetFloat(int id) { float f; return Floats.TryGetValue(id, out f) ? f : 0f; }
-
-		public void SetInteger(string name, int value) { SetInteger(StringToHash(name), value); }
-		public void SetInteger(int id, int value) { Ints[id] = value; }
-		public int GetInteger(string name) { return GetInteger(StringToHash(name)); }
-		public int GetInteger(int id) { int i; return Ints.TryGetValue(id, out i) ? i : 0; }
+		public void SetFloat(int id, float value) { }
 
 		public void SetBool(string name, bool value) { SetBool(StringToHash(name), value); }
-		public void SetBool(int id, bool value) { Bools[id] = value; }
-		public bool GetBool(string name) { return GetBool(StringToHash(name)); }
-		public bool GetBool(int id) { bool b; return Bools.TryGetValue(id, out b) && b; }
+		public void SetBool(int id, bool value) { }
 
 		public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
-		public void ResetTrigger(string name) { ResetTrigger(StringToHash(name)); }
 		public void ResetTrigger(int id) { m_lTriggers.Remove(id); }
 
 		public void SetTrigger(int id)
@@ -88,12 +72,6 @@ namespace UnityEngine
 		{
 			m_Behaviours.Add(behaviour);
 			Register();
-		}
-
-		public void Play(string stateName, int layer = -1)
-		{
-			m_fClipEnd = -1f;
-			EnterState(stateName);
 		}
 
 		// The oldest set trigger whose state name is known moves the Animator into that state.
@@ -132,11 +110,6 @@ namespace UnityEngine
 			m_sState = null;
 			foreach (StateMachineBehaviour pBehaviour in m_Behaviours.ToArray())
 				pBehaviour.OnStateExit(this, new AnimatorStateInfo(sOld), 0);
-		}
-
-		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
-		{
-			return new AnimatorStateInfo(m_sState ?? string.Empty);
 		}
 
 		private void Register()
@@ -181,20 +154,5 @@ namespace UnityEngine
 		}
 
 		#endregion
-
-		private Dictionary<int, float> Floats
-		{
-			get { return m_pFloats ?? (m_pFloats = new Dictionary<int, float>()); }
-		}
-
-		private Dictionary<int, int> Ints
-		{
-			get { return m_pInts ?? (m_pInts = new Dictionary<int, int>()); }
-		}
-
-		private Dictionary<int, bool> Bools
-		{
-			get { return m_pBools ?? (m_pBools = new Dictionary<int, bool>()); }
-		}
 	}
 }

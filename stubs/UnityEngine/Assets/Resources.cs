@@ -31,11 +31,6 @@ namespace UnityEngine
 			return sPath.Replace('\\', '/').Trim('/');
 		}
 
-		public static Object Load(string path)
-		{
-			return Load(path, typeof(Object));
-		}
-
 		public static T Load<T>(string path) where T : Object
 		{
 			return (T)Load(path, typeof(T));
@@ -63,13 +58,6 @@ namespace UnityEngine
 			}
 
 			return Match(LoadPlaceholder(sPath), pType);
-		}
-
-		public static AsyncOperation UnloadUnusedAssets()
-		{
-			AsyncOperation pOperation = new AsyncOperation();
-			pOperation.Complete();
-			return pOperation;
 		}
 
 		// The asset itself, or for a prefab the GameObject or its root component of the type asked for.

@@ -8,24 +8,10 @@ namespace UnityEngine
 	{
 		private readonly byte[] m_aBytes;
 
-		public TextAsset() : this("")
-		{
-		}
-
-		public TextAsset(string text)
-		{
-			m_aBytes = Encoding.UTF8.GetBytes(text ?? "");
-		}
-
 		internal TextAsset(string sName, byte[] aBytes)
 		{
 			name = sName;
 			m_aBytes = aBytes;
-		}
-
-		public byte[] bytes
-		{
-			get { return (byte[])m_aBytes.Clone(); }
 		}
 
 		// Decoded as UTF-8, or as the byte order mark says.

@@ -6,16 +6,5 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = true)]
 	public class SpaceAttribute : PropertyAttribute
 	{
-		public readonly float height;
-
-		public SpaceAttribute()
-		{
-			height = 8f;
-		}
-
-		public SpaceAttribute(float height)
-		{
-			this.height = height;
-		}
 	}
 }

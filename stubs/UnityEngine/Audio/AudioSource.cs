@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: UnityEngine.AudioSource. Sounds nothing; keeps its settings and a play
-// position that runs with the real-time clock (Time.unscaledTime, audio ignores timeScale) times pitch.
+// position that runs with the real-time clock (Time.unscaledTime, audio ignores timeScale).
 // A clip that is not looped stops at its end and rewinds to 0; a looped one wraps around.
 namespace UnityEngine
 {
@@ -11,10 +11,6 @@ namespace UnityEngine
 		private bool m_Loop;
 		[SerializeField]
 		private float m_Volume = 1f;
-		[SerializeField]
-		private float m_Pitch = 1f;
-		[SerializeField]
-		private bool m_Mute;
 		private bool m_bPlaying;
 		private float m_fTime;
 		private float m_fClockAtTime;
@@ -43,22 +39,6 @@ namespace UnityEngine
 		{
 			get { return m_Volume; }
 			set { m_Volume = Mathf.Clamp01(value); }
-		}
-
-		public float pitch
-		{
-			get { return m_Pitch; }
-			set
-			{
-				Advance();
-				m_Pitch = value;
-			}
-		}
-
-		public bool mute
-		{
-			get { return m_Mute; }
-			set { m_Mute = value; }
 		}
 
 		public bool isPlaying
@@ -95,12 +75,6 @@ namespace UnityEngine
 			m_bPlaying = true;
 		}
 
-		public void Pause()
-		{
-			Advance();
-			m_bPlaying = false;
-		}
-
 		public void Stop()
 		{
 			Advance();
@@ -114,7 +88,7 @@ namespace UnityEngine
 			if (m_bPlaying && m_AudioClip != null)
 			{
 				float fLength = m_AudioClip.length;
-				m_fTime += (fNow - m_fClockAtTime) * m_Pitch;
+				m_fTime += fNow - m_fClockAtTime;
 				if (m_fTime >= fLength)
 				{
 					if (m_Loop && fLength > 0f)

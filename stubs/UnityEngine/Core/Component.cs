@@ -64,11 +64,6 @@ namespace UnityEngine
 			return m_pGameObject.GetComponent<T>();
 		}
 
-		public Component[] GetComponents(Type type)
-		{
-			return m_pGameObject.GetComponents(type);
-		}
-
 		public T[] GetComponents<T>()
 		{
 			return m_pGameObject.GetComponents<T>();
@@ -77,11 +72,6 @@ namespace UnityEngine
 		public Component GetComponentInChildren(Type t)
 		{
 			return m_pGameObject.GetComponentInChildren(t);
-		}
-
-		public Component GetComponentInChildren(Type t, bool includeInactive)
-		{
-			return m_pGameObject.GetComponentInChildren(t, includeInactive);
 		}
 
 		public T GetComponentInChildren<T>()
@@ -124,16 +114,6 @@ namespace UnityEngine
 			return m_pGameObject.GetComponentInParent<T>();
 		}
 
-		public Component[] GetComponentsInParent(Type t, bool includeInactive)
-		{
-			return m_pGameObject.GetComponentsInParent(t, includeInactive);
-		}
-
-		public T[] GetComponentsInParent<T>(bool includeInactive)
-		{
-			return m_pGameObject.GetComponentsInParent<T>(includeInactive);
-		}
-
 		#endregion
 
 		#region Messages
@@ -141,11 +121,6 @@ namespace UnityEngine
 		public void SendMessage(string methodName)
 		{
 			m_pGameObject.SendMessage(methodName);
-		}
-
-		public void SendMessage(string methodName, object value)
-		{
-			m_pGameObject.SendMessage(methodName, value);
 		}
 
 		public void SendMessage(string methodName, SendMessageOptions options)
@@ -168,19 +143,9 @@ namespace UnityEngine
 			m_pGameObject.BroadcastMessage(methodName);
 		}
 
-		public void BroadcastMessage(string methodName, object parameter)
-		{
-			m_pGameObject.BroadcastMessage(methodName, parameter);
-		}
-
 		public void BroadcastMessage(string methodName, SendMessageOptions options)
 		{
 			m_pGameObject.BroadcastMessage(methodName, options);
-		}
-
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-		{
-			m_pGameObject.BroadcastMessage(methodName, parameter, options);
 		}
 
 		#endregion

@@ -20,7 +20,6 @@ namespace UnityEngine
 			public MonoBehaviour m_pOwner;
 			public string m_sMethod;
 			public double m_dDue;
-			public float m_fRepeatRate;
 		}
 
 		internal static readonly List<GameObject> s_lGameObjects = new List<GameObject>();
@@ -330,7 +329,7 @@ namespace UnityEngine
 			if (pComponent is MonoBehaviour)
 			{
 				CoroutineScheduler.StopAll((MonoBehaviour)pComponent);
-				CancelInvoke((MonoBehaviour)pComponent, null);
+				CancelInvoke((MonoBehaviour)pComponent);
 			}
 			if (pComponent.m_bAwoken)
 				Messages.Call(pComponent, "OnDestroy");
@@ -359,21 +358,16 @@ namespace UnityEngine
 
 		#region Invoke
 
-		internal static void AddInvoke(MonoBehaviour pOwner, string sMethod, float fTime, float fRepeatRate)
+		internal static void AddInvoke(MonoBehaviour pOwner, string sMethod, float fTime)
 		{
 			if (!Object.IsAlive(pOwner))
 				return;
-			s_lInvokes.Add(new InvokeTimer { m_pOwner = pOwner, m_sMethod = sMethod, m_dDue = Time.s_dTime + fTime, m_fRepeatRate = fRepeatRate });
+			s_lInvokes.Add(new InvokeTimer { m_pOwner = pOwner, m_sMethod = sMethod, m_dDue = Time.s_dTime + fTime });
 		}
 
-		internal static void CancelInvoke(MonoBehaviour pOwner, string sMethod)
+		internal static void CancelInvoke(MonoBehaviour pOwner)
 		{
-			s_lInvokes.RemoveAll(t => t.m_pOwner == (object)pOwner && (sMethod == null || t.m_sMethod == sMethod));
-		}
-
-		internal static bool IsInvoking(MonoBehaviour pOwner, string sMethod)
-		{
-			return s_lInvokes.Exists(t => t.m_pOwner == (object)pOwner && (sMethod == null || t.m_sMethod == sMethod));
+			s_lInvokes.RemoveAll(t => t.m_pOwner == (object)pOwner);
 		}
 
 		private static void RunInvokes()
@@ -382,10 +376,7 @@ namespace UnityEngine
 			{
 				if (!s_lInvokes.Contains(pTimer) || pTimer.m_dDue > Time.s_dTime)
 					continue;
-				if (pTimer.m_fRepeatRate > 0f)
-					pTimer.m_dDue += pTimer.m_fRepeatRate;
-				else
-					s_lInvokes.Remove(pTimer);
+				s_lInvokes.Remove(pTimer);
 				MonoBehaviour pOwner = pTimer.m_pOwner;
 				if (pOwner.m_bDestroyed)
 					continue;

@@ -90,15 +90,6 @@ namespace UnityEngine
 			set { m_iLayer = value; }
 		}
 
-		public Scene scene
-		{
-			get
-			{
-				SceneData pScene = Root().m_pScene;
-				return new Scene(pScene == null ? 0 : pScene.m_iHandle);
-			}
-		}
-
 		public bool CompareTag(string tag)
 		{
 			return m_sTag == tag;
@@ -301,11 +292,6 @@ namespace UnityEngine
 			return lFound.ToArray();
 		}
 
-		public T[] GetComponentsInParent<T>(bool includeInactive)
-		{
-			return Cast<T>(GetComponentsInParent(typeof(T), includeInactive));
-		}
-
 		private bool Collect(Type pType, List<Component> lFound, bool bFirstOnly)
 		{
 			foreach (Component pComponent in m_lComponents)
@@ -352,11 +338,6 @@ namespace UnityEngine
 			SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
 		}
 
-		public void SendMessage(string methodName, object value)
-		{
-			SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-		}
-
 		public void SendMessage(string methodName, SendMessageOptions options)
 		{
 			SendMessage(methodName, null, options);
@@ -381,11 +362,6 @@ namespace UnityEngine
 		public void BroadcastMessage(string methodName)
 		{
 			BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
-		}
-
-		public void BroadcastMessage(string methodName, object parameter)
-		{
-			BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver);
 		}
 
 		public void BroadcastMessage(string methodName, SendMessageOptions options)

@@ -195,19 +195,9 @@ namespace UnityEngine
 			return Clone(original, parent, false, false, Vector3.zero, Quaternion.identity);
 		}
 
-		public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
-		{
-			return Clone(original, parent, instantiateInWorldSpace, false, Vector3.zero, Quaternion.identity);
-		}
-
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
 			return Clone(original, null, true, true, position, rotation);
-		}
-
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-		{
-			return Clone(original, parent, true, true, position, rotation);
 		}
 
 		public static T Instantiate<T>(T original) where T : Object
@@ -220,19 +210,9 @@ namespace UnityEngine
 			return (T)Instantiate((Object)original, parent);
 		}
 
-		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-		{
-			return (T)Instantiate((Object)original, parent, worldPositionStays);
-		}
-
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
 		{
 			return (T)Instantiate((Object)original, position, rotation);
-		}
-
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-		{
-			return (T)Instantiate((Object)original, position, rotation, parent);
 		}
 
 		private static Object Clone(Object pOriginal, Transform pParent, bool bWorldSpace, bool bPose, Vector3 vPosition, Quaternion qRotation)

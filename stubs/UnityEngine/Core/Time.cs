@@ -10,7 +10,6 @@ namespace UnityEngine
 		internal static double s_dTime;
 		internal static double s_dUnscaledTime;
 		internal static double s_dFixedTime;
-		internal static double s_dLevelLoadTime;
 		internal static float s_fDeltaTime;
 		internal static float s_fUnscaledDeltaTime;
 		internal static int s_iFrameCount;
@@ -24,7 +23,6 @@ namespace UnityEngine
 			s_dTime = 0;
 			s_dUnscaledTime = 0;
 			s_dFixedTime = 0;
-			s_dLevelLoadTime = 0;
 			s_fDeltaTime = 0f;
 			s_fUnscaledDeltaTime = 0f;
 			s_iFrameCount = 0;
@@ -44,11 +42,6 @@ namespace UnityEngine
 			get { return s_bInFixedStep ? s_fFixedDeltaTime : s_fDeltaTime; }
 		}
 
-		public static float smoothDeltaTime
-		{
-			get { return deltaTime; }
-		}
-
 		public static float unscaledTime
 		{
 			get { return (float)s_dUnscaledTime; }
@@ -62,11 +55,6 @@ namespace UnityEngine
 		public static float realtimeSinceStartup
 		{
 			get { return (float)s_dUnscaledTime; }
-		}
-
-		public static float fixedTime
-		{
-			get { return (float)s_dFixedTime; }
 		}
 
 		public static float fixedDeltaTime
@@ -95,19 +83,9 @@ namespace UnityEngine
 			}
 		}
 
-		public static float timeSinceLevelLoad
-		{
-			get { return (float)(s_dTime - s_dLevelLoadTime); }
-		}
-
 		public static int frameCount
 		{
 			get { return s_iFrameCount; }
-		}
-
-		public static bool inFixedTimeStep
-		{
-			get { return s_bInFixedStep; }
 		}
 	}
 }

@@ -25,11 +25,6 @@ namespace UnityEngine
 			set { SetParent(value, true); }
 		}
 
-		public Transform root
-		{
-			get { return m_pGameObject.Root().m_pTransform; }
-		}
-
 		public int childCount
 		{
 			get { return m_lChildren.Count; }
@@ -132,11 +127,6 @@ namespace UnityEngine
 			return false;
 		}
 
-		public int GetSiblingIndex()
-		{
-			return m_pParent == null ? 0 : m_pParent.m_lChildren.IndexOf(this);
-		}
-
 		public void SetSiblingIndex(int index)
 		{
 			if (m_pParent == null)
@@ -144,16 +134,6 @@ namespace UnityEngine
 			List<Transform> lSiblings = m_pParent.m_lChildren;
 			lSiblings.Remove(this);
 			lSiblings.Insert(Mathf.Clamp(index, 0, lSiblings.Count), this);
-		}
-
-		public void SetAsFirstSibling()
-		{
-			SetSiblingIndex(0);
-		}
-
-		public void SetAsLastSibling()
-		{
-			SetSiblingIndex(int.MaxValue);
 		}
 
 		// Walks the children by index, as Unity's enumerator does (a child removed meanwhile is skipped).
@@ -221,20 +201,9 @@ namespace UnityEngine
 			}
 		}
 
-		public Vector3 right
-		{
-			get { return rotation * Vector3.right; }
-		}
-
 		public Vector3 up
 		{
 			get { return rotation * Vector3.up; }
-		}
-
-		public Vector3 forward
-		{
-			get { return rotation * Vector3.forward; }
-			set { rotation = Quaternion.LookRotation(value); }
 		}
 
 		public Vector3 TransformPoint(Vector3 position)
@@ -266,29 +235,9 @@ namespace UnityEngine
 			return rotation * direction;
 		}
 
-		public Vector3 InverseTransformDirection(Vector3 direction)
-		{
-			return Quaternion.Inverse(rotation) * direction;
-		}
-
-		public void Translate(Vector3 translation)
-		{
-			position = position + TransformDirection(translation);
-		}
-
-		public void Translate(float x, float y, float z)
-		{
-			Translate(new Vector3(x, y, z));
-		}
-
 		public void Rotate(Vector3 eulerAngles)
 		{
 			m_qLocalRotation = m_qLocalRotation * Quaternion.Euler(eulerAngles);
-		}
-
-		public void Rotate(float xAngle, float yAngle, float zAngle)
-		{
-			Rotate(new Vector3(xAngle, yAngle, zAngle));
 		}
 
 		public void LookAt(Vector3 worldPosition)
@@ -301,12 +250,6 @@ namespace UnityEngine
 			Vector3 vDirection = worldPosition - position;
 			if (vDirection.sqrMagnitude > 1e-10f)
 				rotation = Quaternion.LookRotation(vDirection, worldUp);
-		}
-
-		public void LookAt(Transform target)
-		{
-			if (target != null)
-				LookAt(target.position, Vector3.up);
 		}
 
 		private static Vector3 Scale(Vector3 a, Vector3 b)

@@ -9,7 +9,6 @@ namespace UnityEngine
 	{
 		internal MonoBehaviour m_pOwner;
 		internal IEnumerator m_pRoutine;
-		internal string m_sMethodName;
 		internal readonly List<IEnumerator> m_lStack = new List<IEnumerator>();
 		internal object m_pWait;
 		internal int m_iWaitFrame;

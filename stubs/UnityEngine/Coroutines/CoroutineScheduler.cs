@@ -32,25 +32,24 @@ namespace UnityEngine
 			s_lRunning.Clear();
 		}
 
-		internal static Coroutine Start(MonoBehaviour pOwner, IEnumerator pRoutine, string sMethodName)
+		internal static Coroutine Start(MonoBehaviour pOwner, IEnumerator pRoutine)
 		{
 			Coroutine pCoroutine = new Coroutine();
 			pCoroutine.m_pOwner = pOwner;
 			pCoroutine.m_pRoutine = pRoutine;
-			pCoroutine.m_sMethodName = sMethodName;
 			pCoroutine.m_lStack.Add(pRoutine);
 			s_lRunning.Add(pCoroutine);
 			Step(pCoroutine);
 			return pCoroutine;
 		}
 
-		internal static void Stop(MonoBehaviour pOwner, Coroutine pCoroutine, IEnumerator pRoutine, string sMethodName)
+		internal static void Stop(MonoBehaviour pOwner, Coroutine pCoroutine, IEnumerator pRoutine)
 		{
 			foreach (Coroutine pRunning in s_lRunning.ToArray())
 			{
 				if (pRunning.m_pOwner != (object)pOwner || pRunning.m_bDone)
 					continue;
-				if (pRunning == pCoroutine || (pRoutine != null && pRunning.m_pRoutine == pRoutine) || (sMethodName != null && pRunning.m_sMethodName == sMethodName))
+				if (pRunning == pCoroutine || (pRoutine != null && pRunning.m_pRoutine == pRoutine))
 					Finish(pRunning);
 			}
 		}

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: UnityEngine.Screen (a 1280x720 window unless the Host sets another resolution).
+// Stand-in for the Unity engine: UnityEngine.Screen (a 1280x720 window).
 namespace UnityEngine
 {
 	public static class Screen
@@ -9,11 +9,5 @@ namespace UnityEngine
 		public static int width { get { return s_iWidth; } }
 		public static int height { get { return s_iHeight; } }
 		public static int sleepTimeout { get; set; } = -2;
-
-		public static void SetResolution(int width, int height, bool fullscreen)
-		{
-			s_iWidth = width;
-			s_iHeight = height;
-		}
 	}
 }

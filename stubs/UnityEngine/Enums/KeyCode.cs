@@ -3,8 +3,6 @@ namespace UnityEngine
 {
 	public enum KeyCode
 	{
-		None = 0,
-		Return = 13,
 		Escape = 27,
 		Space = 32,
 		Plus = 43,
@@ -24,9 +22,6 @@ namespace UnityEngine
 		KeypadMultiply = 268,
 		KeypadMinus = 269,
 		KeypadPlus = 270,
-		UpArrow = 273,
-		DownArrow = 274,
-		RightArrow = 275,
-		LeftArrow = 276
+		UpArrow = 273
 	}
 }

@@ -19,22 +19,5 @@ namespace UnityEngine.Events
 		{
 			Listeners.Add(call);
 		}
-
-		public void RemoveListener(UnityAction call)
-		{
-			Listeners.Remove(call);
-		}
-
-		public override void RemoveAllListeners()
-		{
-			Listeners.Clear();
-		}
-
-		// Calls a snapshot, so a listener may add or remove listeners while it runs.
-		public void Invoke()
-		{
-			foreach (UnityAction pCall in Listeners.ToArray())
-				pCall();
-		}
 	}
 }

@@ -12,7 +12,5 @@ namespace UnityEngine.Events
 		{
 			return 0;
 		}
-
-		public abstract void RemoveAllListeners();
 	}
 }

@@ -15,21 +15,6 @@ namespace UnityEngine.Events
 			get { return m_pListeners ?? (m_pListeners = new List<UnityAction<T0>>()); }
 		}
 
-		public void AddListener(UnityAction<T0> call)
-		{
-			Listeners.Add(call);
-		}
-
-		public void RemoveListener(UnityAction<T0> call)
-		{
-			Listeners.Remove(call);
-		}
-
-		public override void RemoveAllListeners()
-		{
-			Listeners.Clear();
-		}
-
 		// Calls a snapshot, so a listener may add or remove listeners while it runs.
 		public void Invoke(T0 arg0)
 		{

@@ -13,10 +13,6 @@ namespace UnityEngine
 			return Input.GetMouseButtonDown(0) && vMouse.x >= position.x && vMouse.x < position.x + position.width && fY >= position.y && fY < position.y + position.height;
 		}
 
-		public static void Label(Rect position, string text)
-		{
-		}
-
 		public static void Label(Rect position, string text, GUIStyle style)
 		{
 		}

@@ -19,18 +19,6 @@ namespace UnityEngine
 			m_Curve = new Keyframe[0];
 		}
 
-		public Keyframe[] keys
-		{
-			get { return (Keyframe[])m_Curve.Clone(); }
-			set
-			{
-				m_Curve = (Keyframe[])(value ?? new Keyframe[0]).Clone();
-				Array.Sort(m_Curve, (a, b) => a.time.CompareTo(b.time));
-			}
-		}
-
-		public int length { get { return m_Curve.Length; } }
-
 		// A straight line: both tangents are the slope, so evaluation is linear between the two keys.
 		public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
 		{

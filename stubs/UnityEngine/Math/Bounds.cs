@@ -38,18 +38,6 @@ namespace UnityEngine
 			Encapsulate(bounds.center + bounds.extents);
 		}
 
-		public bool Contains(Vector3 point)
-		{
-			Vector3 vMin = min, vMax = max;
-			return point.x >= vMin.x && point.x <= vMax.x && point.y >= vMin.y && point.y <= vMax.y && point.z >= vMin.z && point.z <= vMax.z;
-		}
-
-		public bool Intersects(Bounds bounds)
-		{
-			Vector3 aMin = min, aMax = max, bMin = bounds.min, bMax = bounds.max;
-			return aMin.x <= bMax.x && aMax.x >= bMin.x && aMin.y <= bMax.y && aMax.y >= bMin.y && aMin.z <= bMax.z && aMax.z >= bMin.z;
-		}
-
 		public override string ToString()
 		{
 			return "Center: " + m_Center + ", Extents: " + m_Extents;

@@ -7,17 +7,13 @@ namespace UnityEngine
 	{
 		public const float PI = (float)Math.PI;
 		public const float Infinity = float.PositiveInfinity;
-		public const float NegativeInfinity = float.NegativeInfinity;
 		public const float Deg2Rad = PI / 180f;
-		public const float Rad2Deg = 180f / PI;
 		public static readonly float Epsilon = float.Epsilon;
 
 		public static float Sin(float f) { return (float)Math.Sin(f); }
-		public static float Cos(float f) { return (float)Math.Cos(f); }
 		public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
 		public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
 		public static float Abs(float f) { return Math.Abs(f); }
-		public static int Abs(int value) { return Math.Abs(value); }
 		public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
 
 		// Unity rounds halves to even, as System.Math.Round does.
@@ -31,23 +27,6 @@ namespace UnityEngine
 		public static int Min(int a, int b) { return a < b ? a : b; }
 		public static float Max(float a, float b) { return a > b ? a : b; }
 		public static int Max(int a, int b) { return a > b ? a : b; }
-
-		public static float Min(params float[] values)
-		{
-			if (values.Length == 0)
-			{
-				return 0f;
-			}
-			float fMin = values[0];
-			for (int i = 1; i < values.Length; i++)
-			{
-				if (values[i] < fMin)
-				{
-					fMin = values[i];
-				}
-			}
-			return fMin;
-		}
 
 		public static int Min(params int[] values)
 		{
@@ -64,40 +43,6 @@ namespace UnityEngine
 				}
 			}
 			return iMin;
-		}
-
-		public static float Max(params float[] values)
-		{
-			if (values.Length == 0)
-			{
-				return 0f;
-			}
-			float fMax = values[0];
-			for (int i = 1; i < values.Length; i++)
-			{
-				if (values[i] > fMax)
-				{
-					fMax = values[i];
-				}
-			}
-			return fMax;
-		}
-
-		public static int Max(params int[] values)
-		{
-			if (values.Length == 0)
-			{
-				return 0;
-			}
-			int iMax = values[0];
-			for (int i = 1; i < values.Length; i++)
-			{
-				if (values[i] > iMax)
-				{
-					iMax = values[i];
-				}
-			}
-			return iMax;
 		}
 
 		public static float Clamp(float value, float min, float max)

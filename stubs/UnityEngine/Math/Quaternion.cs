@@ -80,18 +80,6 @@ namespace UnityEngine
 			return f >= 360f ? 0f : f;
 		}
 
-		public static Quaternion AngleAxis(float angle, Vector3 axis)
-		{
-			Vector3 vAxis = axis.normalized;
-			if (vAxis.sqrMagnitude == 0f)
-			{
-				return identity;
-			}
-			double dHalf = angle * Mathf.Deg2Rad * 0.5;
-			float fSin = (float)Math.Sin(dHalf);
-			return new Quaternion(vAxis.x * fSin, vAxis.y * fSin, vAxis.z * fSin, (float)Math.Cos(dHalf));
-		}
-
 		public static Quaternion LookRotation(Vector3 forward)
 		{
 			return LookRotation(forward, Vector3.up);
@@ -172,26 +160,6 @@ namespace UnityEngine
 				a.y + (b.y * fSign - a.y) * t,
 				a.z + (b.z * fSign - a.z) * t,
 				a.w + (b.w * fSign - a.w) * t));
-		}
-
-		public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
-		{
-			t = Mathf.Clamp01(t);
-			float fCos = Dot(a, b);
-			if (fCos < 0f)
-			{
-				fCos = -fCos;
-				b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
-			}
-			if (fCos > 0.9995f)
-			{
-				return Lerp(a, b, t);
-			}
-			double dAngle = Math.Acos(fCos);
-			double dSin = Math.Sin(dAngle);
-			float fA = (float)(Math.Sin((1.0 - t) * dAngle) / dSin);
-			float fB = (float)(Math.Sin(t * dAngle) / dSin);
-			return Normalize(new Quaternion(a.x * fA + b.x * fB, a.y * fA + b.y * fB, a.z * fA + b.z * fB, a.w * fA + b.w * fB));
 		}
 
 		private static Quaternion Normalize(Quaternion q)

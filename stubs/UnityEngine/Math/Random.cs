@@ -6,7 +6,6 @@ namespace UnityEngine
 	public static class Random
 	{
 		private static uint s_uX, s_uY, s_uZ, s_uW;
-		private static int s_iSeed;
 
 		static Random()
 		{
@@ -16,17 +15,10 @@ namespace UnityEngine
 
 		public static void InitState(int seed)
 		{
-			s_iSeed = seed;
 			s_uX = (uint)seed;
 			s_uY = s_uX * 1812433253u + 1u;
 			s_uZ = s_uY * 1812433253u + 1u;
 			s_uW = s_uZ * 1812433253u + 1u;
-		}
-
-		public static int seed
-		{
-			get { return s_iSeed; }
-			set { InitState(value); }
 		}
 
 		private static uint Next()

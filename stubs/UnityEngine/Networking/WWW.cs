@@ -28,17 +28,8 @@ namespace UnityEngine
 		private string m_sError;
 		private string m_sCharset;
 		private string m_sText;
-		private Dictionary<string, string> m_pResponseHeaders = new Dictionary<string, string>();
 
 		public WWW(string url) : this(url, null, null)
-		{
-		}
-
-		public WWW(string url, WWWForm form) : this(url, form.data, form.headers)
-		{
-		}
-
-		public WWW(string url, byte[] postData) : this(url, postData, null)
 		{
 		}
 
@@ -60,11 +51,6 @@ namespace UnityEngine
 		public override bool keepWaiting
 		{
 			get { return !m_bDone; }
-		}
-
-		public float progress
-		{
-			get { return m_bDone ? 1f : 0f; }
 		}
 
 		public string error
@@ -112,12 +98,6 @@ namespace UnityEngine
 			}
 		}
 
-		// Header names in upper case, and "STATUS" with the status line, as Unity gives them.
-		public Dictionary<string, string> responseHeaders
-		{
-			get { return m_bDone ? new Dictionary<string, string>(m_pResponseHeaders) : new Dictionary<string, string>(); }
-		}
-
 		public void Dispose()
 		{
 			m_pCancel.Cancel();
@@ -126,11 +106,6 @@ namespace UnityEngine
 		public static string EscapeURL(string s)
 		{
 			return HttpUtility.UrlEncode(s, Encoding.UTF8);
-		}
-
-		public static string UnEscapeURL(string s)
-		{
-			return HttpUtility.UrlDecode(s, Encoding.UTF8);
 		}
 
 		private async Task Run(string sUrl, byte[] pPostData, Dictionary<string, string> pHeaders)
@@ -205,14 +180,6 @@ namespace UnityEngine
 				{
 					m_pBytes = await pResponse.Content.ReadAsByteArrayAsync(m_pCancel.Token);
 					m_sCharset = pResponse.Content.Headers.ContentType != null ? pResponse.Content.Headers.ContentType.CharSet : null;
-
-					Dictionary<string, string> pResponseHeaders = new Dictionary<string, string>();
-					pResponseHeaders["STATUS"] = "HTTP/" + pResponse.Version.ToString(2) + " " + (int)pResponse.StatusCode + " " + pResponse.ReasonPhrase;
-					foreach (KeyValuePair<string, IEnumerable<string>> pHeader in pResponse.Headers)
-						pResponseHeaders[pHeader.Key.ToUpperInvariant()] = string.Join(", ", pHeader.Value);
-					foreach (KeyValuePair<string, IEnumerable<string>> pHeader in pResponse.Content.Headers)
-						pResponseHeaders[pHeader.Key.ToUpperInvariant()] = string.Join(", ", pHeader.Value);
-					m_pResponseHeaders = pResponseHeaders;
 
 					if ((int)pResponse.StatusCode >= 400)
 						m_sError = (int)pResponse.StatusCode + " " + pResponse.ReasonPhrase;

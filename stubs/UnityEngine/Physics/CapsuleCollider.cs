@@ -32,12 +32,6 @@ namespace UnityEngine
 			set { m_Height = value; }
 		}
 
-		public int direction
-		{
-			get { return m_Direction; }
-			set { m_Direction = value; }
-		}
-
 		internal override Bounds ComputeBounds()
 		{
 			// The radius follows the larger scale across the axis, the height the scale along it.

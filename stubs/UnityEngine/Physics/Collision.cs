@@ -11,20 +11,5 @@ namespace UnityEngine
 		}
 
 		public Collider collider { get { return m_pCollider; } }
-		public Rigidbody rigidbody { get { return m_pCollider != null ? m_pCollider.attachedRigidbody : null; } }
-		public GameObject gameObject { get { return m_pCollider != null ? m_pCollider.gameObject : null; } }
-
-		public Transform transform
-		{
-			get
-			{
-				Rigidbody pBody = rigidbody;
-				if (pBody != null)
-				{
-					return pBody.transform;
-				}
-				return m_pCollider != null ? m_pCollider.transform : null;
-			}
-		}
 	}
 }

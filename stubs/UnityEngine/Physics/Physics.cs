@@ -15,7 +15,6 @@ namespace UnityEngine
 	{
 		public const int IgnoreRaycastLayer = 1 << 2;
 		public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-		public const int AllLayers = ~0;
 
 		// Shapes closer than this touch (the engine's default contact offset); overlaps below kSkin are no overlap.
 		private const float kContactOffset = 0.01f;
@@ -80,11 +79,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static bool GetIgnoreLayerCollision(int layer1, int layer2)
-		{
-			return (s_aIgnoreLayers[layer1 & 31] & (1 << (layer2 & 31))) != 0;
-		}
-
 		#endregion
 
 		#region Raycast
@@ -93,17 +87,6 @@ namespace UnityEngine
 		{
 			RaycastHit pHit;
 			return Raycast(origin, direction, out pHit, maxDistance, layerMask);
-		}
-
-		public static bool Raycast(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-		{
-			RaycastHit pHit;
-			return Raycast(ray.origin, ray.direction, out pHit, maxDistance, layerMask);
-		}
-
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-		{
-			return Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask);
 		}
 
 		// The nearest collider the ray enters within maxDistance.
@@ -129,7 +112,7 @@ namespace UnityEngine
 				if (RayBox(origin, vDirection, pCollider.ComputeBounds(), out fDistance, out vNormal) && fDistance <= fBest)
 				{
 					fBest = fDistance;
-					hitInfo = new RaycastHit(origin + vDirection * fDistance, vNormal, fDistance, pCollider);
+					hitInfo = new RaycastHit(origin + vDirection * fDistance, vNormal);
 					bFound = true;
 				}
 			}

@@ -50,11 +50,6 @@ namespace UnityEngine
 			set { transform.position = value; }
 		}
 
-		public void AddForce(Vector3 force)
-		{
-			AddForce(force, ForceMode.Force);
-		}
-
 		public void AddForce(Vector3 force, ForceMode mode)
 		{
 			switch (mode)

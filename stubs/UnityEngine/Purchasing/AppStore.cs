@@ -3,8 +3,6 @@ namespace UnityEngine.Purchasing
 {
 	public enum AppStore
 	{
-		NotSpecified,
-		GooglePlay,
-		AppleAppStore
+		NotSpecified
 	}
 }

@@ -3,13 +3,9 @@ namespace UnityEngine.Purchasing
 {
 	public enum PurchaseFailureReason
 	{
-		PurchasingUnavailable,
 		ExistingPurchasePending,
 		ProductUnavailable,
-		SignatureInvalid,
 		UserCancelled,
-		PaymentDeclined,
-		DuplicateTransaction,
-		Unknown
+		PaymentDeclined
 	}
 }

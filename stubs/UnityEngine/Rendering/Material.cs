@@ -5,7 +5,6 @@ namespace UnityEngine
 {
 	public class Material : Object
 	{
-		private const string COLOR = "_Color";
 		private const string MAIN_TEXTURE = "_MainTex";
 
 		private readonly Dictionary<string, Color> m_pColors = new Dictionary<string, Color>();
@@ -27,12 +26,6 @@ namespace UnityEngine
 			m_pOffsets = new Dictionary<string, Vector2>(source.m_pOffsets);
 		}
 
-		public Color color
-		{
-			get { return GetColor(COLOR); }
-			set { SetColor(COLOR, value); }
-		}
-
 		public Texture mainTexture
 		{
 			get { return GetTexture(MAIN_TEXTURE); }
@@ -50,21 +43,9 @@ namespace UnityEngine
 			m_pColors[name] = value;
 		}
 
-		public Color GetColor(string name)
-		{
-			Color pValue;
-			return m_pColors.TryGetValue(name, out pValue) ? pValue : Color.white;
-		}
-
 		public void SetFloat(string name, float value)
 		{
 			m_pFloats[name] = value;
-		}
-
-		public float GetFloat(string name)
-		{
-			float fValue;
-			return m_pFloats.TryGetValue(name, out fValue) ? fValue : 0f;
 		}
 
 		public void SetTexture(string name, Texture value)

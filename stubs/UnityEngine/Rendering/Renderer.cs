@@ -26,16 +26,6 @@ namespace UnityEngine
 			get { return m_Enabled && gameObject.activeInHierarchy && Camera.AnySees(bounds); }
 		}
 
-		public Material sharedMaterial
-		{
-			get { return m_pInstanceMaterial ?? m_SharedMaterial; }
-			set
-			{
-				m_SharedMaterial = value;
-				m_pInstanceMaterial = null;
-			}
-		}
-
 		// The first read makes this renderer's own copy of the shared material, as in Unity.
 		public Material material
 		{

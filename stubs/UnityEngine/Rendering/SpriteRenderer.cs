@@ -7,8 +7,6 @@ namespace UnityEngine
 		[SerializeField]
 		private Sprite m_Sprite;
 		[SerializeField]
-		private Color m_Color = Color.white;
-		[SerializeField]
 		private bool m_FlipX;
 		[SerializeField]
 		private bool m_FlipY;
@@ -17,12 +15,6 @@ namespace UnityEngine
 		{
 			get { return m_Sprite; }
 			set { m_Sprite = value; }
-		}
-
-		public Color color
-		{
-			get { return m_Color; }
-			set { m_Color = value; }
 		}
 
 		public bool flipX

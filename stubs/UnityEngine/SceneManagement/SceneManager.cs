@@ -69,33 +69,9 @@ namespace UnityEngine.SceneManagement
 			get { return s_pLoading ?? s_pActive; }
 		}
 
-		public static int sceneCount
-		{
-			get { return s_lLoaded.Count; }
-		}
-
-		public static int sceneCountInBuildSettings
-		{
-			get { return EngineHost.BuildScenes.Count; }
-		}
-
 		public static Scene GetActiveScene()
 		{
 			return new Scene(s_pActive.m_iHandle);
-		}
-
-		public static bool SetActiveScene(Scene scene)
-		{
-			SceneData pScene = GetData(scene.handle);
-			if (pScene == null || !s_lLoaded.Contains(pScene))
-				return false;
-			s_pActive = pScene;
-			return true;
-		}
-
-		public static Scene GetSceneAt(int index)
-		{
-			return new Scene(s_lLoaded[index].m_iHandle);
 		}
 
 		public static Scene GetSceneByName(string name)
@@ -109,31 +85,11 @@ namespace UnityEngine.SceneManagement
 			return new Scene(0);
 		}
 
-		public static Scene GetSceneByBuildIndex(int buildIndex)
-		{
-			foreach (SceneData pScene in s_lLoaded)
-			{
-				if (pScene.m_iBuildIndex == buildIndex)
-					return new Scene(pScene.m_iHandle);
-			}
-			return new Scene(0);
-		}
-
 		#region Load
 
 		public static void LoadScene(string sceneName)
 		{
 			LoadScene(sceneName, LoadSceneMode.Single);
-		}
-
-		public static void LoadScene(int sceneBuildIndex)
-		{
-			LoadScene(sceneBuildIndex, LoadSceneMode.Single);
-		}
-
-		public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode)
-		{
-			Request(NameOf(sceneBuildIndex), mode, false);
 		}
 
 		public static void LoadScene(string sceneName, LoadSceneMode mode)
@@ -146,34 +102,9 @@ namespace UnityEngine.SceneManagement
 			return Request(SceneName(sceneName), LoadSceneMode.Single, true);
 		}
 
-		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
-		{
-			return Request(SceneName(sceneName), mode, true);
-		}
-
-		public static AsyncOperation LoadSceneAsync(int sceneBuildIndex)
-		{
-			return Request(NameOf(sceneBuildIndex), LoadSceneMode.Single, true);
-		}
-
-		public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode)
-		{
-			return Request(NameOf(sceneBuildIndex), mode, true);
-		}
-
 		private static string SceneName(string sName)
 		{
 			return sName != null && sName.EndsWith(".unity") ? Path.GetFileNameWithoutExtension(sName) : sName;
-		}
-
-		private static string NameOf(int iBuildIndex)
-		{
-			if (iBuildIndex < 0 || iBuildIndex >= EngineHost.BuildScenes.Count)
-			{
-				Debug.LogError("Scene with build index " + iBuildIndex + " couldn't be loaded because it has not been added to the build settings.");
-				return null;
-			}
-			return EngineHost.BuildScenes[iBuildIndex];
 		}
 
 		private static AsyncOperation Request(string sName, LoadSceneMode eMode, bool bAsync)
@@ -214,7 +145,6 @@ namespace UnityEngine.SceneManagement
 				s_pActive = pScene;
 				foreach (SceneData pOld in aOld)
 					Unload(pOld);
-				Time.s_dLevelLoadTime = Time.s_dTime;
 			}
 			s_lLoaded.Add(pScene);
 
@@ -248,11 +178,6 @@ namespace UnityEngine.SceneManagement
 		public static bool UnloadScene(string sceneName)
 		{
 			return UnloadScene(GetSceneByName(sceneName));
-		}
-
-		public static bool UnloadScene(int sceneBuildIndex)
-		{
-			return UnloadScene(GetSceneByBuildIndex(sceneBuildIndex));
 		}
 
 		public static bool UnloadScene(Scene scene)

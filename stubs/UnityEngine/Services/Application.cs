@@ -72,11 +72,6 @@ namespace UnityEngine
 			SceneManager.LoadScene(name);
 		}
 
-		public static void LoadLevel(int index)
-		{
-			SceneManager.LoadScene(index);
-		}
-
 		// Unity keeps one registered callback; registering again replaces it.
 		public static void RegisterLogCallback(LogCallback handler)
 		{

@@ -122,29 +122,6 @@ namespace UnityEngine
 			get { return DeviceOrientation.Unknown; }
 		}
 
-		public static bool anyKey
-		{
-			get { return s_pKeys.Count > 0 || s_pMouse[0] || s_pMouse[1] || s_pMouse[2]; }
-		}
-
-		public static bool anyKeyDown
-		{
-			get
-			{
-				foreach (KeyCode eKey in s_pKeys)
-				{
-					if (!s_pPreviousKeys.Contains(eKey))
-						return true;
-				}
-				for (int i = 0; i < MOUSE_BUTTONS; i++)
-				{
-					if (GetMouseButtonDown(i))
-						return true;
-				}
-				return false;
-			}
-		}
-
 		public static Touch GetTouch(int index)
 		{
 			return s_pTouches[index];

@@ -1,23 +1,15 @@
-// Stand-in for the Unity engine: UnityEngine.UI.Image, a uGUI sprite (keeps sprite and fill, draws nothing).
+// Stand-in for the Unity engine: UnityEngine.UI.Image, a uGUI sprite (keeps its sprite, draws nothing).
 namespace UnityEngine.UI
 {
 	public class Image : Graphic
 	{
 		[SerializeField]
 		private Sprite m_Sprite;
-		[SerializeField]
-		private float m_FillAmount = 1f;
 
 		public Sprite sprite
 		{
 			get { return m_Sprite; }
 			set { m_Sprite = value; }
-		}
-
-		public float fillAmount
-		{
-			get { return m_FillAmount; }
-			set { m_FillAmount = Mathf.Clamp01(value); }
 		}
 	}
 }
