@@ -447,13 +447,7 @@ public static partial class GameScenes
 		UIStoreManager pStore = goStore.AddComponent<UIStoreManager>();
 		pStore.fromMenu = pManager is MenuContentManager;
 		ContentStack pStack = goStore.GetComponent<ContentStack>();
-		GameObject goBar = goStore.transform.Find("Tabs").gameObject;
-		string[] vShow = { "ShowSecondScreen", "ShowThirdScreen", "ShowFourthScreen" };
-		for (int i = 0; i < vShow.Length; i++)
-		{
-			AddLegacyButton(goBar, pStack.screens[i + 1].name, new EventDelegate(pStack, vShow[i]), new EventDelegate(pStore, vShow[i]));
-		}
-		AddLegacyButton(goBar, "Back", new EventDelegate(pManager, sBack), new EventDelegate(pStore, "ResetCheckbox"));
+		GameObject goBar = AddTabButtons(pStack, pStore, pManager, sBack);
 		pStore.upgradableItemFactory = CreateStoreFactory<StoreUpgradeItemInfo>(pStack.screens[1]);
 		pStore.consumableItemFactory = CreateStoreFactory<StoreConsumableItemInfo>(pStack.screens[2]);
 		pStore.coinsItemFactory = CreateStoreFactory<StoreCoinsItemInfo>(pStack.screens[3]);
@@ -470,6 +464,23 @@ public static partial class GameScenes
 		pStore.popUp.sprite = AddChild(goInfo, "Sprite").AddComponent<UISprite>();
 		AddLegacyButton(goPopup, "Buy", new EventDelegate(pStore, "Buy"));
 		AddLegacyButton(goPopup, "Close", new EventDelegate(pStack, "Back"), new EventDelegate(pStore, "Back"));
+	}
+
+	/// <summary>
+	/// The tab bar of a tabbed screen: a button per tab (the stack's screens after its first), which
+	/// shows that screen and tells pTabs, and Back (sBack of the content manager, the tabs' first
+	/// checkbox put back as on Escape).
+	/// </summary>
+	private static GameObject AddTabButtons(ContentStack pStack, MonoBehaviour pTabs, ContentManager pManager, string sBack)
+	{
+		GameObject goBar = pStack.transform.Find("Tabs").gameObject;
+		string[] vShow = { "ShowSecondScreen", "ShowThirdScreen", "ShowFourthScreen", "ShowFifthScreen" };
+		for (int i = 1; i < pStack.screens.Length; i++)
+		{
+			AddLegacyButton(goBar, pStack.screens[i].name, new EventDelegate(pStack, vShow[i - 1]), new EventDelegate(pTabs, vShow[i - 1]));
+		}
+		AddLegacyButton(goBar, "Back", new EventDelegate(pManager, sBack), new EventDelegate(pTabs, "ResetCheckbox"));
+		return goBar;
 	}
 
 	private static UIStoreManager.StoreItemFactory CreateStoreFactory<T>(ContentController pTab) where T : Component
@@ -492,13 +503,7 @@ public static partial class GameScenes
 	{
 		UICollectableManager pCollectables = goCollectables.AddComponent<UICollectableManager>();
 		ContentStack pStack = goCollectables.GetComponent<ContentStack>();
-		GameObject goBar = goCollectables.transform.Find("Tabs").gameObject;
-		string[] vShow = { "ShowSecondScreen", "ShowThirdScreen", "ShowFourthScreen", "ShowFifthScreen" };
-		for (int i = 0; i < vShow.Length; i++)
-		{
-			AddLegacyButton(goBar, pStack.screens[i + 1].name, new EventDelegate(pStack, vShow[i]), new EventDelegate(pCollectables, vShow[i]));
-		}
-		AddLegacyButton(goBar, "Back", new EventDelegate(pManager, sBack), new EventDelegate(pCollectables, "ResetCheckbox"));
+		GameObject goBar = AddTabButtons(pStack, pCollectables, pManager, sBack);
 		pCollectables.factFactory = CreateCollectableFactory<FactCollectableInfo>(pStack.screens[1]);
 		pCollectables.pictureFactory = CreateCollectableFactory<CollectableInfo>(pStack.screens[2]);
 		pCollectables.soundtrackFactory = CreateCollectableFactory<CollectableInfo>(pStack.screens[3]);
