@@ -129,7 +129,7 @@ public abstract class HostJobsTest : IDisposable
 		private const string DONE = "# done";
 		private readonly Process m_pHost;
 
-		public Session(string sDevice)
+		public Session(string sDevice, params string[] vArgs)
 		{
 			ProcessStartInfo pStart = new ProcessStartInfo(Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet")
 			{
@@ -138,7 +138,7 @@ public abstract class HostJobsTest : IDisposable
 				UseShellExecute = false,
 				WorkingDirectory = AppContext.BaseDirectory,
 			};
-			foreach (string sArg in new[] { Path.Combine(AppContext.BaseDirectory, "Host.dll"), "--data", sDevice, "--log", sDevice + ".log" })
+			foreach (string sArg in new[] { Path.Combine(AppContext.BaseDirectory, "Host.dll"), "--data", sDevice, "--log", sDevice + ".log" }.Concat(vArgs))
 			{
 				pStart.ArgumentList.Add(sArg);
 			}

@@ -9,9 +9,9 @@ using Xunit;
 // the runner's jumps at the end of the starting runway, the pause popup's choices, falls and the
 // second chance, a boost's effect with the coins and gems collected, and the results with what the
 // device saved. The track after the runway is drawn anew at each start, so the commands wait for
-// what the screen shows (Session) and the checks hold on any track; the power-ups are shown on a
-// track of our own, served by the server stand-in (PowerUpTrack/), on which a run goes the same way
-// every time.
+// what the screen shows (Session) and the checks hold on any track; the power-ups and the lives are
+// shown on tracks of our own, served by the server stand-in (PowerUpTrack/, FallTrack/), on which a
+// run goes the same way every time.
 public class RunJobsTests : HostJobsTest
 {
 	// The starting runway ends 78 m into the run, before a gap. A jump from 65 m: tapped, the runner
@@ -141,6 +141,18 @@ public class RunJobsTests : HostJobsTest
 		return (null, null);
 	}
 
+	// The server stand-in's settings files for the device's --download starts: the build's, with the
+	// files of the tracks (folders beside this file) over them, in that order.
+	private void ServeTrack(string sDevice, params string[] vTracks)
+	{
+		string sBuild = Path.Combine(GameScenes.FindResourcesFolder(), "GameSettings");
+		string sServer = Directory.CreateDirectory(Path.Combine(Device(sDevice), "server", "GameSettings")).FullName;
+		foreach (string sFile in Directory.GetFiles(sBuild).Concat(vTracks.SelectMany(s => Directory.GetFiles(Path.Combine(sBuild, "../../../tests/Game.Tests", s)))))
+		{
+			File.Copy(sFile, Path.Combine(sServer, Path.GetFileName(sFile)), true);
+		}
+	}
+
 	// The HUD's distance, coins and lives on each screen of a run.
 	private static (int Distance, int Coins, int Lives)[] Track(string[] vScreens)
 	{
@@ -245,43 +257,22 @@ public class RunJobsTests : HostJobsTest
 	[Fact]
 	public void AnObstacleCostsALifeAndAFallEndsTheRunWhateverTheLivesLeft()
 	{
-		using (Session pHost = new Session(Device("A")))
+		// On a track of our own (FallTrack/ over the power-up track's files), served with --download
+		// after the first start: flat platforms, the fifth after the runway with an obstacle at 154 m,
+		// then platforms with a hole (the first at 163 m). The runner does not jump.
+		Play("A", TO_MAIN_MENU + "quit\n");
+		ServeTrack("A", "PowerUpTrack", "FallTrack");
+		using (Session pHost = new Session(Device("A"), "--download"))
 		{
-			pHost.Run(TO_MAIN_MENU + "tap MainMenuWindow.OnClickPlayGame\nwait 1s\n" + CLOSE_BOOSTS);
+			pHost.Run("wait 10s\ntap MainMenuWindow.OnClickPlayGame\nwait 1s\n" + CLOSE_BOOSTS);
 			Assert.Equal(3, Lives(pHost.WaitFor("window GameplayHUDWindow", 1f)));
 
-			// The runner hops along the platforms past the runway (their obstacles stand where the
-			// track draws them) until one costs a heart; a run that ends first is retried, up to ten.
-			string sHit = null;
-			for (int iHop = 0; sHit == null && iHop < 250; iHop++)
-			{
-				if (iHop % 25 == 0)
-				{
-					if (iHop > 0)
-					{
-						ToResults(pHost);
-						Retry(pHost);
-						pHost.Run(CLOSE_BOOSTS);
-					}
-					RunTo(pHost, JUMP_AT);
-				}
-				string sScreen = Last(pHost.Run("key Space 20\nwait 85\nscreen\n"));
-				if (Lives(sScreen) == 0)
-				{
-					iHop += 24 - iHop % 25;
-				}
-				else if (Lives(sScreen) < 3)
-				{
-					sHit = sScreen;
-				}
-			}
-			Assert.NotNull(sHit);
-			Assert.Matches("health: sprite-life-active( x2)?, sprite-life-loser( x2)?\n", sHit);
+			// The obstacle costs one heart, and the run goes on with the lives left.
+			string sHit = pHost.WaitFor("health: sprite-life-active x2, sprite-life-loser\n", 20f);
+			Assert.InRange(Number(sHit, "distance"), 150, 160);
 
-			// The run goes on with the lives left; without more jumps the runner soon falls into a
-			// gap, which ends the run whatever the lives left: no heart is full any more.
-			Assert.True(Lives(Last(pHost.Run("wait 1s\nscreen\n"))) > 0);
-			pHost.WaitFor("health: sprite-life-loser x3\n", 60f);
+			// The hole ends the run whatever the lives left: no heart is full any more.
+			Assert.True(Number(pHost.WaitFor("health: sprite-life-loser x3\n", 5f), "distance") > 163);
 			Assert.Equal("popup ResultsNormalPopup", Top(ToResults(pHost)));
 		}
 	}
@@ -444,12 +435,7 @@ public class RunJobsTests : HostJobsTest
 		// (186, 202, 218, 234 m...). The runner does not jump; a look every tenth of a second (a metre).
 		// The first start (its tutorial run) on the build's files, then the track is served.
 		Play("A", TO_MAIN_MENU + "quit\n");
-		string sBuild = Path.Combine(GameScenes.FindResourcesFolder(), "GameSettings");
-		string sServer = Directory.CreateDirectory(Path.Combine(Device("A"), "server", "GameSettings")).FullName;
-		foreach (string sFile in Directory.GetFiles(sBuild).Concat(Directory.GetFiles(Path.Combine(sBuild, "../../../tests/Game.Tests/PowerUpTrack"))))
-		{
-			File.Copy(sFile, Path.Combine(sServer, Path.GetFileName(sFile)), true);
-		}
+		ServeTrack("A", "PowerUpTrack");
 		string sLook = "wait 0.1s\nscreen\n";
 		(int Distance, int Coins, int Lives)[] vRun = Track(Play("A", "wait 10s\ntap MainMenuWindow.OnClickPlayGame\nwait 1s\n" + CLOSE_BOOSTS +
 			string.Concat(Enumerable.Repeat(sLook, 260)), "--download"));
