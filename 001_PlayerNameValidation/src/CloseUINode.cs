@@ -115,9 +115,7 @@ public class CloseUINode : BaseCoroutineNode
             UIWindow pLastOpenWindow = UIWindowManager.GetCurrentWindow();
             UIWindowManager.CloseAllWindows();
 
-            // GetCurrentWindow can return null when no window is open, and no check is made for
-            // that here.
-            while (pLastOpenWindow.IsAnimating())
+            while (pLastOpenWindow != null && pLastOpenWindow.IsAnimating())
             {
                 yield return new WaitForSecondsRealtime(0.01f);
             }

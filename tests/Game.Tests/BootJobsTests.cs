@@ -92,6 +92,8 @@ public class BootJobsTests : HostJobsTest
 		Assert.Contains("health: sprite-life-active x3", vScreens[5]);
 		Assert.Contains("m_labelDescription: Well done! Now run as far as you can.", vScreens[6]);
 		Assert.Equal("window GameplayHUDWindow", Top(vScreens[7]));
+		// The intro's window is gone when the run loads: nothing is left open to wait on, and nothing fails.
+		Assert.DoesNotContain("[Exception]", Log("A"));
 
 		// The last step is saved and ends the player's tutorial segment, which the server is told; the
 		// tutorial run is no game played.
