@@ -114,8 +114,8 @@ public class AdvancedMovementMotor : MonoBehaviour
             // Gravity component along the surface; subtracting it below keeps the body from
             // sliding down slopes.
             Vector3 normalForce = Physics.gravity - Vector3.Dot(hit.normal, Physics.gravity)*hit.normal;
-            Vector3 requiredForce = motor.Smooth*(Vector3.ClampMagnitude(movementVelocity*motor.Body.mass - motor.Body.velocity, motor.Speed)) -
-                                    normalForce*motor.Body.mass;
+            Vector3 requiredForce = motor.Smooth*(Vector3.ClampMagnitude(movementVelocity - motor.Body.velocity, motor.Speed)) -
+                                    normalForce;
 
             motor.Body.AddForce(requiredForce, ForceMode.Acceleration);
         }
