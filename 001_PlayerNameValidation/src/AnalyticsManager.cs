@@ -473,6 +473,8 @@ public class AnalyticsManager : MonoBehaviour
                 for (int i = 0; i < rewards.Length; ++i)
                 {
                     Dictionary<string, object> eventParams = new Dictionary<string, object>();
+                    sCurrencyType = string.Empty;
+                    fItemCount = 0;
 
                     // Power-up rewards use the enum name as the currency and the shared consumable
                     // event id.
