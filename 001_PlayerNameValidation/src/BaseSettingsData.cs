@@ -1,6 +1,7 @@
 using Solmevio.Analytics;
 using Stores;
 using System;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -25,7 +26,7 @@ public abstract class BaseSettingsData
     {
         float fResult = 0;
         string sValue = GetKeyValue(sKey);
-        bool bHasValue = sValue != null && float.TryParse(sValue, out fResult);
+        bool bHasValue = sValue != null && float.TryParse(sValue, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out fResult);
         if(bHasValue){
             return fResult;
         }
@@ -73,14 +74,14 @@ public abstract class BaseSettingsData
             return vDefault;
         }
         
-        // float.TryParse follows the current culture, so the decimal mark it accepts depends on
-        // the device settings.
+        // float.TryParse uses the invariant culture, so the decimal mark is always a dot
+        // whatever the device settings.
         string[] stringArray = floatString.Split(',');
         float[] floatArray = new float[stringArray.Length];
         for(int i=0; i<stringArray.Length; ++i)
         {
             float value;
-            if(float.TryParse(stringArray[i], out value))
+            if(float.TryParse(stringArray[i], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out value))
             {
                 floatArray[i] = value;
             }
