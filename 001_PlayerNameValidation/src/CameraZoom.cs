@@ -9,6 +9,7 @@ public class CameraZoom : MonoBehaviour {
 	public Vector3 offset = Vector3.zero;
 	public float timeScale = 0f;
 	float startTime;
+	float previousTimeScale;
 	Vector3 startPosition;
 	Vector3 startOffset;
 	bool zoomOnPlayer;
@@ -25,6 +26,7 @@ public class CameraZoom : MonoBehaviour {
 
 		// The default time scale of 0 freezes the game while zooming, so timing uses unscaled
 		// time.
+		previousTimeScale = Time.timeScale;
 		Time.timeScale = timeScale;
 		// The offset is kept so the camera returns to the same spot relative to the player, even
 		// if the player has moved.
@@ -37,6 +39,7 @@ public class CameraZoom : MonoBehaviour {
 	}
 
 	void OnDisable(){
+		Time.timeScale = previousTimeScale;
 		if (GameplayCamera.Instance) {
 			GameplayCamera.Instance.enabled = true;
 		}
