@@ -346,13 +346,17 @@ public class CollectableManager : SingletonComponent<CollectableManager>, IPlaye
 	public void LoadFromJson (object sObj) {
 		if (sObj != null && collectableDictionary != null) {
 			Data data = (Data) sObj; 	
-			// Restores from the stored file rather than from the cast argument.
-			List<Collectable.Data> datas = Data.Load().collectables;	
+			// Restores from the cast argument.
+			List<Collectable.Data> datas = data.collectables;	
 			
 			foreach (var collectableData in datas) {
 				if (collectableData != null && !string.IsNullOrEmpty(collectableData.ID))
 				{
-					collectableDictionary[collectableData.ID].Restore(collectableData);
+					Collectable pCollectable;
+					if (collectableDictionary.TryGetValue(collectableData.ID, out pCollectable))
+					{
+						pCollectable.Restore(collectableData);
+					}
 				}
 			}
 		}else {
