@@ -47,6 +47,10 @@ public class ContentManager : MonoBehaviour
 		{
 			screens.Push(camera);
 		}
+		else
+		{
+			while(screens.Peek() != camera) screens.Pop();
+		}
 
 		//Report to all registered cameras the camera change
 		foreach(GameObject periscope in cameras)
@@ -98,7 +102,7 @@ public class ContentManager : MonoBehaviour
 	
 	protected void Exit()
 	{
-		if(OnScreenChanged != null) OnScreenChanged(currentActiveScreen.name,string.Empty);
+		if(OnScreenChanged != null && currentActiveScreen != null) OnScreenChanged(currentActiveScreen.name,string.Empty);
 		Application.Quit();
 	}
 	
