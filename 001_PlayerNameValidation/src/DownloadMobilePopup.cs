@@ -229,6 +229,7 @@ public class DownloadMobilePopup : GameBasePopup
         else
         {
             GetContentSwitch().SetEnabled(m_tContentExpired);
+            SetCloseEnabled(true);
         }
     }
 
