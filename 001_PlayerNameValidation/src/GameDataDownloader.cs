@@ -293,6 +293,10 @@ public class GameDataDownloader
 						if (pXmlsToDownload.IsGameWebServiceMode())
 						{
 							pXmlsToDownload.RequestFile();
+							if (pXmlsToDownload.GetLoadState() == UtilityWWW.LOAD_STATE.LOADING)
+							{
+								m_bAllFilesDone = false;
+							}
 						}
 						else
 						{
