@@ -100,6 +100,11 @@ public class GameFrindDistancController
 				this.m_iCurrentFriendIdx++;
 				return pFriendObstacleBehaviour;
 			}
+			else if(iFriendDistance <= this.m_iLastDistanceCheck)
+			{
+				// A friend not past the last placed distance is skipped so later friends can follow.
+				this.m_iCurrentFriendIdx++;
+			}
 		}
 		else
 		{
