@@ -335,6 +335,8 @@ public class LevelObjectSpawner : MonoBehaviour
 
 	private void GameCycle_OnGameLoaded()
 	{
+		if (!this.SpawnRule) return;
+
 		this.SpawnRule.Reset();
 		
 		this.enabled = true;
