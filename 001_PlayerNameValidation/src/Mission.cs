@@ -326,10 +326,10 @@ public class Mission : MonoBehaviour, IRenrenorHashObject, System.IComparable<Mi
         hash.Add(LEVEL, level);
         hash.Add(IMAGE, Icon);
 
-        if (RewardData != null) {
-            // Stored as the object, not as the JSON string FromHashtable expects; it is absent
-            // when RewardData is null.
-            hash.Add(REWARD_DATA, RewardData);
+        if (!string.IsNullOrEmpty(m_sRewardDataJson)) {
+            // Stored as the JSON string FromHashtable expects; it is absent when there is no
+            // reward JSON.
+            hash.Add(REWARD_DATA, m_sRewardDataJson);
         }
         
         return hash;
@@ -354,9 +354,8 @@ public class Mission : MonoBehaviour, IRenrenorHashObject, System.IComparable<Mi
             int result = r.CompareTo(q);
 
             if (result == 0) {    // Levels are equal
-                // On equal rank this never returns 0, even for equal priorities or the same
-                // instance, so the higher priority simply sorts later.
-                return (other.Priority < Priority) ? 1 : -1;
+                // On equal rank the higher priority sorts later; equal priorities compare as 0.
+                return Priority.CompareTo(other.Priority);
             } else {
                 return result;
             }
