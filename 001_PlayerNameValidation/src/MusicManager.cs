@@ -107,9 +107,8 @@ public class MusicManager : MonoBehaviour
 			return;
 		}
 		// Switches between initialVolume and zero. For example, with an initial volume of 0.8, a
-		// volume of 0.8 becomes 0 and 0 becomes 0.8. Any other level gives the difference between
-		// the two.
-		MusicManager.Instance.audioSource.volume = MusicManager.Instance.initialVolume - MusicManager.Instance.audioSource.volume;
+		// volume of 0.8 becomes 0 and 0 becomes 0.8. Any other non-zero level becomes 0.
+		MusicManager.Instance.audioSource.volume = (MusicManager.Instance.audioSource.volume == 0f) ? MusicManager.Instance.initialVolume : 0f;
 		if (bPersist)
 		{
 			PlayerPrefs.SetFloat("MusicVolumeKey", MusicManager.Instance.audioSource.volume);
