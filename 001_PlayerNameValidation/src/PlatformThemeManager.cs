@@ -188,9 +188,9 @@ public class PlatformThemeManager : SingletonComponent<PlatformThemeManager>
         // Control change Floor
         float fCurrentPosition = GameManager.GameJudge.DistanceFrom(pPlatform.cachedTransform.position);
         
-        // The threshold is indexed by m_FloorIndex, so Initialize must have set it to at least 0
-        // before the first platform is created.
-        if ((fCurrentPosition - m_LastChangedDistance > ChangeThemeInDistance[m_FloorIndex]))
+        // The threshold is indexed by m_FloorIndex, clamped to 0 because random theme mode
+        // leaves it at -1.
+        if ((fCurrentPosition - m_LastChangedDistance > ChangeThemeInDistance[Math.Max(m_FloorIndex, 0)]))
         {
             ChangeTheme();
             // The distance is stored as the raw x position, while the comparison uses
