@@ -80,8 +80,8 @@ public class PlayerAnimation : MonoBehaviour
 			m_pAnimator = GetComponentInChildren<Animator>();
 		}
 
-		// Only some of these subscriptions are removed in OnDestroy; the static events stay
-		// subscribed.
+		// Only some of these subscriptions are removed in OnDestroy; the static events are all
+		// removed there.
 		motor.OnGrounded 		+= OnGrounded;
 		motor.OnFalling 		+= OnFalling;
 		motor.OnJumpClimax 		+= OnJumpClimax;
@@ -157,6 +157,18 @@ public class PlayerAnimation : MonoBehaviour
         motor.OnFalling         -= OnFalling;
         motor.OnJumpClimax      -= OnJumpClimax;
         moveController.OnJumpAgain -= OnJumpAgain;
+
+        Trampoline.OnTrampolineJump -= Trampoline_OnTrampolineJump;
+        SpringBehaviour.OnSpringJumpStart -= SpringBehaviour_OnSpringJumpStart;
+        GameCycle.OnGameInit -= GameCycle_OnGameInit;
+        GameModeJudge.OnModeLost -= GameModeJudge_OnModeLost;
+        GameModeJudge.OnModeWin -= GameModeJudge_OnModeWin;
+        JetpackMotor.OnStartGoingUp -= JetpackMotor_OnStartGoingUp;
+        JetpackMotor.OnStartGoingDown -= JetpackMotor_OnStartGoingDown;
+        Dash.OnStart -= Dash_OnStart;
+        Dash.OnFinish -= Dash_OnFinish;
+        PlayerMesh.OnChangeMesh -= PlayerMesh_OnChangeMesh;
+        BikerShield.OnLoseBike -= BikerShield_OnLoseBike;
 	}
 
 	void BikerShield_OnLoseBike (BikerShield.LoseReason obj)
