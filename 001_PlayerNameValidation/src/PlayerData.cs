@@ -392,7 +392,11 @@ public class PlayerData : IJsonObject
 
     public DateTime GetLastDailyQuestionDate()
     {
-        // The JSON fallback of -1 for last_daily_question makes this constructor throw.
+        // Zero or less, including the JSON fallback of -1 for last_daily_question, gives
+        // default(DateTime).
+        if (m_iLastDailyQuestion <= 0)
+            return new DateTime();
+
         return new DateTime(m_iLastDailyQuestion);
     }
 
