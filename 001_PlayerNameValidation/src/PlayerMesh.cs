@@ -167,7 +167,8 @@ public class PlayerMesh : MonoBehaviour
 
 	void OnDeath(WayToDeath wayToDeath)
 	{
-        m_SpeedParticle.Stop();
+        if (m_SpeedParticle != null)
+            m_SpeedParticle.Stop();
 	}
 
 	void OnGameInit(GameMode gameMode)
