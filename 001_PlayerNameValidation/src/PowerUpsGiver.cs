@@ -54,6 +54,13 @@ public class PowerUpsGiver : MonoBehaviour {
         distance = -1f;
         // Boots are only given once the headphones have been collected.
         if (!Profile.HeadphoneCollected) {
+			if (Profile.LatestDistances.Count > gamesToGiveHeadphone) {
+				GivePowerUpOnEasyPosition(Platform.InteractionObject.Headphone);
+			}
+			else if(Profile.LatestDistances.Count == gamesToGiveHeadphone) {
+				type = Platform.InteractionObject.Headphone;
+				distance = GetMedian(Profile.LatestDistances);
+			}
         	return;
 		}
 		if (!Profile.BootsCollected) {
