@@ -29,6 +29,10 @@ public class ProgressBarAnimation : IAnimation
 		if(oldCollectables.Count > 0)
 			icon.spriteName = oldCollectables[ oldIndex ].Icon;
 		
+		// All were completed before this run: nothing is left to animate.
+		if(oldCollectables.Count > 0 && oldCollectables[ oldIndex ].Completed)
+			this.oldIndex = oldCollectables.Count;
+		
 		done = false;
 		return this;
 	}
@@ -37,9 +41,11 @@ public class ProgressBarAnimation : IAnimation
 	public IAnimation Update(List<Collectable> newCollectables)
 	{
 		this.newCollectables = newCollectables;
-		// Index of the first collectable that is not completed; it is -1 when every one is
-		// completed.
+		// Index of the first collectable that is not completed, or of the last one when every
+		// one is completed.
 		this.newIndex = newCollectables.FindIndex(c => !c.Completed);
+		if( this.newIndex < 0 )
+			this.newIndex = newCollectables.Count - 1;
 		
 		done = false;
 		return this;
@@ -83,7 +89,6 @@ public class ProgressBarAnimation : IAnimation
 	{
 		if(newCollectables.Count > 0)
 		{
-			// Only checks the upper bound; a newIndex of -1 still reaches the indexer.
 			if(newCollectables.Count <= newIndex)
 				Debug.Log("Error: newCollectables.Count <= newIndex");
 			else
