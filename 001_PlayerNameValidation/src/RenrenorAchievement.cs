@@ -121,20 +121,20 @@ public class RenrenorAchievement : IRenrenorAchievement, IRenrenorHashObject
     }
 
     /// <summary>
-    /// The keys written here do not all match the ones FromHashtable reads ("descriptionid",
-    /// "param", and "gpgid" is left out), so data does not round-trip.
+    /// The keys written here match the ones FromHashtable reads, so data round-trips.
     /// </summary>
     public Hashtable ToHashtable()
     {
         Hashtable pHash = new Hashtable();
         pHash.Add("id", m_sId);
+        pHash.Add("gpgid", m_sApiId);
         pHash.Add("name", m_sName);
         pHash.Add("description", m_sDescription);
         pHash.Add("nametid", m_sNameId);
-        pHash.Add("descriptionid", m_sDescriptionId);
+        pHash.Add("descriptiontid", m_sDescriptionId);
         pHash.Add("event", m_sEventName);
-        pHash.Add("param", m_oEventParam);
-        pHash.Add("hidden", m_bIsHidden);
+        pHash.Add("parameter", m_oEventParam);
+        pHash.Add("hidden", m_bIsHidden ? 1 : 0);
         pHash.Add("active", m_bIsActive);
         return pHash;
     }
