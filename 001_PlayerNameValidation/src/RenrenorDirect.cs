@@ -131,9 +131,8 @@ public class RenrenorDirect : SingletonComponent<RenrenorDirect>
 			if (m_bGameCenterIgnoreForever)
 				return null;
 
-			// Reassigned from the children on every call, so a component created below is not a
-			// child and is created again on the next call.
-			GetInstance().m_pGameCenter = GetInstance().GetComponentInChildren<RenrenorSocialGameCenter> ();
+			// A cached object is reused; the children are searched only when nothing is cached.
+			if (!GetInstance().m_pGameCenter) GetInstance().m_pGameCenter = GetInstance().GetComponentInChildren<RenrenorSocialGameCenter> ();
 
 			if (!GetInstance().m_pGameCenter) {
 				GameObject pGoSocialGC = new GameObject ("RenrenorSocialGameCenter");
@@ -160,9 +159,9 @@ public class RenrenorDirect : SingletonComponent<RenrenorDirect>
 			if (GetInstance() == null)
 				return null;
 
-			// Same pattern as GameCenter: the created object is not a child, so each read that
-			// finds no child creates a new one.
-			GetInstance().m_pAdSystem = GetInstance().GetComponentInChildren<RenrenorAdSystem>();
+			// As for GameCenter, a cached object is reused; the children are searched only when
+			// nothing is cached.
+			if (!GetInstance().m_pAdSystem) GetInstance().m_pAdSystem = GetInstance().GetComponentInChildren<RenrenorAdSystem>();
 
 			if (!GetInstance().m_pAdSystem)
 			{
@@ -181,7 +180,7 @@ public class RenrenorDirect : SingletonComponent<RenrenorDirect>
 		{
 			if (GetInstance() == null)
 				return null;
-			GetInstance().m_pFileSystem = GetInstance().GetComponentInChildren<RenrenorFileSystem>();
+			if (!GetInstance().m_pFileSystem) GetInstance().m_pFileSystem = GetInstance().GetComponentInChildren<RenrenorFileSystem>();
 
 			if (!GetInstance().m_pFileSystem)
 			{
