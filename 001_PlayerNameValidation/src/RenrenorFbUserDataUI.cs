@@ -42,6 +42,11 @@ public class RenrenorFbUserDataUI : MonoBehaviour
 		RenrenorTriggerManager.AddEvent("OKTLIB_ON_FB_LOGOUT", OnFbLogout);
 	}
 
+	protected virtual void OnDestroy()
+	{
+		RenrenorTriggerManager.RemoveEvent("OKTLIB_ON_FB_LOGOUT", OnFbLogout);
+	}
+
 	public void SetFBUserData(FBUserData pFbUserData)
 	{
 		m_pProfileName.text = pFbUserData.name;
