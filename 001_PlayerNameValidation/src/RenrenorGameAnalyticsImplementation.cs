@@ -228,8 +228,8 @@ public class RenrenorGameAnalyticsImplementation : IRenrenorAnalyticImplementati
                         return;
                     }
 
-                    // A third level is only used when a second is present too; without a score,
-                    // both extra levels are ignored.
+                    // A third level is only used when a second is present too, with or without a
+                    // score.
                     if (pParams.ContainsKey("progression02"))
                     {
                         if(pParams.ContainsKey("progression03"))
@@ -252,7 +252,24 @@ public class RenrenorGameAnalyticsImplementation : IRenrenorAnalyticImplementati
                     }
                 } else
                 {
-                    GameAnalytics.NewProgressionEvent(eProgressionStatus, pParams["progression01"].ToString());
+                    if (pParams.ContainsKey("progression02"))
+                    {
+                        if(pParams.ContainsKey("progression03"))
+                        {
+                            GameAnalytics.NewProgressionEvent(eProgressionStatus,
+                                                                pParams["progression01"].ToString(),
+                                                                pParams["progression02"].ToString(),
+                                                                pParams["progression03"].ToString());
+                        } else
+                        {
+                            GameAnalytics.NewProgressionEvent(eProgressionStatus,
+                                                                pParams["progression01"].ToString(),
+                                                                pParams["progression02"].ToString());
+                        }
+                    } else
+                    {
+                        GameAnalytics.NewProgressionEvent(eProgressionStatus, pParams["progression01"].ToString());
+                    }
                 }
             } else
             {

@@ -85,9 +85,19 @@ namespace GameAnalyticsSDK
 			Progression(progressionStatus, new[] { progression01 }, score);
 		}
 
+		public static void NewProgressionEvent(GAProgressionStatus progressionStatus, string progression01, string progression02)
+		{
+			Progression(progressionStatus, new[] { progression01, progression02 }, null);
+		}
+
 		public static void NewProgressionEvent(GAProgressionStatus progressionStatus, string progression01, string progression02, int score)
 		{
 			Progression(progressionStatus, new[] { progression01, progression02 }, score);
+		}
+
+		public static void NewProgressionEvent(GAProgressionStatus progressionStatus, string progression01, string progression02, string progression03)
+		{
+			Progression(progressionStatus, new[] { progression01, progression02, progression03 }, null);
 		}
 
 		public static void NewProgressionEvent(GAProgressionStatus progressionStatus, string progression01, string progression02, string progression03, int score)
