@@ -42,8 +42,9 @@ public class ScrollUp : MonoBehaviour
 	/// <summary>
 	/// Each press switches between paused and scrolling.
 	/// </summary>
-	void OnPress()
+	void OnPress(bool isPressed)
 	{
-		isClicked = !isClicked;
+		if(isPressed)
+			isClicked = !isClicked;
 	}
 }
