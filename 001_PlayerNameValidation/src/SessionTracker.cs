@@ -115,12 +115,12 @@ public class SessionTracker : SingletonComponent<SessionTracker>
 	}
 	
 	/// <summary>
-	/// True only before any session has been counted today, because OnIncreaseSession resets the
-	/// counter and then increments it.
+	/// True before any session has been counted today and during the first session of today, because
+	/// OnIncreaseSession resets the counter and then increments it.
 	/// </summary>
 	public static bool IsFirstSessionOfDay()
 	{
-		return DaySessionId == 0;
+		return DayOfSession != DateTime.Today.Ticks || DaySessionId <= 1;
 	}
 	
 	public static bool IsFirstSession()
