@@ -159,13 +159,13 @@ public class SettingsPopup : GameBasePopup
 	{
 		base.OnClose ();
 		
-		// These removals run with no null checks, unlike the adds in OnWake, so every one of these
-		// references has to be assigned.
-		EventDelegate.Remove( m_pMusicUISlider.onChange, OnDragMusicSlider );
-		EventDelegate.Remove( m_pSoundEffectsUISlider.onChange, OnDragSFXSlider );
-		EventDelegate.Remove( m_pLanguageButton.onClick, OnLanguageButtonPressed );
-		EventDelegate.Remove( m_pCountryButton.onClick, OnCountryButtonPressed );
-		EventDelegate.Remove( m_pCreditsButton.onClick, OnCreditsButtonPressed );
+		// These removals use the same null checks as the adds in OnWake, so any of these
+		// references may be left unassigned.
+		if( m_pMusicUISlider != null ) EventDelegate.Remove( m_pMusicUISlider.onChange, OnDragMusicSlider );
+		if( m_pSoundEffectsUISlider != null ) EventDelegate.Remove( m_pSoundEffectsUISlider.onChange, OnDragSFXSlider );
+		if( m_pLanguageButton != null ) EventDelegate.Remove( m_pLanguageButton.onClick, OnLanguageButtonPressed );
+		if( m_pCountryButton != null ) EventDelegate.Remove( m_pCountryButton.onClick, OnCountryButtonPressed );
+		if( m_pCreditsButton != null ) EventDelegate.Remove( m_pCreditsButton.onClick, OnCreditsButtonPressed );
 		
 		// Drops every trigger this popup registered, which covers the language, country and rename
 		// events in one call.
