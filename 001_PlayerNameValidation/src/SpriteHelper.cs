@@ -38,7 +38,7 @@ public static class SpriteHelper
 	/// <param name="pSprite">P sprite.</param>
 	public static Vector3 MinPos( this SpriteRenderer pSprite )
 	{
-		return pSprite.bounds.max;
+		return pSprite.bounds.min;
 	}
 
 	/// <summary>
@@ -51,7 +51,7 @@ public static class SpriteHelper
 	{
 		// Only x is shifted. The y and z of vNewPos are applied unchanged.
 		float fMinX = pSprite.transform.position.x - pSprite.MinPos().x;
-		vNewPos.x -= fMinX;
+		vNewPos.x += fMinX;
 
 		pSprite.transform.position = vNewPos;
 	}
@@ -64,9 +64,9 @@ public static class SpriteHelper
 	/// <param name="vNewPos">V new position.</param>
 	public static void SetPositionXEnd(this SpriteRenderer pSprite, Vector3 vNewPos)
 	{
-		// Adds the same offset that SetPositionXBegin subtracts.
-		float fMinX = pSprite.transform.position.x - pSprite.MinPos().x;
-		vNewPos.x += fMinX;
+		// Adds the offset from the max bound x to the transform x.
+		float fMaxX = pSprite.transform.position.x - pSprite.MaxPos().x;
+		vNewPos.x += fMaxX;
 
 		pSprite.transform.position = vNewPos;
 	}
