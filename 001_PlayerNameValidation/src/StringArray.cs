@@ -3,6 +3,7 @@ using Solmevio;
 using System.Xml;
 using System.Xml.Serialization;
 using System.Collections.Generic;
+using System.Globalization;
 using Solmevio.Utils.Extensions;
 
 [Serializable]
@@ -20,8 +21,7 @@ public class StringArray
 	public StringArray(string sArray)
 	{
 		this.StringValue = sArray;
-		// Setting List rebuilds StringValue with a trailing comma, so the stored string differs
-		// from the one passed in.
+		// Setting List rebuilds StringValue from the parsed entries.
 		this.List = this.GetList();
 	}
 
@@ -39,14 +39,15 @@ public class StringArray
 		string sValue = string.Empty;
 		for (int i=0; i<vArray.Length; i++) 
 		{
-			// Values use the current culture's float format, which can itself contain commas and
-			// split into extra entries.
-			sValue += vArray[i].ToString() + SplitChar;
+			// Values use the invariant float format, so they never contain the separator.
+			sValue += vArray[i].ToString(CultureInfo.InvariantCulture) + SplitChar;
 		}
 		
-		// Drops the trailing separator; an empty array makes this throw because the length is
-		// zero.
-		this.StringValue = sValue.Substring(0, sValue.Length - 1);
+		// Drops the trailing separator; an empty array leaves the value empty.
+		if (sValue.Length > 0)
+		{
+			this.StringValue = sValue.Substring(0, sValue.Length - 1);
+		}
 	}
 
 	[XmlIgnore]
@@ -54,16 +55,8 @@ public class StringArray
 	{
 		set 
 		{ 
-			// Each added entry is followed by a comma, so the list read back has an extra empty
-			// last entry.
-			this.StringValue = string.Empty;
-			if (value != null)
-			{
-				for (int i = 0; i < value.Length; i++)
-				{
-					this.Add(value[i]);
-				}
-			}
+			// Entries are separated by commas, with no trailing separator.
+			this.StringValue = value != null ? string.Join(SplitChar.ToString(), value) : string.Empty;
 		}
 		get { return this.GetList(); }
 	}
@@ -98,9 +91,12 @@ public class StringArray
 			for (int i=0; i<vList.Length; i++)
 			{
 				int iValue = iDefault;
-				// TryParse sets the value to zero on failure, so iDefault is not kept for invalid
+				// TryParse sets the value to zero on failure, so iDefault is restored for invalid
 				// entries.
-				int.TryParse(vList[i], out iValue);
+				if (!int.TryParse(vList[i], out iValue))
+				{
+					iValue = iDefault;
+				}
 				vValues[i] = iValue;
 			}
 			return vValues;
@@ -132,7 +128,7 @@ public class StringArray
 	
 	public void Add(string sValue)
 	{
-		this.StringValue = this.StringValue + sValue + SplitChar;
+		this.StringValue = string.IsNullOrEmpty(this.StringValue) ? sValue : this.StringValue + SplitChar + sValue;
 	}
 	
 	public string[] GetList()
