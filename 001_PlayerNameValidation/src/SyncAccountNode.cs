@@ -42,6 +42,7 @@ public class SyncAccountNode : BaseCoroutineNode
 	
 	protected override IEnumerator ExecuteStep (CoroutineTreeContext pContext, Action<string> dNotifySuccess, Action<string> dNotifyFailure)
 	{
+		m_bOnSyncSuccessfull = null;
 		PlayerDataManager.GetInstance().SyncAccount(new Solmevio.Web.RenrenorWebRequestCallback((pRequest, pResponse) =>
 		{
 			// Any response counts as success, unless it failed and ProcessLogin then returns true.
