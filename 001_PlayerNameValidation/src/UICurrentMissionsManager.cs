@@ -68,7 +68,7 @@ public class UICurrentMissionsManager : MonoBehaviour
 	/// <param name="gameMode">Selected mode</param>
 	private void OnStartGameButton(GameMode gameMode) 
 	{
-		modeSelected = GameMode.Normal;
+		modeSelected = gameMode;
 	}
 
 	/// <summary>
