@@ -26,6 +26,7 @@ public class UIMission : MonoBehaviour
 				return;
 			}
 			
+			gameObject.SetActive(true);
 			description.text = mission.LocalizedDescription;
 
 			if(icon)
