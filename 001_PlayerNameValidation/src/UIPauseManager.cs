@@ -48,6 +48,10 @@ public class UIPauseManager : MonoBehaviour
 		
 		int i = 0;
 		List<Mission> gameObjects = GameManager.Missions;
+		if (gameObjects == null)
+		{
+			return;	
+		}
 		for (i = 0; i < gameObjects.Count; i++)
 		{
 			missions[i].Mission = gameObjects[i];
