@@ -17,6 +17,11 @@ public class UIStoryManager : MonoBehaviour
 		GameCycle.OnGameReset += OnGameReset;	
 	}
 
+	void OnDestroy()
+	{
+		GameCycle.OnGameReset -= OnGameReset;
+	}
+
 	void Start () 
 	{
 		currentPage = 0;
@@ -33,6 +38,11 @@ public class UIStoryManager : MonoBehaviour
 		foreach(ChangeImageAnimation currentScreen in storyPage)
 		{
 			currentScreen.gameObject.SetActive(false);
+		}
+
+		if (index < storyPage.Length)
+		{
+			storyPage[index].gameObject.SetActive(true);
 		}
 	}
 
