@@ -373,14 +373,20 @@ public class UIViewPowerupItem : AutoReferenceMonoBehaviour {
 			}
 			
 			
-			sDescription = sDescription
-				.Replace( "<CurrentValue>", pItemLevel.ObsValue.ToString() )
-				.Replace( "<CurrentTime>", pItemLevel.ObsTime.ToString() );
+			if( pItemLevel != null ) {
+				sDescription = sDescription
+					.Replace( "<CurrentValue>", pItemLevel.ObsValue.ToString() )
+					.Replace( "<CurrentTime>", pItemLevel.ObsTime.ToString() );
+			}
 			
 			if( pItemLevelNext != null ) {
 				sDescription = sDescription
 					.Replace( "<NextValue>", pItemLevelNext.ObsValue.ToString() )
-					.Replace( "<NextTime>", pItemLevelNext.ObsTime.ToString() )
+					.Replace( "<NextTime>", pItemLevelNext.ObsTime.ToString() );
+			}
+			
+			if( pItemLevel != null && pItemLevelNext != null ) {
+				sDescription = sDescription
 					.Replace( "<DifValue>", ( pItemLevelNext.ObsValue - pItemLevel.ObsValue ).ToString() )
 					.Replace( "<DifTime>", ( pItemLevelNext.ObsTime - pItemLevel.ObsTime ).ToString() );
 			}
