@@ -159,8 +159,9 @@ public class UIViewProfileData : AutoReferenceMonoBehaviour, IPoolObject
             {
                 if (m_textureImage != null)
                 {
-                    // Only fills the texture when it is empty, so a portrait already on a reused
-                    // card stays until the new download replaces it.
+                    // Cleared first so the default avatar replaces a portrait left on a reused
+                    // card until the new download replaces it.
+                    m_textureImage.mainTexture = null;
                     LoadDefaultAvatar();
                     if (!string.IsNullOrEmpty(pData.ImageUrl))
                     {
