@@ -75,9 +75,17 @@ public class ClbFade : EZAnimation
 			if (vSprites != null)
 			{
 				// The start colour is read again after the delay, so the change applies from the
-				// colour the sprite has when it actually begins. delta keeps the value computed in
-				// Start, so in To mode the end is this colour plus that delta.
+				// colour the sprite has when it actually begins. In By mode delta keeps the value
+				// computed in Start; in To mode delta is rebuilt so the fade still ends at the target.
+				Color target = end;
 				start = GetColor();
+				if (Mode == EZAnimation.ANIM_MODE.To)
+				{
+					if (m_bOnlyAlpha)
+						delta = new Color(0, 0, 0, target.a - start.a);
+					else
+						delta = new Color(target.r - start.r, target.g - start.g, target.b - start.b, target.a - start.a);
+				}
 				end = start + delta;
 			}
 		}
