@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Xml.Linq;
 
@@ -48,9 +49,9 @@ namespace Solmevio.AdSystem.Config
             {
                 string sRate = pConversionRateElm.Value;
                 float fRate = -1f;
-                // float.TryParse uses the current culture, so whether "0.5" or "0,5" parses
-                // depends on the device locale.
-                if( float.TryParse( sRate, out fRate ) )
+                // The rate is parsed with the invariant culture, so "0.5" reads the same
+                // whatever the device locale.
+                if( float.TryParse( sRate, NumberStyles.Float, CultureInfo.InvariantCulture, out fRate ) )
                 {
 				    AdConversionRate = fRate;
                 }
