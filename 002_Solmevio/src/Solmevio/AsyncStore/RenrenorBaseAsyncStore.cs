@@ -242,7 +242,7 @@ namespace Solmevio.AsyncStore
             {
                 float fPrice;
                 // An unparseable price ends without a request and leaves m_sOrder null.
-                if (float.TryParse(pStoreProduct.Price, out fPrice) == false)
+                if (float.TryParse(pStoreProduct.Price, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out fPrice) == false)
                 {
                     yield break;
                 }
