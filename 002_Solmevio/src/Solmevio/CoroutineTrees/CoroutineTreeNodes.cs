@@ -822,9 +822,14 @@ namespace Solmevio.CoroutineTrees
 				bSuccess = true;
 			};
 
+			// m_pChild must be set by ReadyCoroutineTree first; a tree without a child node fails.
+			if (this.m_pChild == null)
+			{
+				dNotifyFailure("Failure!!!");
+				yield break;
+			}
+
 			NodeSuccess += pChildSuccessHandler;
-			// m_pChild must be set by ReadyCoroutineTree first; if no child node was found this
-			// throws.
 			yield return StartCoroutine(this.m_pChild.Execute(pContext));
 			NodeSuccess -= pChildSuccessHandler;
 
@@ -868,6 +873,11 @@ namespace Solmevio.CoroutineTrees
 			}
 
 			this.m_pChild = pFirstBranchNode;
+
+			if (pFirstBranchNode == null)
+			{
+				return false;
+			}
 
 			return this.ReadyCoroutineNode(pFirstBranchNode, this, Parser);
 		}
