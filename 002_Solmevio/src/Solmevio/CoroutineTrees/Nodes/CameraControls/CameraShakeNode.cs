@@ -46,7 +46,7 @@ namespace Solmevio.CoroutineTrees.Nodes.CameraControls
 		#region AcceptedTypes
         protected static readonly List<Type> CAMERA_TO_SHAKE_TYPES = new List<Type>(new Type[] { typeof(Camera) });
         protected static readonly List<Type> SHAKE_DURATION_TYPES = new List<Type>(new Type[] { typeof(float) });
-        protected static readonly List<Type> SHAKE_INTENSITY_TYPES = new List<Type>(new Type[] { typeof(int) });
+        protected static readonly List<Type> SHAKE_INTENSITY_TYPES = new List<Type>(new Type[] { typeof(int), typeof(float) });
 		#endregion
 
 		#region InputOutputDefinitions
@@ -122,12 +122,12 @@ namespace Solmevio.CoroutineTrees.Nodes.CameraControls
                 fShakeDuration = DefaultShakeDuration;
             }
 
-            // Only an int is accepted for intensity, but it is extracted as float below.
+            // An int or a float is accepted for intensity; either is converted to float below.
             string sShakeIntensityValidationResult = ValidateInContext(pContext, SHAKE_INTENSITY_KEY, SHAKE_INTENSITY_TYPES, false, false, false);
 
             if (string.IsNullOrEmpty(sShakeIntensityValidationResult))
             {
-                fShakeIntensity = ExtractFromContext<float>(pContext, SHAKE_INTENSITY_KEY, false, false);
+                fShakeIntensity = Convert.ToSingle(ExtractFromContext<object>(pContext, SHAKE_INTENSITY_KEY, false, false));
             }
             else
             {
