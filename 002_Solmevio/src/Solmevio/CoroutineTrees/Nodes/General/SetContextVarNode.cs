@@ -96,10 +96,15 @@ namespace Solmevio.CoroutineTrees.Nodes.General
                 {
                     pContext[VariableToSetKey] = GetVar;
                 }
+
+                if (ShouldConsumeGetVariable && VariableToGetKey != VariableToSetKey)
+                {
+                    pContext[VariableToGetKey] = null;
+                }
             }
 
-            // ShouldConsumeGetVariable changes only the success message here; the source keys stay
-            // in the context.
+            // ShouldConsumeGetVariable clears each source slot after it is copied, and selects the
+            // success message here.
             if (ShouldConsumeGetVariable)
             {
                 dNotifySuccess("Successfully moved the the values in VariablesToGetKeys to the VariablesToSetKeys in the context.");
