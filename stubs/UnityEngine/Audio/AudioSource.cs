@@ -75,6 +75,11 @@ namespace UnityEngine
 			m_bPlaying = true;
 		}
 
+		// Sounds nothing; the source's own clip and play position are left as they are.
+		public void PlayOneShot(AudioClip clip, float volumeScale)
+		{
+		}
+
 		public void Stop()
 		{
 			Advance();

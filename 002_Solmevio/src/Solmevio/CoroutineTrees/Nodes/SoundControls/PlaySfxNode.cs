@@ -126,7 +126,7 @@ namespace Solmevio.CoroutineTrees.Nodes.SoundControls
             // Assigning the clip replaces whatever the source held, so a clip already playing on a
             // shared source is cut off.
             pAudioSource.clip = pClipToPlay;
-            pAudioSource.Play();
+            pAudioSource.PlayOneShot(pClipToPlay, fVolumeScale);
 
             if (WaitForClipEnd)
             {
