@@ -72,6 +72,7 @@ namespace Solmevio.CoroutineTrees.Nodes.TransformManipulation
             pAffectedTransform = ExtractTransformFromContext(pContext, AFFECTED_TRANSFORM_KEY);
             string sTargetRotationValidationOutcome = ValidateInContext(pContext, TARGET_TRANSFORM_KEY, new List<Type>(TARGET_TRANSFORM_TYPES), true, false, false);
             Transform tTargetTransform = null;
+            GameObject goPointer = null;
 
             if (!string.IsNullOrEmpty(sTargetRotationValidationOutcome))
             {
@@ -96,15 +97,16 @@ namespace Solmevio.CoroutineTrees.Nodes.TransformManipulation
 
                 if(pContext.ValueIsOfType<Vector3>(TARGET_TRANSFORM_KEY, false))
                 {
-                    // This temporary transform is never destroyed, so each Vector3 or Quaternion
-                    // target leaves an object named "_Pointer_" in the scene.
-                    tTargetTransform = new GameObject("_Pointer_").transform;
+                    // This temporary transform is destroyed once the end rotation is known.
+                    goPointer = new GameObject("_Pointer_");
+                    tTargetTransform = goPointer.transform;
                     tTargetTransform.position = ExtractFromContext<Vector3>(pContext, TARGET_TRANSFORM_KEY, false, false);
                 }
 
                 if(pContext.ValueIsOfType<Quaternion>(TARGET_TRANSFORM_KEY, false))
                 {
-                    tTargetTransform = new GameObject("_Pointer_").transform;
+                    goPointer = new GameObject("_Pointer_");
+                    tTargetTransform = goPointer.transform;
                     tTargetTransform.rotation = ExtractFromContext<Quaternion>(pContext, TARGET_TRANSFORM_KEY, false, false);
                 }
             }
@@ -118,6 +120,10 @@ namespace Solmevio.CoroutineTrees.Nodes.TransformManipulation
                 // no range check.
                 if(DefaultTimeToLookAt < 0.0f)
                 {
+                    if(goPointer != null)
+                    {
+                        UnityEngine.Object.Destroy(goPointer);
+                    }
                     dNotifyFailure(sTimeToRotateValidationOutcome + "\nThe Default value cannot be negative!");
                     yield break;
                 }
@@ -178,6 +184,11 @@ namespace Solmevio.CoroutineTrees.Nodes.TransformManipulation
                 {
                     vFinalLookAtPosition.z = pAffectedTransform.position.z;
                 }
+            }
+
+            if(goPointer != null)
+            {
+                UnityEngine.Object.Destroy(goPointer);
             }
 
             while (true)
