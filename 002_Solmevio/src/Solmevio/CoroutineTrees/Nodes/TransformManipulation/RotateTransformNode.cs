@@ -134,11 +134,11 @@ namespace Solmevio.CoroutineTrees.Nodes.TransformManipulation
 			if (RotateLocal)
 			{
 				Vector3 vTransformInitialRotation = pTransformToRotate.localEulerAngles;
-				// This passes Euler angles through InverseTransformVector, which treats them as a
-				// direction vector in local space. The result is then added to the current local
-				// angles, so the target is an offset from where the object starts.
-				Vector3 vTargetRotation = pTargetRotation == null ? pTransformToRotate.InverseTransformVector(DefaultTargetEulerAngles) : pTransformToRotate.InverseTransformVector(pTargetRotation.eulerAngles);
-				vTargetRotation += vTransformInitialRotation;
+				// The target is a rotation in the parent's space: the default Euler angles, or the
+				// target transform's world rotation brought into the parent's space.
+				Vector3 vTargetRotation = DefaultTargetEulerAngles;
+				if (pTargetRotation != null)
+					vTargetRotation = (pTransformToRotate.parent != null ? Quaternion.Inverse(pTransformToRotate.parent.rotation) * pTargetRotation.rotation : pTargetRotation.rotation).eulerAngles;
 
 				while (true)
 				{
