@@ -138,10 +138,9 @@ namespace Solmevio.CoroutineTrees.Nodes.TransformManipulation
 				Vector3 vTargetPoint = pTransformToMove.InverseTransformVector(DefaultTranslateAmount) + vTransformInitialPosition;
 				if (pTargetWaypoint != null)
 				{
-					// A waypoint's world position is also passed through InverseTransformVector,
-					// which ignores translation, and is then added to the start position. The
-					// target is therefore start plus that vector, not the waypoint itself.
-					vTargetPoint = pTransformToMove.InverseTransformVector(pTargetWaypoint.position) + vTransformInitialPosition;
+					// A waypoint's world position is converted into the parent's space, so the
+					// target is the waypoint itself.
+					vTargetPoint = pTransformToMove.parent != null ? pTransformToMove.parent.InverseTransformPoint(pTargetWaypoint.position) : pTargetWaypoint.position;
 				}
 
 				// The start time is taken after the target is computed, so timing begins with the
