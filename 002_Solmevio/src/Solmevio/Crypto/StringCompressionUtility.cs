@@ -13,9 +13,19 @@ namespace Solmevio.Crypto
 		#region IStringCompressionUtility implementation
 		public bool IsCompressed (string sString)
 		{
-			// The GZip magic bytes 1F 8B encode in Base64 to a leading 'H'. Plain text that starts
-			// with 'H' is also reported as compressed.
-			return sString != null && sString.Length > 0 && sString[0] == 'H';
+			// The GZip magic bytes 1F 8B encode in Base64 to a leading 'H'. Text that starts
+			// with 'H' is decoded and its first two bytes are checked for those magic bytes.
+			if (sString == null || sString.Length == 0 || sString[0] != 'H')
+				return false;
+			try
+			{
+				var data = Convert.FromBase64String(sString);
+				return data.Length >= 2 && data[0] == 0x1F && data[1] == 0x8B;
+			}
+			catch (FormatException)
+			{
+				return false;
+			}
 		}
 		
 		public string Compress (string sString)
