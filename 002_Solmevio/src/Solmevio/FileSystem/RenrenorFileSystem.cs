@@ -112,15 +112,19 @@ namespace Solmevio.FileSystem
                 // LoadMetadata throws and the catch below runs.
                 m_pMetadata = LoadMetadata();
             }
+            catch (System.Exception ex) when (ex is FileNotFoundException || ex is DirectoryNotFoundException)
+            {
+                // A missing metadata file or folder starts the file system with empty metadata.
+                m_pMetadata = new RenrenorFileSystemMetadata();
+                // Writes the empty metadata out at once.
+                SaveMetadata();
+            }
             catch (System.Exception ex)
             {
-                // Any load failure, whether a missing file, a bad decompress or bad JSON, resets
-                // to empty metadata, so every earlier file registration is lost and later
-                // validated loads of those files fail.
-                m_pMetadata = new RenrenorFileSystemMetadata();
-                // Writes the empty metadata out at once; with no implementation this throws again
-                // and leaves the system uninitialized.
-                SaveMetadata();
+                // Any other load failure, such as a bad decompress or bad JSON, keeps the stored
+                // metadata untouched and leaves the system uninitialized.
+                Debug.LogException(ex);
+                throw;
             }
 
             // Set only after metadata exists, so the save and load guards can rely on m_pMetadata
