@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 namespace Solmevio.GameSettings
@@ -59,9 +60,10 @@ namespace Solmevio.GameSettings
             
             string sValue = GetKeyValue(sKey);
             
-            // Parsing uses the current culture, so "1.5" may fail where the decimal separator is a
-            // comma and then return the default.
-            if(sValue != null && float.TryParse(sValue, out fValue))
+            // Parsing tries the invariant culture first, so "1.5" reads the same on every device;
+            // the current culture is tried next, and the default is returned if both fail.
+            if(sValue != null && (float.TryParse(sValue, NumberStyles.Float, CultureInfo.InvariantCulture, out fValue)
+                || float.TryParse(sValue, out fValue)))
             {
                 return fValue;
             }
