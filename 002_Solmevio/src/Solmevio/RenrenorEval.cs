@@ -171,10 +171,10 @@ namespace Solmevio
 			
 			try
 			{
-				pEvalResult.m_pValue = _Eval(sCommand);
 				// Set before any LogError can overwrite it, because a logged error does not throw.
-				// A thrown exception skips this line and reports -1.
+				// A thrown exception reports -1.
 				pEvalResult.m_iResult = 0;
+				pEvalResult.m_pValue = _Eval(sCommand);
 			}
 			catch (Exception pException)
 			{
@@ -223,7 +223,7 @@ namespace Solmevio
 			
 			if (pEvaled == null)
 			{
-				if (cFirstChar == '"' && cLastChar == '"')
+				if (cFirstChar == '"' && cLastChar == '"' && sCommand.IndexOf('"', 1) == sCommand.Length - 1)
 				{
 					//Is string
 					pEvaled = sCommand.Substring(1, sCommand.Length - 2);
@@ -531,10 +531,9 @@ namespace Solmevio
 				{
 					sValue = sCommand.Substring(iLastCharIndex, iCmdPos - iLastCharIndex);
 					//Check negative
-					if (sCommand[iCmdPos] == '-' && (cLastOP == '+' || cLastOP == '-') == false)
+					if (sCommand[iCmdPos] == '-' && sValue.Trim().Length == 0)
 					{
 						bLastIsNegative = !(bLastIsNegative);
-						++iCmdPos;
 						continue;
 					}
 					
@@ -616,7 +615,7 @@ namespace Solmevio
 					}
 				}
 			}
-			while (iCmdPos++ > 0);
+			while (iCmdPos++ >= 0);
 			
 			if (bHasErrors)
 				return null;
