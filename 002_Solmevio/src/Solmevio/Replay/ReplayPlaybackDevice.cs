@@ -4,6 +4,7 @@ using Solmevio.Replay.Attributes;
 using Solmevio.Utils;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
@@ -198,10 +199,9 @@ namespace Solmevio.Replay
             m_pRecordingToPlay = pRecording;
 
             // Ensure actions are sorted
-            m_pRecordingToPlay.m_lActions.Sort((action1, action2) =>
-            {
-                return action1.m_iOccurredTime.CompareTo(action2.m_iOccurredTime);
-            });
+            var lSortedActions = m_pRecordingToPlay.m_lActions.OrderBy(pAction => pAction.m_iOccurredTime).ToList();
+            m_pRecordingToPlay.m_lActions.Clear();
+            m_pRecordingToPlay.m_lActions.AddRange(lSortedActions);
 
             List<ReplayStaticData> lStaticData = m_pRecordingToPlay.m_lStaticDataList;
             foreach (ReplayStaticData pStaticData in lStaticData)
