@@ -110,7 +110,7 @@ namespace Solmevio.Social.Facebook
 		//-----------------------------------------------------------------------------------
 		public override string ToString ()
 		{
-			return "Request id: " + m_sId + " from " + From.name + " Message:" + Message;
+			return "Request id: " + m_sId + " from " + (From != null ? From.name : "") + " Message:" + Message;
 		}
 		
 		//-----------------------------------------------------------------------------------
