@@ -241,6 +241,8 @@ namespace Solmevio.Social.Facebook {
 				
 				if(jsonResult.IsInitialized()) {  
 					delOnAppRequestSent(jsonResult.GetString("request", null), jsonResult.ToStringArray("to"));
+				} else {
+					delOnAppRequestSent(null, null);
 				}
 				
 			} else {
