@@ -120,6 +120,7 @@ namespace Solmevio.Social.Facebook
 		/// </summary>
 		public void GetFriends(Action<FBUserData[]> delOnGetFriends)
 		{
+			m_vFriendsListResult.Clear();
 			if (delOnGetFriends != null)
 			{
 				m_delOnGetFriendsList = delOnGetFriends;
@@ -132,6 +133,7 @@ namespace Solmevio.Social.Facebook
 
 		public void GetInvitableFriends(Action<FBUserData[]> delOnGetFriends)
 		{
+			m_vFriendsListResult.Clear();
 			if (delOnGetFriends != null)
 			{
 				m_delOnGetFriendsList = delOnGetFriends;
@@ -153,8 +155,8 @@ namespace Solmevio.Social.Facebook
         }
 		
         /// <summary>
-        /// Results are appended to m_vFriendsListResult, which is never cleared. Each callback gets
-        /// every friend gathered so far by any earlier friends or invitable-friends call.
+        /// Results are appended to m_vFriendsListResult, which is cleared when a new friends or
+        /// invitable-friends request starts. Each callback gets every friend gathered since then.
         /// </summary>
         private void OnGetInvitableFriendsCallBack(string result, string error) 
 		{
@@ -436,7 +438,7 @@ namespace Solmevio.Social.Facebook
 			}
 			
 			// Reset delegate after use
-			m_delOnGetAppRequests = null;
+			m_delOnGetRequestInfo = null;
 		}
 		
 		public void GetObjectInfo(string sId, Action<FBObject> delOnGetObjectInfo)
