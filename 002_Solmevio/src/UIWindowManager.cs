@@ -85,6 +85,7 @@ public class UIWindowManager : MonoBehaviour
 		}
 		else if (pWindow != null)
 		{
+			m_lFading.Remove(pWindow);
 			// It starts invisible when it replaces another window so Update can fade it in. The
 			// first window shows at once.
 			if (m_pActive != null) pWindow.GetPanel().alpha = 0f; 
