@@ -84,8 +84,8 @@ public class FreeMovementMotor : MonoBehaviour
             Vector3 normalForce = Physics.gravity - Vector3.Dot(hit.normal, Physics.gravity) * hit.normal;
             // Correction is capped at motor.Speed and scaled by Smooth, then gravity along the
             // slope is cancelled.
-            Vector3 requiredForce = motor.Smooth * (Vector3.ClampMagnitude(movementVelocity * motor.Body.mass  - currentVelocity, motor.Speed)) -
-                                    normalForce * motor.Body.mass ;
+            Vector3 requiredForce = motor.Smooth * (Vector3.ClampMagnitude(movementVelocity - currentVelocity, motor.Speed)) -
+                                    normalForce;
 
             motor.Body.AddForce(requiredForce, ForceMode.Acceleration);
         }
