@@ -145,7 +145,7 @@ namespace Solmevio.GameSettings
 
                 // With a culture that uses comma decimals, the comma split still applies first, so
                 // "1,5" always gives two elements.
-                if (float.TryParse(vValueStrs[iCounter], out fValue))
+                if (float.TryParse(vValueStrs[iCounter], NumberStyles.Float, CultureInfo.InvariantCulture, out fValue))
                 {
                     vValues[iCounter] = fValue;
                 }
