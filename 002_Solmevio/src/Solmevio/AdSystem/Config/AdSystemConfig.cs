@@ -103,7 +103,7 @@ namespace Solmevio.AdSystem.Config
 				XElement pNetworkCooldownElm = pNetworkElm.Element("NetworkCooldown");
 				if( pNetworkCooldownElm != null )
 				{
-                    float.TryParse( pNetworkCooldownElm.Value, out fNetworkCooldown );
+                    float.TryParse( pNetworkCooldownElm.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out fNetworkCooldown );
 				}
 				AdNetworkConfig pNetwork = new AdNetworkConfig(iPriority, fNetworkCooldown, pNetworkElm);
 
@@ -207,14 +207,14 @@ namespace Solmevio.AdSystem.Config
 				
 				double cooldown = 0.0;
 				XElement pCooldownElm = pAdEventElm.Element( XML_KEY_AD_COOLDOWN );
-				if( pCooldownElm != null && double.TryParse( pCooldownElm.Value, out cooldown ) )
+				if( pCooldownElm != null && double.TryParse( pCooldownElm.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out cooldown ) )
 				{
 					pAdEvent.AdCooldown = cooldown;
 				}
 
 				double startupAdCooldown = 0;
 				XElement pStartupAdCooldownElm = pAdEventElm.Element( "StartupAdCooldown" );
-				if( pStartupAdCooldownElm != null && double.TryParse( pStartupAdCooldownElm.Value, out startupAdCooldown ) )
+				if( pStartupAdCooldownElm != null && double.TryParse( pStartupAdCooldownElm.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out startupAdCooldown ) )
 				{
 					pAdEvent.StartupAdCooldown = startupAdCooldown;
 				}
