@@ -313,8 +313,11 @@ public class CollectableManager : SingletonComponent<CollectableManager>, IPlaye
 		List<Collectable.Data> datas = Data.Load().collectables;
 		
 		foreach (var data in datas) {
-			// A saved ID missing from the current data throws KeyNotFoundException.
-			collectableDictionary[data.ID].Restore(data);
+			Collectable pCollectable;
+			if (collectableDictionary.TryGetValue(data.ID, out pCollectable))
+			{
+				pCollectable.Restore(data);
+			}
 		}
 	}
 	
