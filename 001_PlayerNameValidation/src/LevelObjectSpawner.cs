@@ -254,6 +254,8 @@ public class LevelObjectSpawner : MonoBehaviour
 
 	private void ActiveIfIsFloor()
 	{
+		if (!this.SpawnRule) return;
+
 		Boolean bActive = this.SpawnRule.IsFloorType(FloorManager.CurrentFloor);
 		// Clean runs only on the change to disabled, not on every check while disabled.
 		if (this.enabled != bActive)
@@ -390,6 +392,8 @@ public class LevelObjectSpawner : MonoBehaviour
 
 	private void OnRebuildPlarforms()
 	{
+		if (!this.SpawnRule) return;
+
 		if (!this.SpawnRule.IsFloorType(FloorManager.CurrentFloor))
 		{
 			this.SpawnRule.DespawnAll();
