@@ -69,6 +69,7 @@ namespace Solmevio.CoroutineTrees.Nodes.General
 		{
             // A null SubTreePrefab is not checked here, although the input and output properties
             // allow it.
+            m_bIsSuccessfull = false;
             m_pRunningSubTreeReference = Instantiate(SubTreePrefab);
             m_pRunningSubTreeReference.transform.parent = transform;
             // Setting Parent routes the subtree's result back through OnChildSuccessfull or
@@ -82,8 +83,7 @@ namespace Solmevio.CoroutineTrees.Nodes.General
             m_pRunningSubTreeReference.ReadyCoroutineTree(Parser);
             yield return StartCoroutine(m_pRunningSubTreeReference.Execute(pContext));
 
-            // The last child callback decides the outcome; with no callback at all, the value from
-            // any earlier run is reused.
+            // The last child callback decides the outcome; with no callback at all, the run fails.
             if (m_bIsSuccessfull)
             {
                 dNotifySuccess("Success in running the subtree with name: " + SubTreePrefab.Name);
