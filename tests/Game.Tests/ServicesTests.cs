@@ -207,10 +207,14 @@ public class ServicesTests : EngineTest
 		Assert.Equal(HashType.SHA_1, RenrenorEval.Eval("Solmevio.FileSystem.HashType.SHA_1"));
 		Assert.Equal(6, RenrenorEval.Eval("10 - 4"));
 		Assert.Equal("Level2", RenrenorEval.Eval("\"Level\" + 2"));
+		Assert.Equal("Level2", RenrenorEval.Eval("\"Level\" + \"2\""));
+		Assert.Equal(5, RenrenorEval.Eval("2 * 3 - 1"));
+		Assert.Equal(-5, RenrenorEval.Eval("-5"));
 		Assert.Equal(true, RenrenorEval.Eval("false; true"));
 
-		// A logged error (not thrown) is in the output.
+		// A logged error (not thrown) is in the output, and the result tells of it.
 		RenrenorEval.EvalResult pResult = RenrenorEval.EvalDebug("NoSuch.Thing.Call()");
+		Assert.True(pResult.HasError());
 		Assert.Contains("NoSuch", (string)pResult.GetOutput());
 	}
 
