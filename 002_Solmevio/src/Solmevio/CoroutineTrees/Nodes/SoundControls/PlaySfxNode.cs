@@ -112,9 +112,9 @@ namespace Solmevio.CoroutineTrees.Nodes.SoundControls
 
             // Volume falls back to DefaultVolumeScale, which starts at 1.0, so a missing key means
             // full scale.
-            string sShakeIntensityValidationResult = ValidateInContext(pContext, PlaySfxNode.VOLUME_SCALE_KEY, VOLUME_SCALE_TYPES, false, false, false);
+            string sVolumeScaleValidationResult = ValidateInContext(pContext, PlaySfxNode.VOLUME_SCALE_KEY, VOLUME_SCALE_TYPES, false, false, false);
 
-            if (string.IsNullOrEmpty(sShakeIntensityValidationResult))
+            if (string.IsNullOrEmpty(sVolumeScaleValidationResult))
             {
                 fVolumeScale = ExtractFromContext<float>(pContext, PlaySfxNode.VOLUME_SCALE_KEY, false, false);
             }
