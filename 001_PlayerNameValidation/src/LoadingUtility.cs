@@ -107,13 +107,13 @@ public abstract class LoadingUtility
 			{
 				// The object is instantiated from the pool's prefab, not spawned from the pool.
 				// Instances stay in m_dSprites.
-				GameObject pExplosionObj = UnityEngine.Object.Instantiate(pPool.GetPrefab()) as GameObject;
-				pSpriteAnimation = pExplosionObj.GetComponent<UISpriteAnimation>();
+				GameObject pLoadingObj = UnityEngine.Object.Instantiate(pPool.GetPrefab()) as GameObject;
+				pSpriteAnimation = pLoadingObj.GetComponent<UISpriteAnimation>();
 				if(pSpriteAnimation == null)
 				{
 					// A prefab without UISpriteAnimation is destroyed, and null is cached for this
 					// key.
-					UnityEngine.Object.Destroy(pExplosionObj);
+					UnityEngine.Object.Destroy(pLoadingObj);
 				}
 			}
 

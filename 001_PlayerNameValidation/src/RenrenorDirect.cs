@@ -219,9 +219,9 @@ public class RenrenorDirect : SingletonComponent<RenrenorDirect>
 
 			pStore = GetInstance().GetComponentInChildren<RenrenorStoreManager> ();
 			if (!pStore) {
-				GameObject pFacebookGo = new GameObject ("RenrenorStoreManager");
-				DontDestroyOnLoad (pFacebookGo);
-				pStore = pFacebookGo.AddComponent<RenrenorStoreManager> ();
+				GameObject pStoreGo = new GameObject ("RenrenorStoreManager");
+				DontDestroyOnLoad (pStoreGo);
+				pStore = pStoreGo.AddComponent<RenrenorStoreManager> ();
 				GetInstance().m_pStore = pStore;
 			}
 

@@ -38,8 +38,8 @@ public class Sprint : Mission {
     protected override string GetDescription ()
     {
         string description = base.GetDescription ();
-        string iTotalRunToAchieve = RenrenorGeneralUtility.ThousandFormat(Distance);
-        description = description.Replace("<parameter1>", iTotalRunToAchieve);
+        string sDistance = RenrenorGeneralUtility.ThousandFormat(Distance);
+        description = description.Replace("<parameter1>", sDistance);
         
         return description;
     }

@@ -533,18 +533,18 @@ public class StorePopup : GameBasePopup
         {
             ShopItemData pItemData = pEvent.GetParam<ShopItemData>(0);
 
-            bool bBaseAmount = false;
+            bool bReloadTab = false;
 
-            if (!bBaseAmount && pItemData.IsUnavailableBySegment())
+            if (!bReloadTab && pItemData.IsUnavailableBySegment())
             {
-                bBaseAmount = true;
+                bReloadTab = true;
             }
-            if (!bBaseAmount && pItemData.GetPowerupReward() != PowerUpName.NONE)
+            if (!bReloadTab && pItemData.GetPowerupReward() != PowerUpName.NONE)
             {
-                bBaseAmount = true;
+                bReloadTab = true;
             }
 
-            if (bBaseAmount)
+            if (bReloadTab)
             {
                 ReloadCurrentTab();
                 UIPopupManager.ClosePopup<StoreDetailsPopup>();

@@ -367,9 +367,9 @@ public class UIFriendDistanceCompare : AutoReferenceMonoBehaviour
 		return list.ToArray();
 	}
 
-	protected void OnDistanceUpdated(int iScore)
+	protected void OnDistanceUpdated(int iDistance)
 	{
-		SetPlayerDistance(iScore);
+		SetPlayerDistance(iDistance);
 	}
 
 	protected void OnSyncAccountFinish(RenrenorTriggerEvent pEvent)

@@ -60,25 +60,25 @@ namespace Solmevio.CoroutineTrees.Nodes.TransformManipulation
         protected override IEnumerator ExecuteStep(CoroutineTreeContext pContext, Action<string> dNotifySuccess, Action<string> dNotifyFailure)
         {
             // The affected transform has no default, so the step fails when the context lacks it.
-            string sTargetTransformToRotateValidationOutcome = ValidateInContext(pContext, AFFECTED_TRANSFORM_KEY, new List<Type>(AFFECTED_TRANSFORM_TYPES), true, false, false);
+            string sAffectedTransformValidationOutcome = ValidateInContext(pContext, AFFECTED_TRANSFORM_KEY, new List<Type>(AFFECTED_TRANSFORM_TYPES), true, false, false);
             Transform pAffectedTransform = null;
 
-            if (!string.IsNullOrEmpty(sTargetTransformToRotateValidationOutcome))
+            if (!string.IsNullOrEmpty(sAffectedTransformValidationOutcome))
             {
-                dNotifyFailure(sTargetTransformToRotateValidationOutcome);
+                dNotifyFailure(sAffectedTransformValidationOutcome);
                 yield break;
             }
 
             pAffectedTransform = ExtractTransformFromContext(pContext, AFFECTED_TRANSFORM_KEY);
-            string sTargetRotationValidationOutcome = ValidateInContext(pContext, TARGET_TRANSFORM_KEY, new List<Type>(TARGET_TRANSFORM_TYPES), true, false, false);
+            string sTargetTransformValidationOutcome = ValidateInContext(pContext, TARGET_TRANSFORM_KEY, new List<Type>(TARGET_TRANSFORM_TYPES), true, false, false);
             Transform tTargetTransform = null;
             GameObject goPointer = null;
 
-            if (!string.IsNullOrEmpty(sTargetRotationValidationOutcome))
+            if (!string.IsNullOrEmpty(sTargetTransformValidationOutcome))
             {
                 if(DefaultLookAtTarget == null)
                 {
-                    dNotifyFailure(sTargetRotationValidationOutcome);
+                    dNotifyFailure(sTargetTransformValidationOutcome);
                     yield break;
                 }
                 else
