@@ -68,13 +68,13 @@ public class GameWebService : RenrenorGameWebServiceBase
 		// The platform enum is sent as its number, not its name. With SKU "abc", version number
 		// 12, platform value 11 and version name "1.2", this gives "abc.12.11-1.2".
 		var platform = (int) Application.platform;
-		return Defs.SKU+"."+Defs.GAME_VERSION_NUMBER+"."+platform+"-"+(string)Defs.VERSION_NAME;
+		return Defs.SKU+"."+Defs.GAME_VERSION_NUMBER+"."+platform+"-"+Defs.VERSION_NAME;
 	}
 
 	/** Return version name */
 	public string GetVersionName()
 	{
-		return (string)Defs.VERSION_NAME;
+		return Defs.VERSION_NAME;
 	}
 
 	/** Initializes game webservice 

@@ -152,7 +152,7 @@ public abstract class TutorialHelper {
 		if (GameManager.Player != null) {
 			Motors pMotors = GameManager.Player.Motors;
 			if (pMotors != null) {
-				botMotorTutorial = (PlayerBotMotorTutorial) pMotors.GetComponentInChildren<PlayerBotMotorTutorial>(true);
+				botMotorTutorial = pMotors.GetComponentInChildren<PlayerBotMotorTutorial>(true);
 			}
 		}
 		

@@ -474,7 +474,7 @@ public class UIPopupManager
 					int iTargetPopupDepth = pPopupToCompare.GetPanel().depth;
 					if(iTargetPopupDepth > pPopup.GetPanel().depth)
 					{
-						if(pPopupToMove == null || iTargetPopupDepth < (int)pPopupToMove.GetPanel().depth)
+						if(pPopupToMove == null || iTargetPopupDepth < pPopupToMove.GetPanel().depth)
 						{
 							pPopupToMove = pPopupToCompare;
 							pTransformToMove = pCompareTransform;

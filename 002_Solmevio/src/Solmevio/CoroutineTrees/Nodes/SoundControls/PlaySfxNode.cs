@@ -74,7 +74,7 @@ namespace Solmevio.CoroutineTrees.Nodes.SoundControls
 
             if (string.IsNullOrEmpty(sClipToPlayValidationResult))
             {
-                pClipToPlay = (AudioClip)ExtractFromContext<AudioClip>(pContext, PlaySfxNode.CLIP_TO_PLAY_KEY, false, false);
+                pClipToPlay = ExtractFromContext<AudioClip>(pContext, PlaySfxNode.CLIP_TO_PLAY_KEY, false, false);
             }
             else
             {
@@ -95,7 +95,7 @@ namespace Solmevio.CoroutineTrees.Nodes.SoundControls
 
             if (string.IsNullOrEmpty(sAudioSourceValidationResult))
             {
-                pAudioSource = (AudioSource)ExtractFromContext<AudioSource>(pContext, PlaySfxNode.AUDIO_SOURCE_KEY, true, true);
+                pAudioSource = ExtractFromContext<AudioSource>(pContext, PlaySfxNode.AUDIO_SOURCE_KEY, true, true);
             }
             else
             {
