@@ -238,8 +238,8 @@ public class CollectableInfoPopup : GameBasePopup
 
                 // The smaller ratio keeps the aspect ratio inside the extents. A 400x200 image in
                 // 200x200 extents gives ratios 0.5 and 1, so it becomes 200x100.
-                float fRatioX = m_pImageExtents.width / (float)vSize.x;
-                float fRatioY = m_pImageExtents.height / (float)vSize.y;
+                float fRatioX = m_pImageExtents.width / vSize.x;
+                float fRatioY = m_pImageExtents.height / vSize.y;
 
                 float fMinRatio = Mathf.Min(fRatioX, fRatioY);
 

@@ -829,7 +829,6 @@ public abstract class TutorialSettingsFactory
     }
     public static string GetTutorialGroupName(string sName)
     {
-        string sUpperCase = RenrenorGeneralUtility.GetFirstWord(sName);
-        return sUpperCase;
+        return RenrenorGeneralUtility.GetFirstWord(sName);
     }
 }
