@@ -80,8 +80,7 @@ public class PlayerAnimation : MonoBehaviour
 			m_pAnimator = GetComponentInChildren<Animator>();
 		}
 
-		// Only some of these subscriptions are removed in OnDestroy; the static events are all
-		// removed there.
+		// OnDestroy removes every static event's subscription and only some of the instance ones.
 		motor.OnGrounded 		+= OnGrounded;
 		motor.OnFalling 		+= OnFalling;
 		motor.OnJumpClimax 		+= OnJumpClimax;
