@@ -185,7 +185,8 @@ public class GameplaySystemsTests : EngineTest
 		pReplay.StartRecording();
 		pReplay.ReplayRecorder.RecordStaticData("Level", "forest");
 		pReplay.ReplayRecorder.RecordAction("Move", 0.5f, 3, "left");
-		pReplay.ReplayRecorder.RecordAction("Jump", 0.2f, 1.5f);
+		pReplay.ReplayRecorder.RecordAction("Jump", 0.205f, 1.5f);
+		pReplay.ReplayRecorder.RecordAction("Jump", 0.21f, 2.5f);
 		pReplay.ReplayRecorder.RecordAction("Unhandled", 0.3f);
 		pReplay.ReplayRecorder.StopRecording(1f);
 		Assert.False(pReplay.IsRecording);
@@ -195,10 +196,11 @@ public class GameplaySystemsTests : EngineTest
 		s_lReplayLog.Clear();
 
 		pReplay.Play();
-		EngineHost.RunSeconds(0.35f);
-		Assert.Equal(new[] { "Global Level", "Started", "Jump 1.5" }, s_lReplayLog);
+		// Both jumps are due in the same frame.
+		Assert.True(RunUntil(() => s_lReplayLog.Contains("Jump 1.5"), 60));
+		Assert.Equal(new[] { "Global Level", "Started", "Jump 1.5", "Jump 2.5" }, s_lReplayLog);
 		Assert.True(RunUntil(() => !pReplay.IsPlaying, 200));
-		Assert.Equal(new[] { "Global Level", "Started", "Jump 1.5", "Move 3 left", "Stopped" }, s_lReplayLog);
+		Assert.Equal(new[] { "Global Level", "Started", "Jump 1.5", "Jump 2.5", "Move 3 left", "Stopped" }, s_lReplayLog);
 	}
 
 	#endregion

@@ -376,10 +376,10 @@ namespace Solmevio.Replay
                 {
                     ReplayBattleAction pAction = m_pCurrentPlayingRecording.m_lActions[0];
 
-                    // Due once the playing time passes the recorded time plus the previous lag.
-                    // For example, occurred 5.0, lag 0.1, playing 5.25 fires the action and sets
+                    // Due once the playing time passes the recorded time; the lag is how late it
+                    // fires. For example, occurred 5.0, playing 5.25 fires the action and sets
                     // the lag to 0.25.
-                    if (m_fPlayingTime >= pAction.m_iOccurredTime + m_fTimeDelayed)
+                    if (m_fPlayingTime >= pAction.m_iOccurredTime)
                     {
                         m_fTimeDelayed = m_fPlayingTime - pAction.m_iOccurredTime;
                         m_fTotalDelay += m_fTimeDelayed;
