@@ -175,6 +175,13 @@ public class WebTests : EngineTest
 			Assert.Equal("42", pCall.m_dFields["player_id"]);
 			Assert.Equal(s_sBigJson, Gunzip(pCall.m_dFields["player_json"]));
 			Assert.Equal("runner.12.1-1.0", pCall.m_dFields["ci"]);
+
+			// A dumped request loads back with its result code.
+			RenrenorWebRequest pDumped = new RenrenorWebRequest(new RenrenorWebRequestData("ProcessSavePlayerProgress", null, false, false, true, 1), null);
+			pDumped.RequestResponse = new RenrenorWebRequestResponse("ProcessSavePlayerProgress", pReply.sResponse, RenrenorWebRequestResponseCode.Success);
+			RenrenorWebRequest pLoaded = new RenrenorWebRequest(new RenrenorWebRequestData("ProcessSavePlayerProgress", null, false, false, true, 1), null);
+			pLoaded.FromJson(pDumped.ToJson());
+			Assert.Equal(RenrenorWebRequestResponseCode.Success, pLoaded.RequestResponse.ResultCode);
 		}
 	}
 

@@ -330,9 +330,9 @@ namespace Solmevio.Web
                 {
                     JsonObjectHelper responseHelper = new JsonObjectHelper(responseInner);
 
-                    // The result code is read as an integer. If the key is absent it becomes -1
-                    // cast to the enum.
-                    m_RequestResponse.ResultCode = (RenrenorWebRequestResponseCode)responseHelper.GetInt("resultcode", -1);
+                    // The result code is read as ToJson writes it, a name or a number. If the key is
+                    // absent it becomes -1 cast to the enum.
+                    m_RequestResponse.ResultCode = (RenrenorWebRequestResponseCode)Enum.Parse(typeof(RenrenorWebRequestResponseCode), responseHelper.GetString("resultcode", "-1"));
                     m_RequestResponse.sResponse = responseHelper.GetString("response", null);
                     Debug.Log("Response Loaded: " + m_RequestResponse.sResponse);
                 }
