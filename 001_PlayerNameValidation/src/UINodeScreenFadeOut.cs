@@ -67,11 +67,8 @@ public class UINodeScreenFadeOut : BaseCoroutineNode
                 null, delegate(EZAnimation anim)
                 {
                     m_bIsFading = false;
+                    Destroy(pImg.gameObject);
                 });
         }
-
-        // The sprite is destroyed in the same frame the fade starts, before the fade can play.
-        if (pImg != null)
-            Destroy(pImg.gameObject);
     }
 }
