@@ -110,7 +110,7 @@ public class PowerUpsGiver : MonoBehaviour {
 	public static void GivePowerUp(Vector3 position) {
 		// raise it a little
 		position.y += 15f;
-		GameObject prefab = null;
+		GameObject prefab = PlatformObjectManager.GetPrefab(Instance.type.ToString()).gameObject;
 		Spawner.Spawn(
 			prefab,
 			position,
