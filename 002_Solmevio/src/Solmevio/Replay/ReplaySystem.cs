@@ -169,10 +169,9 @@ namespace Solmevio.Replay
 
         private void SaveReplayCheckpoint()
         {
-            // Built on the main thread because it reads Time.time. The checkpoint shares the live
-            // action and static data lists, which the game can keep changing while the worker
-            // thread serializes them.
-            ReplayRecording pRecording = ReplayRecorder.GenerateRecordingCheckpoint();
+            // Built on the main thread because it reads Time.time. The worker thread serializes a
+            // copy, since the game keeps changing the live action and static data lists.
+            ReplayRecording pRecording = ReplayRecorder.GenerateRecordingCheckpoint().Clone();
 
             ThreadPool.QueueUserWorkItem((obj) =>
             {
