@@ -22,6 +22,12 @@ public class GetFriendsFromPlayer : MonoBehaviour
 		RenrenorTriggerManager.AddEvent("OKTLIB_ON_FB_LOGOUT", OnFbLogout);
 	}
 
+	protected virtual void OnDestroy()
+	{
+		RenrenorTriggerManager.RemoveEvent("OKTLIB_ON_FB_LOGIN", OnFbLogin);
+		RenrenorTriggerManager.RemoveEvent("OKTLIB_ON_FB_LOGOUT", OnFbLogout);
+	}
+
 	/// <summary>
 	/// Each login spawns a new entry for every friend; entries from an earlier login are not
 	/// cleared here.
