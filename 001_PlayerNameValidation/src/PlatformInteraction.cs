@@ -62,6 +62,7 @@ public class PlatformInteraction : MonoBehaviour
                 PlatformObjectManager.Despawn(pObj);
             }
         }
+        m_pPlatformInteractionObject.Clear();
     }
 
     public IEnumerator Despawn()
