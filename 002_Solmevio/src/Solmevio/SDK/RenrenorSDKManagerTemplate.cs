@@ -8,7 +8,7 @@ namespace Solmevio.SDK
 	{
 		[SerializeField]
 		MonoBehaviour[] m_MonoRefList;
-		List<T> m_pSDKList = new List<T>();
+		List<IRenrenorSDK> m_pSDKList = new List<IRenrenorSDK>();
 
 		protected RenrenorSDKManagerTemplate()
 		{
@@ -20,16 +20,14 @@ namespace Solmevio.SDK
 			base.Awake ();
 			if (m_MonoRefList != null) {
 				for (int i = 0; i < m_MonoRefList.Length; ++i) {
-					// The cast goes through object because MonoBehaviour does not convert to T
-					// directly. A reference of another type throws in Awake, and a null entry is
-					// added as null.
-					m_pSDKList.Add((T)(object)m_MonoRefList[i]);
+					// A reference that is no SDK throws in Awake, and a null entry is added as null.
+					m_pSDKList.Add((IRenrenorSDK)m_MonoRefList[i]);
 				}
 			}
 		}
 
 		//-----------------------------------------------------------------------------------
-		protected List<T> GetComponents()
+		protected List<IRenrenorSDK> GetComponents()
 		{
 			return m_pSDKList;
 		}
