@@ -125,7 +125,7 @@ public class CloseUINode : BaseCoroutineNode
             UIWindow pCurrentWindow = UIWindowManager.GetCurrentWindow();
             UIWindowManager.GoBack(); 
 
-            while (pCurrentWindow.IsAnimating())
+            while (pCurrentWindow != null && pCurrentWindow.IsAnimating())
             {
                 yield return new WaitForSecondsRealtime(0.01f);
             }
