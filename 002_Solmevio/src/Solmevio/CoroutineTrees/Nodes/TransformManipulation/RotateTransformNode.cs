@@ -147,9 +147,8 @@ namespace Solmevio.CoroutineTrees.Nodes.TransformManipulation
 					// 2s rotation gives 0.25.
 					fCurrentTime /= fTimeToRotate;
 					fCurrentTime = Mathf.Min(fCurrentTime, 1f);
-					// The Euler angles are lerped one component at a time, without wrapping. Going
-					// from 350 to 10 therefore sweeps back through 340 degrees instead of 20.
-					pTransformToRotate.localEulerAngles = Vector3.Lerp(vTransformInitialRotation, vTargetRotation, fCurrentTime);
+					// The rotations are blended the short way round: from 350 to 10 it turns 20 degrees.
+					pTransformToRotate.localRotation = Quaternion.Lerp(Quaternion.Euler(vTransformInitialRotation), Quaternion.Euler(vTargetRotation), fCurrentTime);
 
 					// The Min clamp makes this exact comparison reach 1 once the time has elapsed.
 					// A NaN ratio never equals 1, so the loop would not exit.
@@ -173,7 +172,7 @@ namespace Solmevio.CoroutineTrees.Nodes.TransformManipulation
 					float fCurrentTime = (Time.time - fStartTime);
 					fCurrentTime /= fTimeToRotate;
 					fCurrentTime = Mathf.Min(fCurrentTime, 1f);
-					pTransformToRotate.eulerAngles = Vector3.Lerp(vTransformInitialRotation, vTargetRotation, fCurrentTime);
+					pTransformToRotate.rotation = Quaternion.Lerp(Quaternion.Euler(vTransformInitialRotation), Quaternion.Euler(vTargetRotation), fCurrentTime);
 
 					if (fCurrentTime == 1)
 					{
