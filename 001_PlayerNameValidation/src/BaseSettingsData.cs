@@ -49,14 +49,14 @@ public abstract class BaseSettingsData
     {
         bool bResult = false;
         string sValue = GetKeyValue(sKey);
-        // Accepts "true" or "false" in any case, and also "1" as true; "0" and other text fall
-        // back to the default.
+        // Accepts "true" or "false" in any case, and also "1" and "0"; other text falls back to
+        // the default.
         bool bHasTryBool = sValue != null && bool.TryParse(sValue, out bResult);
         if(bHasTryBool){
             return bResult;
         }
-        else if(sValue == "1"){
-            return true;
+        else if(sValue == "1" || sValue == "0"){
+            return sValue == "1";
         }
         
         return vDefault;

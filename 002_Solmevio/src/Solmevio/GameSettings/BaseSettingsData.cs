@@ -108,10 +108,10 @@ namespace Solmevio.GameSettings
                 return bValue;
             }
             
-            // "1" is also read as true; "0" and any other text give the default, not false.
-            if (sValue == "1")
+            // "1" and "0" are also read as true and false; any other text gives the default.
+            if (sValue == "1" || sValue == "0")
             {
-                return true;
+                return sValue == "1";
             }
             
             return bDefault;
