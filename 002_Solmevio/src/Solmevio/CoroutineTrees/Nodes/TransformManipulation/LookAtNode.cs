@@ -23,8 +23,8 @@ namespace Solmevio.CoroutineTrees.Nodes.TransformManipulation
 
         private static readonly Type[] AFFECTED_TRANSFORM_TYPES = new Type[] { typeof(Transform), typeof(GameObject), typeof(Component) };
         /// <summary>
-        /// The target can be an object, a world position or a rotation. For a rotation, only its
-        /// position is used, which is the origin.
+        /// The target can be an object, a world position or a rotation. For a rotation, the
+        /// transform looks along its forward direction.
         /// </summary>
         private static readonly Type[] TARGET_TRANSFORM_TYPES = new Type[] { typeof(GameObject), typeof(Component), typeof(Vector3), typeof(Quaternion) };
         private static readonly Type[] TIME_TO_ROTATE_TYPES = new Type[] { typeof(float), typeof(int) };
@@ -108,6 +108,7 @@ namespace Solmevio.CoroutineTrees.Nodes.TransformManipulation
                     goPointer = new GameObject("_Pointer_");
                     tTargetTransform = goPointer.transform;
                     tTargetTransform.rotation = ExtractFromContext<Quaternion>(pContext, TARGET_TRANSFORM_KEY, false, false);
+                    tTargetTransform.position = pAffectedTransform.position + tTargetTransform.rotation * Vector3.forward;
                 }
             }
 
