@@ -94,13 +94,12 @@ public class PowerupData
                 
             }
 
-            /// <summary>
-            /// Only the currency is stored; level, value and price stay at their defaults, so the
-            /// Obs getters return 0 for those.
-            /// </summary>
             public ItemLevel(int iLevel, float fValue, SHOP_ITEM_CURRENCY eCurrency, int iPrice)
             {
+                Level = iLevel;
+                Value = fValue;
                 CurrencyType = eCurrency;
+                Price = iPrice;
             }
 
             public string DebuggerDisplay
