@@ -312,8 +312,8 @@ public class PlatformManager : Solmevio.Patterns.SingletonComponent<PlatformMana
 
 		foreach(PlatformPosition pPlatform in Solmevio.Patterns.SingletonComponent<PlatformManager>.Instance.PlatformList)
 		{
-			// Transitor platforms count only when bSpawnInTransitor is set, even if their floor
-			// matches.
+			// With bSpawnInTransitor set, a transitor counts whatever its floor; otherwise by its
+			// floor, like the others.
 			if(
 				pPlatform.cachedTransform.position.x >= vStartPos.x
 			   &&
